@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class AdventureState_Helping : TimedState
+{
+    public override string StateText
+    {
+        get
+        {
+            return "Helping";
+        }
+    }
+}

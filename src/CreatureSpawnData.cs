@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+[CreateAssetMenu]
+public class CreatureSpawnData : ScriptableObject {
+    public bool isBoss, isCastle, isFort;
+    public List<CreatureData> creatures;
+
+
+    /// <summary>
+    /// Only the first creature in a boss group becomes the boss. The template's fightIndex is set
+    /// to its list position before it is copied.
+    /// </summary>
+    public void init(CreatureSpawnData s) {
+        
+        creatures = new List<CreatureData>();
+
+        for (int i = 0; i < s.creatures.Count; i++)
+        {
+            // A new instance of the template's own type is created, so the shared asset is not
+            // changed by init.
+            CreatureData data = (CreatureData)CreateInstance(s.creatures[i].GetType());
+            s.creatures[i].fightIndex = i;
+            data.init(s.creatures[i],isBoss && i == 0,isFort, isCastle);
+            creatures.Add(data);
+        }
+
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System;
+
+public class IncrementorManager : MonoBehaviour
+{
+    public Dictionary<UpgradeType, int> UpgradeLevels = new Dictionary<UpgradeType, int>();
+
+    private void Awake()
+    {
+        AddUpgrades();
+    }
+
+    // Start is called before the first frame update
+    void Start()
+    {
+         
+    }
+
+    public void Prestige()
+    {
+        // Prestige resets every upgrade to level 0 by rebuilding the whole dictionary.
+        UpgradeLevels.Clear();
+        AddUpgrades();
+    }
+
+    private void AddUpgrades()
+    {
+        int max = Enum.GetValues(typeof(UpgradeType)).GetLength(0);
+        // The loop runs up to and including max, so it adds one key beyond the enum's count, and
+        // it assumes the enum values start at 0 and are contiguous.
+        for(int i = 0; i <= max; i++)
+        {
+            UpgradeLevels.Add((UpgradeType)i, 0);
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+using UnityEngine.UI;
+using TMPro;
+
+/// <summary>
+/// Shows a loading text until authentication, then fades out and loads the game.
+/// </summary>
+public class StartGameBtn : MonoBehaviour {
+	Button btn;
+
+	public TextMeshProUGUI playText;
+	public FadeOnEvent fade;
+	// Use this for initialization
+	void Start () {
+		btn = GetComponent<Button>();
+		btn.onClick.AddListener(Clicked);
+
+		playText.text = "Loading...";
+
+	}
+
+	void Update() {
+		if (ApplicationManager.instance.isAuthenticated) {
+			// Rewrites the text every frame once authenticated.
+			playText.text = UIManager.Capitalize(ApplicationManager.instance.localizationManager.GetLocalizedValue("play"));
+		}
+	}
+
+	void Clicked() {
+		// The game loads only after the fade completes.
+		fade.Trigger(StartGame);
+	}
+
+    void StartGame() {
+        ApplicationManager.instance.LoadGame();
+    }
+}
