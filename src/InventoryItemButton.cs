@@ -98,8 +98,8 @@ public class InventoryItemButton : MonoBehaviour
         if (!init) Init();
 
         // Removes the item from the player's inventory only for plain inventory slots, or equipped
-        // slots whose panel has no source.
-        if (!IsAnEquippedSlot || (equipmentPanel != null && equipmentPanel.source == InventoryEquipmentPanel.EquipmentSource.NONE)) {
+        // slots whose panel shows the backpack.
+        if (!IsAnEquippedSlot || (equipmentPanel != null && equipmentPanel.source == InventoryEquipmentPanel.InventorySource.Backpack)) {
             ApplicationManager.instance.gameManager.playerManager.InventoryItems.Remove(itemData);
         }
 

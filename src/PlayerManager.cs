@@ -544,7 +544,7 @@ public class PlayerManager : MonoBehaviour
         }
     }
 
-    public void AddItemToMule(ItemData item, List<InventoryItemButton> slots, bool moveMarker = false)
+    public void AddItemToMule(ItemData item, List<InventoryItemButton> slots = null, bool moveMarker = false)
     {
         // The backpack holds at most 20 items; a further item is dropped with no event or message.
         if (InventoryItems.Count < 20)

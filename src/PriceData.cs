@@ -15,7 +15,7 @@ public class PriceData : ScriptableObject
     /// <summary>
     /// Removes each resource for the given level using the same numbers GetPrices returns.
     /// </summary>
-    public void ChargePrice(int level)
+    public void ChargePrice(int level = 0)
     {
         Dictionary<ResourceType, int> prices = GetPrices(level);
 
@@ -26,7 +26,7 @@ public class PriceData : ScriptableObject
     }
     
 
-    public Dictionary<ResourceType, int> GetPrices(int level)
+    public Dictionary<ResourceType, int> GetPrices(int level = 0)
     {
 
         Dictionary<ResourceType, int> newPricesDict = new Dictionary<ResourceType, int>();

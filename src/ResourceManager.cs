@@ -240,7 +240,7 @@ public class ResourceManager : MonoBehaviour
     /// <summary>
     /// Only the types listed in the price are compared, so an empty price is always affordable.
     /// </summary>
-    public bool CanAfford(PriceData price, int level)
+    public bool CanAfford(PriceData price, int level = 0)
     {
         Dictionary<ResourceType, int> priceDictionary = price.GetPrices(level);
         foreach (ResourceType type in priceDictionary.Keys)

@@ -212,6 +212,7 @@ public class PlayerSaveData
 
     public int currency6;
 
+    public string displayName;
     public PlayerScriptData scriptData = new PlayerScriptData();
     public PlayerPrivateData privateData = new PlayerPrivateData();
 }

@@ -1,0 +1,12 @@
+/// <summary>
+/// Attributes, saved as a list indexed by value.
+/// </summary>
+public enum CharacterAttribute
+{
+    Strength,
+    Endurance,
+    Dexterity,
+    Agility,
+    Intelligence,
+    Wisdom
+}

@@ -1,0 +1,6 @@
+public enum CharacterStatus
+{
+    Haste,
+    ThermalWeapons,
+    PoisonedWeapons
+}

@@ -1,0 +1,8 @@
+public enum ElementType
+{
+    Physical,
+    Fire,
+    Water,
+    Electric,
+    Toxic
+}

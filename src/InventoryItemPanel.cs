@@ -1,0 +1,5 @@
+public enum InventoryItemPanel
+{
+    Inventory,
+    ModifyItem
+}

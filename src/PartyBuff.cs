@@ -1,0 +1,8 @@
+public enum PartyBuff
+{
+    GoldIncome,
+    FoodIncome,
+    WoodIncome,
+    GemIncome,
+    CrystalIncome
+}

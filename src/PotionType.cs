@@ -1,0 +1,5 @@
+public enum PotionType
+{
+    Health,
+    Mana
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// Where an affix comes from: ItemManager's prefixList, suffixList or implixitList.
+/// </summary>
+public enum PrefixOrSuffix
+{
+    prefix,
+    suffix,
+    implixit
+}

@@ -1,0 +1,6 @@
+public enum TalentType
+{
+    Strength,
+    Dexterity,
+    Intelligence
+}

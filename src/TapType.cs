@@ -1,0 +1,5 @@
+public enum TapType
+{
+    CLICK,
+    AUTO
+}

@@ -1,0 +1,7 @@
+public enum TaskType
+{
+    KillCreatureType,
+    CollectResource,
+    AttackCastle,
+    Cottage
+}
