@@ -19,6 +19,7 @@ public class GameHost
     public GameHost(string dataPath, Action<LogType, string> log = null)
     {
         EngineLoop.Reset();
+        GameSparks.Core.GS.Reset();
         Directory.CreateDirectory(dataPath);
         EngineLoop.PersistentDataPath = Path.GetFullPath(dataPath);
         EngineLoop.LogSink = log;
@@ -30,10 +31,11 @@ public class GameHost
 
     public bool QuitRequested => EngineLoop.QuitRequested;
 
-    // Loads the first scene and runs one frame.
+    // Loads the first scene, hands its offline server to the GameSparks stand-in as the backend, and runs one frame.
     public void Start()
     {
         EngineLoop.LoadSceneNow("Menu");
+        GameSparks.Core.GS.Backend = ApplicationManager.instance.localServer;
         EngineLoop.Tick(Step);
     }
 
@@ -58,6 +60,7 @@ public class GameHost
 
     public string Look(string path = null)
     {
+        EngineLoop.RunStarts();   // what the last frame made has started before the player sees or touches it
         IEnumerable<GameObject> tops;
         if (path == null) tops = EngineLoop.Roots;
         else
@@ -73,18 +76,21 @@ public class GameHost
 
     public string Click(string path)
     {
+        EngineLoop.RunStarts();
         GameObject go = Resolve(path, out string error);
         if (go == null) return error;
+        string where = PathOf(go);   // before the frame: a click may load another scene
         Selectable control = go.GetComponents<Selectable>().FirstOrDefault(s => s is Button || s is Toggle);
-        if (control == null) return $"{PathOf(go)} is not a button";
+        if (control == null) return $"{where} is not a button";
         string why = EngineLoop.Click(control);
-        if (why != null) return $"cannot click {PathOf(go)}: {why}";
+        if (why != null) return $"cannot click {where}: {why}";
         EngineLoop.Tick(Step);
-        return $"clicked {PathOf(go)}";
+        return $"clicked {where}";
     }
 
     public string Choose(string path, int n)
     {
+        EngineLoop.RunStarts();
         GameObject go = Resolve(path, out string error);
         if (go == null) return error;
         var tmp = go.GetComponent<TMP_Dropdown>();
@@ -95,14 +101,16 @@ public class GameHost
         if (why != null) return $"cannot choose on {PathOf(go)}: {why}";
         List<string> options = tmp != null ? tmp.options.Select(o => o.text).ToList() : legacy.options.Select(o => o.text).ToList();
         if (n < 0 || n >= options.Count) return $"{PathOf(go)} has no option {n} (it has {options.Count})";
+        string where = PathOf(go);
         if (tmp != null) tmp.value = n;
         else legacy.value = n;
         EngineLoop.Tick(Step);
-        return $"{PathOf(go)} = {n} \"{options[n]}\"";
+        return $"{where} = {n} \"{options[n]}\"";
     }
 
     public string Set(string path, string value)
     {
+        EngineLoop.RunStarts();
         GameObject go = Resolve(path, out string error);
         if (go == null) return error;
         string where = PathOf(go);

@@ -956,14 +956,18 @@ public class LocalServer : MonoBehaviour
         // The backup button asks for the incrementor levels under the backend's name.
         string fieldName = collectionName == "IncrementalLevelCollection" ? "IncrementorLevelCollection" : collectionName;
         FieldInfo field = typeof(AccountSaveData).GetField(fieldName);
-        if (field == null)
+        // Two collections live only with the backend: its messages of the day, and quests, of which it keeps none offline.
+        object collection = field != null ? field.GetValue(SaveData)
+            : collectionName == "ServerMessages" ? new List<string>(serverMessage.Length > 0 ? new[] { serverMessage } : new string[0])
+            : collectionName == "Quests" ? new List<string>() : null;
+        if (collection == null)
         {
             response.SetScriptError("message", "No collection " + collectionName);
             return response;
         }
 
         GSData data = new GSData();
-        data.BaseData.Add(collectionName, field.GetValue(SaveData));
+        data.BaseData.Add(collectionName, collection);
         response.SetScriptData("data", data);
         return response;
     }

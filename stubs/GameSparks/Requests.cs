@@ -109,19 +109,26 @@ namespace GameSparks.Api.Requests
 
     public class PushRegistrationRequest : GSTypedRequest<PushRegistrationRequest, PushRegistrationResponse>
     {
+        string deviceOS;
+        string pushId;
+
         public PushRegistrationRequest SetDeviceOS(string deviceOS)
         {
+            this.deviceOS = deviceOS;
             return this;
         }
 
         public PushRegistrationRequest SetPushId(string pushId)
         {
+            this.pushId = pushId;
             return this;
         }
 
         internal override PushRegistrationResponse Answer()
         {
-            return new PushRegistrationResponse { RegistrationId = GS.NewId() };
+            PushRegistrationResponse response = new PushRegistrationResponse { RegistrationId = GS.NewId() };
+            UnityEngine.Debug.Log("GameSparks: push id " + pushId + " (" + deviceOS + ") registered as " + response.RegistrationId);
+            return response;
         }
     }
 

@@ -189,7 +189,8 @@ namespace UnityEngine
             pendingStarts.Add(mb);
         }
 
-        static void RunStarts()
+        // Also host-facing: a player's input comes inside a frame, so after the Starts of what the last frame made.
+        public static void RunStarts()
         {
             while (pendingStarts.Count > 0)
             {
