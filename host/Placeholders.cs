@@ -30,10 +30,11 @@ public static class Placeholders
         left.Clear();
     }
 
-    // References only on the scene's own components; a placeholder component just gets the empty values.
-    static void Fill(Component c, bool references)
+    // References only on the scene's own components; a placeholder component or asset just gets the empty values.
+    static void Fill(Object c, bool references)
     {
-        left.TryGetValue(c, out HashSet<string> keep);
+        HashSet<string> keep = null;
+        if (c is Component component) left.TryGetValue(component, out keep);
         foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
         {
             if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute)) || (keep != null && keep.Contains(f.Name))) continue;
@@ -42,7 +43,7 @@ public static class Placeholders
             if (typeof(Object).IsAssignableFrom(type))
             {
                 if (references && value as Object == null && !f.IsDefined(typeof(HideInInspector)))
-                    f.SetValue(c, Make(c, f.Name, type));
+                    f.SetValue(c, Make((Component)c, f.Name, type));
             }
             else if (value == null) f.SetValue(c, Empty(type));
         }
@@ -71,12 +72,16 @@ public static class Placeholders
             if (type == typeof(GameObject)) return child;
             Component made = child.AddComponent(type);
             Fill(made, false);
+            // A blank script stays asleep: it is there to be referenced, not to run unwired.
+            if (made is MonoBehaviour) child.SetActive(false);
             return made;
         }
         Object asset = typeof(ScriptableObject).IsAssignableFrom(type)
             ? ScriptableObject.CreateInstance(type)
             : (Object)Activator.CreateInstance(type);
         asset.name = name;
+        // A blank asset as the serializer loads one: empty strings and lists, not null.
+        if (asset is ScriptableObject) Fill(asset, false);
         return asset;
     }
 }

@@ -67,6 +67,9 @@ public class BuildingManager : MonoBehaviour {
 
             var buildingEnable = btn.GetComponent<EnablePanelButton>();
             buildingEnable.Panel = MainMenuButtonsWrap;
+
+            int slot = i;
+            btn.GetComponent<Button>().onClick.AddListener(() => SetCurrentBuildingSlot(slot));
         }
 
         ConstructedBuildings = new GameObject[NUM_BUILDINGS];

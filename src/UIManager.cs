@@ -294,6 +294,7 @@ public class UIManager : MonoBehaviour
             if (button.classData == ClassCharacterList[randClass])
             {
                 button.Clicked();
+                ApplicationManager.instance.gameManager.playerManager.SelectedClass.SetActiveTab(i);
             }
         }
     }
