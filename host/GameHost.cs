@@ -93,17 +93,14 @@ public class GameHost
         EngineLoop.RunStarts();
         GameObject go = Resolve(path, out string error);
         if (go == null) return error;
-        var tmp = go.GetComponent<TMP_Dropdown>();
-        var legacy = go.GetComponent<Dropdown>();
-        Selectable control = (Selectable)tmp ?? legacy;
-        if (control == null) return $"{PathOf(go)} is not a dropdown";
-        string why = Usable(control);
+        var dropdown = go.GetComponent<TMP_Dropdown>();
+        if (dropdown == null) return $"{PathOf(go)} is not a dropdown";
+        string why = Usable(dropdown);
         if (why != null) return $"cannot choose on {PathOf(go)}: {why}";
-        List<string> options = tmp != null ? tmp.options.Select(o => o.text).ToList() : legacy.options.Select(o => o.text).ToList();
+        List<string> options = dropdown.options.Select(o => o.text).ToList();
         if (n < 0 || n >= options.Count) return $"{PathOf(go)} has no option {n} (it has {options.Count})";
         string where = PathOf(go);
-        if (tmp != null) tmp.value = n;
-        else legacy.value = n;
+        dropdown.value = n;
         EngineLoop.Tick(Step);
         return $"{where} = {n} \"{options[n]}\"";
     }
@@ -243,9 +240,6 @@ public class GameHost
                     sb.Append($"{path} [toggle{State(toggle)}] {(toggle.isOn ? "on" : "off")}\n");
                     break;
                 case TMP_Dropdown dd:
-                    sb.Append(DropdownLine(path, dd, dd.value, dd.options.Select(o => o.text).ToList()));
-                    break;
-                case Dropdown dd:
                     sb.Append(DropdownLine(path, dd, dd.value, dd.options.Select(o => o.text).ToList()));
                     break;
                 case Graphic g when !string.IsNullOrEmpty(TextOf(g)):

@@ -1,5 +1,6 @@
 // Issue 4: the Game scene's jobs J8 (play: the save is read, a new player gets the tutorial) and J9 (save and
-// restore after a restart), played through the host's own commands on a fresh data folder, as a user types them.
+// restore after a restart), played through the host's own commands on a fresh data folder, as a user types them;
+// and the creature spawning that the adventure rests on (issue 3).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,6 +28,18 @@ public class GameJobsTests : IDisposable
 
     void Click(string path) => Assert.StartsWith("clicked", host.Click(path));
 
+    // The tutorial's start: the Maester's starter gold, a cottage in slot 3 and an archer in it.
+    void FirstHero()
+    {
+        Click("MaesterButton");
+        for (int i = 0; i < 5; i++) Click("Choice0");
+        Assert.Contains("Gold: \"100\"", host.Look("HUD"));
+        Click("Canvas/Village/Slots/VillageSlot(Clone)#3/Button");
+        Click(Cottage);
+        Click("Archer");
+        Click("FinalizeButton");
+    }
+
     public void Dispose()
     {
         EngineLoop.Reset();
@@ -52,13 +65,7 @@ public class GameJobsTests : IDisposable
     public void J9_AfterARestart_TheResourcesCottageHeroAndTasksAreAsTheyWere()
     {
         Play();
-        Click("MaesterButton");
-        for (int i = 0; i < 5; i++) Click("Choice0");
-        Assert.Contains("Gold: \"100\"", host.Look("HUD"));
-        Click("Canvas/Village/Slots/VillageSlot(Clone)#3/Button");
-        Click(Cottage);
-        Click("Archer");
-        Click("FinalizeButton");
+        FirstHero();
         Click("MaesterButton");
         Click("Choice0");
         Click("Choice0");
@@ -76,6 +83,31 @@ public class GameJobsTests : IDisposable
         Assert.Contains("ItemName: \"Bow\"", party);
         Click("MaesterButton");
         Assert.Contains("Go out and hunt for food.", host.Look(Dialog));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void Creatures_SpawnFromTheZonesPool_AndFromTheBossPoolOnTheZonesLastEncounter()
+    {
+        Play();
+        FirstHero();
+        GameManager game = ApplicationManager.instance.gameManager;
+        FarmingState farming = ((LocationState)game.locationManager.locationStateContext.state).farmingState;
+        List<CreatureSpawnData> pool = game.locationManager.GetCurrentLocationCreatures();
+        List<CreatureSpawnData> bosses = game.locationManager.GetCurrentLocationBoss();
+        Assert.NotEmpty(bosses);
+
+        farming.currentEncounters = 0;
+        game.creatureManager.SpawnCreatures();
+        Assert.NotEmpty(game.creatureManager.currentCreatures);
+        Assert.All(game.creatureManager.currentCreatureData, c => Assert.False(c.isBoss));
+        Assert.Contains(pool, group => group.creatures.Count == game.creatureManager.currentCreatures.Count);
+
+        farming.currentEncounters = farming.encountersToFinish - 1;
+        game.creatureManager.SpawnCreatures();
+        Assert.Contains(game.creatureManager.currentCreatureData, c => c.isBoss);
+        Assert.Contains(bosses, group => group.creatures.Count == game.creatureManager.currentCreatures.Count);
+        Assert.Same(game.creatureManager.currentCreatureData[0], game.uiManager.creature);
         Assert.Empty(errors);
     }
 }
