@@ -5,5 +5,6 @@ public enum BuildingType
 {
     Cottage,
     Alchemist,
-    PetHouse
+    PetHouse,
+    Blacksmith
 }

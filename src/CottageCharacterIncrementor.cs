@@ -21,6 +21,11 @@ public class CottageCharacterIncrementor : Incrementor
         isUpgrade = true;
 
         character = buildingReference.GetCharacter();
+        // A dismissed hero's cottage has nobody to upgrade, as MyAction also allows.
+        if (character == null)
+        {
+            return;
+        }
         // Example key: characterId "abc" with Kitchen gives "abc_Kitchen", one key per character
         // and room.
         timerKey = character.characterData.characterId + "_" + cottageIncrementorType.ToString();

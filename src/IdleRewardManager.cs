@@ -156,6 +156,12 @@ public class IdleRewardManager : MonoBehaviour
             idleCollections *= 2;
         }
 
+        // The gold the panel shows (one per collection) is paid as well.
+        if (idleCollections > 0)
+        {
+            ApplicationManager.instance.gameManager.resourceManager.AddResources(ResourceType.Gold, GetMaxIdleReward(ResourceType.Gold, idleCollections));
+        }
+
         if (ApplicationManager.instance.gameManager.incrementorManager.UpgradeLevels[UpgradeType.FoodProduction] > 0)
         {
             // The reward per resource is collections times upgrade level, for example 30 minutes

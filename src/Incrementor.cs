@@ -133,8 +133,8 @@ public class Incrementor : MonoBehaviour
             {
                 if (ChargePrice)
                 {
-                    // This charges at data.currentLevel after LevelUp has run.
-                    ChargeCost();
+                    // The price of the level just bought: the one shown and checked above.
+                    data.priceData.ChargePrice(data.currentLevel - 1);
                 }
                 if (isUpgrade && upgradeType != UpgradeType.None)
                 {

@@ -28,7 +28,7 @@ public class RemoveAllPropertiesFromItemButton : MonoBehaviour {
 
     void Clicked() {
         // Price level is tier minus one; affordability is rechecked at click time before charging.
-        if (slot.itemData != null && ApplicationManager.instance.gameManager.resourceManager.CanAfford(priceData, slot.itemData.itemTier - 1)) {
+        if (slot.itemData != null && slot.itemData.affixList.Count > 0 && ApplicationManager.instance.gameManager.resourceManager.CanAfford(priceData, slot.itemData.itemTier - 1)) {
             priceData.ChargePrice(slot.itemData.itemTier - 1);
             ApplicationManager.instance.gameManager.itemManager.RemoveAllPropertiesFromItem(slot.itemData);
             slot.Refresh();

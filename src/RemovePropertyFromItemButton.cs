@@ -29,7 +29,7 @@ public class RemovePropertyFromItemButton : MonoBehaviour {
     void Clicked() {
         // Tier 1 items pay the level 0 price; affordability is rechecked because it may have
         // changed since the last refresh.
-        if (slot.itemData != null && ApplicationManager.instance.gameManager.resourceManager.CanAfford(priceData, slot.itemData.itemTier - 1)) {
+        if (slot.itemData != null && slot.itemData.affixList.Count > 0 && ApplicationManager.instance.gameManager.resourceManager.CanAfford(priceData, slot.itemData.itemTier - 1)) {
             priceData.ChargePrice(slot.itemData.itemTier - 1);
             ApplicationManager.instance.gameManager.itemManager.RemovePropertyFromItem(slot.itemData);
             slot.Refresh();

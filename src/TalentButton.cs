@@ -63,6 +63,8 @@ public class TalentButton : MonoBehaviour
 		ApplicationManager.instance.audioManager.PlaySound(sound);
 		character.IncreaseTalentLevel(talentData.talent);
 		ApplicationManager.instance.gameManager.uiManager.RefreshCharacterDetail();
+		// The talent is shown again: its level, and the button checked against the points left.
+		ApplicationManager.instance.gameManager.talentManager.SetTalentUpgradeData(talentData);
 	}
 	
 }

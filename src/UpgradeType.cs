@@ -6,5 +6,6 @@ public enum UpgradeType
     None,
     FoodProduction,
     OreProduction,
-    WoodProduction
+    WoodProduction,
+    BlacksmithCrafting
 }

@@ -173,7 +173,7 @@ public class LocalServerTests
         server.ConstructBuilding("Cottage", (int)BuildingType.Cottage, 0);
         GSData startup = server.GetStartupPlayerSaveData().ScriptData;
         Assert.Equal(new[] { 0, -1, 1 }, startup.GetIntList("BuildingLocations"));
-        Assert.Equal(new[] { 1, 1, 0 }, startup.GetIntList("BuildingCounts"));
+        Assert.Equal(new[] { 1, 1, 0, 0 }, startup.GetIntList("BuildingCounts"));
         Assert.False(startup.ContainsKey("CurrentZone"));
 
         Assert.Equal("Building not found", Error(server.DestroyBuilding((int)BuildingType.Cottage, 2)));
@@ -181,7 +181,7 @@ public class LocalServerTests
         server.SaveCurrentZone(7);
         startup = server.GetStartupPlayerSaveData().ScriptData;
         Assert.Equal(new[] { 0 }, startup.GetIntList("BuildingLocations"));
-        Assert.Equal(new[] { 1, 0, 0 }, startup.GetIntList("BuildingCounts"));
+        Assert.Equal(new[] { 1, 0, 0, 0 }, startup.GetIntList("BuildingCounts"));
         Assert.Equal(7, startup.GetInt("CurrentZone"));
     }
 

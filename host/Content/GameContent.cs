@@ -44,7 +44,8 @@ public static partial class GameContent
         return list;
     }
 
-    // Every ability, three to a class weapon in Ability order; the weapon's first is each hero's starting one.
+    // Every ability, three to a class weapon in Ability order; the weapon's first is each hero's starting one, and its
+    // third needs the first at level 2.
     public static List<AbilityData> Abilities()
     {
         var list = new List<AbilityData>();
@@ -53,19 +54,25 @@ public static partial class GameContent
             var data = Asset<AbilityData>(a.ToString());
             data.ability = a;
             data.weaponRequirement = (WeaponType)((int)a / 3 + 1);
-            data.castType = CastType.Instant;
+            data.castType = a == Ability.CounterAttack ? CastType.Trigger : CastType.Instant;   // a counter-attack answers hits by itself
             data.manaCost = 10;
             data.icon = new Sprite();
             data.nameKey = a.ToString().ToLower();
             data.localizedDescriptionKey = data.nameKey + "_description";
             data.descriptionFormat = "{0}";
             data.descriptionWords = new List<string> { data.localizedDescriptionKey };
+            if ((int)a % 3 == 2)
+            {
+                data.abilityDependedOn = list[(int)a - 2];
+                data.dependedLevel = 2;
+            }
             list.Add(data);
         }
         return list;
     }
 
-    // The talents in Talent order: four each of strength, dexterity and intelligence, a tier more every three.
+    // The talents in Talent order: four each of strength, dexterity and intelligence, of tiers 1 to 4 (a talent costs
+    // its tier in points, CharacterData.get*TalentPoints).
     public static List<TalentData> Talents()
     {
         var list = new List<TalentData>();
@@ -74,7 +81,7 @@ public static partial class GameContent
             var data = Asset<TalentData>(t.ToString());
             data.talent = t;
             data.talentType = (TalentType)((int)t / 4);
-            data.tier = (int)t / 3 + 1;
+            data.tier = (int)t % 4 + 1;
             data.TalentNameKey = "talent_" + t.ToString().ToLower();
             data.TalentDescriptionKeys = new[] { data.TalentNameKey + "_description" };
             data.descriptionFormat = "{0}";
@@ -96,31 +103,5 @@ public static partial class GameContent
             data.PriceExponents.Add(1);
         }
         return data;
-    }
-
-    public static IncrementorData Incrementor(string titleKey, PriceData price, int maxLevel = 0)
-    {
-        var data = Asset<IncrementorData>(titleKey);
-        data.TitleKey = titleKey;
-        data.DescriptionKey = titleKey + "_description";
-        data.priceData = price;
-        data.maxLevel = maxLevel;
-        return data;
-    }
-
-    // One gift template per gift type: its name is the type's key.
-    public static List<GiftData> Gifts()
-    {
-        var list = new List<GiftData>();
-        foreach (GiftType t in System.Enum.GetValues(typeof(GiftType)))
-        {
-            var gift = Asset<GiftData>(t.ToString());
-            gift.type = t;
-            gift.icon = new Sprite();
-            gift.giftNameWords = new List<string> { t.ToString().ToLower() };
-            gift.giftNameFormat = "{0}";
-            list.Add(gift);
-        }
-        return list;
     }
 }

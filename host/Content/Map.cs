@@ -1,8 +1,10 @@
 // The Game scene's map: four acts (LocationManager reads up to act 3 and the act after a castle level), each with
 // the terrain bands from low to high ground (height index = LocationType), a castle, a fort and a trade post, and
-// the creatures, bosses and tappable loot found there.
+// the creatures, bosses and tappable loot found there; and the event tiles scattered over the land (a treasure
+// chest, a shortcut, a villager to hire), each shown on its tile by a marker with its name.
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class GameContent
 {
@@ -68,6 +70,49 @@ public static partial class GameContent
             acts.Add(act);
         }
         return acts;
+    }
+
+    // The event tiles: one kind per event, on its own noise map, a tile where the noise is under spawnThreshold.
+    public static List<BaseLocationData> Events()
+    {
+        var chest = Asset<Event_TreasureChest>("TreasureChest");
+        chest.GoldAmt = 50;
+        chest.WoodAmt = 20;
+        chest.OreAmt = 20;
+        chest.GemAmt = 1;
+        var shortcut = Asset<Event_ShortCut>("ShortCut");
+        shortcut.distance = 2;
+        var villager = Asset<Event_Villager>("Villager");
+        var list = new List<BaseLocationData>();
+        foreach ((EventSpawnData e, string key) in new (EventSpawnData, string)[] { (chest, "treasure"), (shortcut, "shortcut"), (villager, "villager") })
+        {
+            e.sprite = new Sprite();
+            var data = Asset<BaseLocationData>(key);
+            data.detailSprites = new List<Sprite> { e.sprite };
+            data.eventPool.Add(e);
+            data.eventProbability = 0.5f;
+            data.eventPrefab = EngineLoop.CreatePrefab(e.name + "Marker");
+            data.eventPrefab.AddComponent<Image>();
+            MenuScene.Label(data.eventPrefab.transform, "Label", key);
+            data.noiseData = Asset<NoiseData>(key + "Noise");
+            data.noiseData.noiseScale = 3;
+            data.noiseData.octaves = 1;
+            data.noiseData.persistance = 0.5f;
+            data.noiseData.lacunarity = 2;
+            data.noiseData.offset = new Vector2(list.Count * 100, 0);
+            data.spawnThreshold = 0.1f;
+            data.spawnRestrictions.Add(LocationType.DeepWater);
+            list.Add(data);
+        }
+        return list;
+    }
+
+    // What a creature leaves to tap: an item.
+    public static TappableObjectData ItemLoot()
+    {
+        var data = Asset<TappableObjectData>("ItemTappable");
+        data.sprite = new Sprite();
+        return data;
     }
 
     static BaseLocationData Location(LocationType type, List<Sprite> ground, GameObject markerPrefab)

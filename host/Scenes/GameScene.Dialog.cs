@@ -44,6 +44,21 @@ public static partial class GameScene
         Label(p.TaskMarkerPrefab.transform, "Label", "camp");
         p.SurrenderedPrefab = EngineLoop.CreatePrefab("Surrendered");
         Label(p.SurrenderedPrefab.transform, "Label", "camp_taken");
+
+        // The food tutorial's end, as the scene wires the level-up button: each feed completes "TutorialLevelUp";
+        // the first feed after the Maester's food talk fires FinishedFoodTutorial (his next task) and TutorialComplete.
+        GameObject foodTalk = Child(canvas, "FoodTutorial", false);
+        var arm = dialog.AddComponent<EnablePanelOnTrigger>();
+        arm.trigger = ListenerName.TalkedToMaesterAfterBuilding;
+        arm.panel = foodTalk;
+        GameObject fed = Child(foodTalk.transform, "HeroFed", false);
+        fed.AddComponent<FireEventOnEnable>().trigger = ListenerName.FinishedFoodTutorial;
+        fed.AddComponent<FireEventOnEnable>().trigger = ListenerName.TutorialComplete;
+        ui.levelUpButton.GetComponent<Button>().onClick.AddListener(() =>
+        {
+            p.CompleteTask("TutorialLevelUp");
+            fed.SetActive(true);
+        });
     }
 
     // The Maester's button opens his dialog; the tutorial's first step points at it.

@@ -1,7 +1,7 @@
 // The Game scene's map and zone: the map panel LocationManager fills with tiles (a LocationButton each) over its
-// ground and detail layers, the route's highlights and the party's marker; the zone's border, backgrounds,
-// creatures, damage numbers and tappable loot in the world; the retreat screen.
-using System.Collections.Generic;
+// ground and detail layers, the route's highlights (the tiles that can be added read "Go") and the party's marker;
+// the zone's border, backgrounds, creatures, events, damage numbers and tappable loot (a button: a tap picks it up)
+// in the world; the retreat screen.
 using UnityEngine;
 using UnityEngine.UI;
 using static MenuScene;
@@ -27,7 +27,7 @@ public static partial class GameScene
         GameObject marker = EngineLoop.CreatePrefab("MapMarker");
         marker.AddComponent<Image>();
         l.ActList = GameContent.Acts(marker);
-        l.BaseEventLocationDataList = new List<BaseLocationData>();
+        l.BaseEventLocationDataList = GameContent.Events();
         l.TerrainLayerPrefab = EngineLoop.CreatePrefab("Layer");
         GameObject tile = EngineLoop.CreatePrefab("Tile");
         tile.AddComponent<Button>();
@@ -48,6 +48,8 @@ public static partial class GameScene
         Label(r.SelectedHighlightPrefab.transform, "Label", "route_here");
         r.CanSelectHighlightPrefab = EngineLoop.CreatePrefab("RouteChoice");
         Child(r.CanSelectHighlightPrefab.transform, "Arrow").AddComponent<Image>();
+        Label(r.CanSelectHighlightPrefab.transform, "Label", "route_choice");
+        r.nextZoneWaitTime = 2;
         r.ArrowUp = new Sprite { name = "ArrowUp" };
         r.ArrowAngled = new Sprite { name = "ArrowAngled" };
 
@@ -60,6 +62,7 @@ public static partial class GameScene
         l.locationBorderZoneText = Text(l.locationBorder.transform, "Zone");
         l.progressText = Text(l.locationBorder.transform, "Progress");
         gm.creatureManager.CreatureParent = Child(world, "Creatures").transform;
+        gm.eventManager.EventSprite = Child(world, "Event", false).AddComponent<SpriteRenderer>();
         // The retreat screen: a button per checkpoint, the second pressed by itself when the time is up.
         GameObject retreat = Child(canvas, "RetreatPanel", false);
         var auto = retreat.AddComponent<RetreatAutoSelect>();
@@ -88,7 +91,10 @@ public static partial class GameScene
         GameObject tappable = EngineLoop.CreatePrefab("Tappable");
         Placeholders.Leave(tappable.AddComponent<TappableObject>(), "data");
         tappable.GetComponent<TappableObject>().spriteRenderer = tappable.AddComponent<SpriteRenderer>();
+        tappable.AddComponent<Button>().onClick.AddPersistentListener(tappable.GetComponent<TappableObject>(), nameof(TappableObject.Clicked));
+        Label(tappable.transform, "Label", "loot");
         taps.TappableObjectPrefab = tappable;
+        taps.itemTapObjectData = GameContent.ItemLoot();
         taps.TappableObjectDataList = l.ActList[0].baseLocationDataList[0].tappableObjectPool;
     }
 }

@@ -28,7 +28,11 @@ public static partial class GameScene
         BuildCreation();
         BuildDialog();
         BuildMap();
+        BuildAchievements();
         BuildMenu();
+        BuildAdventure();
+        BuildItems();
+        BuildRewards();
         LeaveRuntimeFields();
         // As the inspector sets them: a job component's own Button field is the button it sits on.
         foreach (GameObject go in EngineLoop.SceneObjects)
@@ -134,6 +138,7 @@ public static partial class GameScene
         gm.progressManager.MapButton = ui.MapButton.gameObject;
         BuildMaesterButton(gameMenu);
         Tutorial(ui.CombatButton.transform, ListenerName.ShowCombatHand, ListenerName.ClickedCombatButton, "tutorial_combat");
+        Tutorial(ui.PartyButton.transform, ListenerName.UseFoodTutorial, ListenerName.FinishedFoodTutorial, "tutorial_feed");
     }
 
     // A prefab showing one price or reward: an icon and an amount.

@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's UnityEvent and UnityAction (headless): runtime listeners only; a copy made by
-// Instantiate starts without them, as in Unity.
+// Stand-in for the Unity engine's UnityEvent and UnityAction (headless): runtime listeners, which a copy made by
+// Instantiate starts without, as in Unity; and the persistent calls a scene or prefab holds (a method with no
+// parameters on a serialized target), which the copy keeps, remapped to its own objects.
 using System;
 using System.Collections.Generic;
 
@@ -13,11 +14,29 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] internal readonly List<Delegate> listeners = new List<Delegate>();
+        [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 
         public void RemoveAllListeners() => listeners.Clear();
 
+        // For scene builders, as the editor's UnityEventTools.AddVoidPersistentListener sets it up.
+        public void AddPersistentListener(Object target, string methodName)
+            => m_PersistentCalls.Add(new PersistentCall { target = target, methodName = methodName });
+
+        internal void InvokePersistent()
+        {
+            foreach (PersistentCall call in m_PersistentCalls.ToArray())
+                if (call.target != null) ((Action)Delegate.CreateDelegate(typeof(Action), call.target, call.methodName))();
+        }
+
         // Listeners added while invoking are called from the next Invoke on.
         internal Delegate[] Snapshot() => listeners.ToArray();
+    }
+
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object target;
+        public string methodName;
     }
 
     [Serializable]
@@ -28,6 +47,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (Delegate d in Snapshot()) ((UnityAction)d)();
         }
     }
