@@ -885,7 +885,7 @@ public class UIManager : MonoBehaviour
             finalString = string.Format("{0} {1}", finalString.Trim(), Capitalize(half).Trim());
         }
 
-        return finalString;
+        return finalString.Trim();
     }
     
     /// <summary>

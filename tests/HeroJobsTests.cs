@@ -70,7 +70,7 @@ public class HeroJobsTests : IDisposable
         s.Click(Detail + "/Equipment/Slots/Chest");
         Assert.Contains("ItemName: \"Plate\"", s.Look(Item));
         s.Click(Party + "/Heroes/Hero1/AbilitySlot(Clone)");
-        Assert.Contains("Name: \"Level 1  Fury\"", s.Look(Ability));
+        Assert.Contains("Name: \"Level 1 Fury\"", s.Look(Ability));
         Assert.Empty(s.Errors);
     }
 
@@ -189,7 +189,7 @@ public class HeroJobsTests : IDisposable
         Assert.DoesNotContain("Hero1", heroes);
         s.Click(Modify + "/Heroes/Hero0/Hero/Chest");
         string picked = s.Look(Modify);
-        Assert.Contains("Selected/Item/Name: \" Vest\"", picked);
+        Assert.Contains("Selected/Item/Name: \"Vest\"", picked);
         Assert.Contains("Selected/Item/Stats: \"0 / 3\"", picked);
         Assert.Contains("SelectItemButton [button]", picked);
         Assert.Empty(s.Errors);
