@@ -1,4 +1,4 @@
-// Group E: the adventure's jobs J35-J42 played through the Game scene as a user types them: the combat screen, the
+// The adventure's jobs J35-J42 played through the Game scene as a user types them: the combat screen, the
 // map and its route, the retreat screen, taps, abilities in combat, potions, the map's events, forts and castles.
 // Where a job needs whole zones won, the creature manager's god mode (the developer's switch in its inspector) makes
 // every hit a kill; where it needs a zone far on, the party starts where a returning player's save put it.

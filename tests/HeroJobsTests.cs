@@ -1,4 +1,4 @@
-// Group C, the heroes (J18-J26), played through the Game scene as the host builds it: creating heroes, levelling
+// The heroes (J18-J26), played through the Game scene as the host builds it: creating heroes, levelling
 // them with food, attributes, talents, abilities, the detail window and the heroes' worn items, the party's order,
 // dismissal and the rooms of a hero's cottage.
 using System;

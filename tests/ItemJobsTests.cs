@@ -1,4 +1,4 @@
-// Group D, the items (J27-J34), played through the Game scene as the host builds it: the backpack and the worn items
+// The items (J27-J34), played through the Game scene as the host builds it: the backpack and the worn items
 // in the party's equipment tab, the blacksmith (crafting, modifying items, the warehouse) and item drops.
 using System;
 using System.Linq;

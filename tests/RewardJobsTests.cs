@@ -1,4 +1,4 @@
-// Group G, rewards and store (J49-J55), played through the Game scene as the host builds it: the idle reward on
+// Rewards and store (J49-J55), played through the Game scene as the host builds it: the idle reward on
 // return, the daily login reward, gifts, ads and their permanent rewards, the store, pets, rating the app and links.
 // Time away is made by moving the save's own timer start (and the last login) back, as the local server keeps them.
 using System;

@@ -1,4 +1,4 @@
-// Group F, the village and economy (J43-J48), played through the Game scene as the host builds it: buildings in the
+// The village and economy (J43-J48), played through the Game scene as the host builds it: buildings in the
 // village slots, upgrades and research, the market and catch-up time, the resource cheats and prestige.
 using System;
 using System.Text.RegularExpressions;
