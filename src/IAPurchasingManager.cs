@@ -114,6 +114,7 @@ public class IAPurchasingManager : MonoBehaviour, IStoreListener
     public void OnPurchaseFailed(Product product, PurchaseFailureReason failureReason)
     {
         Debug.LogError("Purchase of " + product.definition.id + " failed: " + failureReason);
+        ApplicationManager.instance.gameManager.uiManager.ShowError(ApplicationManager.instance.localizationManager.GetLocalizedValue("purchase_failed"));
         purchasingButton = null;
     }
 }

@@ -703,12 +703,13 @@ public class PlayerManager : MonoBehaviour
         }
         ApplicationManager.instance.serverManager.DestroyItems(itemIds);
 
-        // Buttons are only cleared here; InventoryItems is not emptied by this method.
+        // The buttons hold the items only once the party screen has listed them, so the backpack is emptied too.
         for (int i = BackpackItemList.childCount - 1; i >= 0; i--)
         {
             InventoryItemButton button = BackpackItemList.GetChild(i).gameObject.GetComponent<InventoryItemButton>();
             button.ClearItem();
         }
+        InventoryItems.Clear();
 
         ApplicationManager.instance.listenerManager.TriggerEvent(ListenerName.SalvageAllInventory, null);
     }

@@ -29,6 +29,7 @@ public class PurchaseTimeButton : MonoBehaviour {
 
 	void Clicked() {
 		ApplicationManager.instance.gameManager.catchUpTimeManager.FillTime();
+		ApplicationManager.instance.serverManager.SaveCatchUpTime(ApplicationManager.instance.gameManager.catchUpTimeManager.catchUpTime);
 		price.ChargePrice();
 	}
 }

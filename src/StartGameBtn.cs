@@ -27,6 +27,10 @@ public class StartGameBtn : MonoBehaviour {
 	}
 
 	void Clicked() {
+		// Until a login succeeds the button reads "Loading..." and does nothing.
+		if (!ApplicationManager.instance.isAuthenticated) {
+			return;
+		}
 		// The game loads only after the fade completes.
 		fade.Trigger(StartGame);
 	}

@@ -127,10 +127,14 @@ public class AdventureJobsTests : IDisposable
     }
 
     [Fact]
-    public void J37_ABeatenParty_RetreatsToACheckpoint()
+    public void J37_RetreatOnDemandOrWhenBeaten_BackToACheckpoint()
     {
         Adventure();
         Game.creatureManager.godMode = true;
+        WaitUntil(() => s.Look("HUD").Contains("Zone Level: 2"));
+        // On demand, from the combat screen.
+        s.Click("Canvas/Adventure/RetreatButton");
+        Assert.Contains("Zone Level: 1", s.Look("HUD"));
         WaitUntil(() => s.Look("HUD").Contains("Zone Level: 2"));
         Game.creatureManager.godMode = false;
         WaitUntil(() => s.Look().Contains("RetreatPanel"), 600);

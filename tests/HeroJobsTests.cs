@@ -41,6 +41,8 @@ public class HeroJobsTests : IDisposable
         s.Click("CheatGold");
         s.Click("Canvas/Village/Slots/VillageSlot(Clone)#4/Button");
         s.Click(Session.Cottage);
+        // The cottage's price rose as the screen opened and is charged when the hero is made: there is no way back.
+        Assert.DoesNotContain("BackButton", s.Look("CreateCharacterScreen"));
         s.Click("Warrior");
         s.Click("Fury");
         s.Click("FinalizeButton");

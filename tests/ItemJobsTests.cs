@@ -125,6 +125,7 @@ public class ItemJobsTests : IDisposable
         s.Play();
         s.Click("Blacksmith(Clone)");
         s.Click("WarehouseButton");
+        Assert.DoesNotContain("Button Row", s.Look(Smith + "/Warehouse/Inventory"));   // no item picked, no item buttons
         s.Click(Smith + "/Warehouse/Items/Slot0");
         Assert.Equal(chest, Name(s.Look(Smith + "/Warehouse/Selected")));
         s.Click(Smith + "/Warehouse/CloseButton");
@@ -274,8 +275,10 @@ public class ItemJobsTests : IDisposable
         s.Click(Bag(0));
         Assert.Contains("ItemName: \"Nothing Here\"", s.Look(Shown));
 
-        // The blacksmith's own salvage-all closes its view; opened again it lists the empty backpack.
-        s.Click("Canvas/PartyPanel/CloseButton");
+        // The blacksmith's own salvage-all, the party screen not yet shown this session, closes its view; opened
+        // again it lists the empty backpack.
+        s.Restart();
+        s.Play();
         s.Click("Blacksmith(Clone)");
         CraftItem(1, 0);
         s.Click("ModifyButton");

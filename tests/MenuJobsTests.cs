@@ -35,13 +35,16 @@ public class MenuJobsTests : IDisposable
     }
 
     [Fact]
-    public void J1_Start_ShowsTheLoginButtonsLoadingAndTheServerMessage()
+    public void J1_Start_ShowsTheLoginButtonsLoadingAndTheServerMessage_NoPlayBeforeLogin()
     {
         string screen = host.Look();
         Assert.Contains("Canvas/LoginPanel/DeviceLoginButton [button]", screen);
         Assert.Contains("Canvas/LoginPanel/FacebookLoginButton [button]", screen);
         Assert.Contains("Canvas/LoginPanel/GoogleLoginButton [button]", screen);
         Assert.Contains("Canvas/PlayButton [button] \"Loading...\"", screen);
+        host.Click("PlayButton");
+        host.Wait(2);
+        Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
         Assert.DoesNotContain("OptionsButton", screen);
         Assert.DoesNotContain("ServerMessagePanel", screen);
 

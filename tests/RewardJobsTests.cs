@@ -153,6 +153,8 @@ public class RewardJobsTests : IDisposable
         s.Click("ConfirmButton");
         s.Wait(1);
         Assert.Equal(new[] { "Purchase of pet_small failed: PaymentDeclined" }, s.Errors);
+        Assert.Contains("Text: \"The purchase was not paid: nothing was bought.\"", s.Look("ErrorMessagePanel"));
+        s.Click("Canvas/ErrorMessagePanel/CloseButton");
         Assert.Contains(PetSmall + " [button] \"Buy\"", s.Look("StorePanel"));
         Assert.DoesNotContain("Pet(Clone)", s.Look("World"));
 

@@ -111,6 +111,9 @@ public class VillageJobsTests : IDisposable
         Assert.Equal(1050 - 200 - 100, Hud("Gold"));
 
         s.Click("PurchaseTimeButton");
+
+        s.Restart();   // before the minute's save: the time bought is kept with the gold paid for it
+        s.Play();
         Assert.Equal(650, Hud("Gold"));
         Assert.Contains("PurchaseTimeButton [button, disabled]", s.Look("TimeAbility"));
         s.Click("CatchUpButton");

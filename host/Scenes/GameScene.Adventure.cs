@@ -1,8 +1,8 @@
 // The Game scene's adventure: the combat screen the combat button opens and the village button closes (pause, the
-// creature's health, the tap area that heals, restores mana and charges tap damage, the god hand's payloads, the
-// stone to mine), the map button's marker, the potions an alchemist unlocks, the hire screen a villager opens, and
-// what each ability does in combat (the ability manager's action prefabs, in Ability order, and the projectiles two
-// of them fire).
+// retreat to the first checkpoint, the creature's health, the tap area that heals, restores mana and charges tap
+// damage, the god hand's payloads, the stone to mine), the map button's marker, the potions an alchemist unlocks, the
+// hire screen a villager opens, and what each ability does in combat (the ability manager's action prefabs, in Ability
+// order, and the projectiles two of them fire).
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,6 +16,12 @@ public static partial class GameScene
         Shows(ui.CombatButton, adventure.transform);
         Hides(ui.VillageButton, adventure.transform);
         NewButton<PauseAdventureButton>(adventure.transform, "PauseButton", "pause", b => b.pauseAdventure = true);
+        // Retreat on demand: back to the first checkpoint (level 0).
+        NewButton<RetreatButton>(adventure.transform, "RetreatButton", null, b =>
+        {
+            b.level = 0;
+            b.levelText = Label(b.transform, "Label", "retreat");
+        });
         // The map button's marker: lit while no tile is chosen for the next level.
         GameObject marker = Child(ui.MapButton.transform, "Marker");
         marker.AddComponent<Image>();

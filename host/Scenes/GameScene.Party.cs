@@ -229,6 +229,8 @@ public static partial class GameScene
         Placeholders.Leave(remove, "itemData", "selectedButton");
         Placeholders.Leave(equip, "itemData", "selectedButton");
         Placeholders.Leave(salvage, "itemData", "selectedButton", "character");
+        // Hidden while no item is picked: UIManager.SetSelectedItemSlot shows the ones that fit the item.
+        foreach (Component button in new Component[] { remove, equip, salvage }) button.gameObject.SetActive(false);
         GameObject requirement = Child(body, "ItemRequirementPanel", false);
         ui.ItemRequirementPanel = requirement;
         ui.ItemRequirementText = Text(requirement.transform, "Text");
@@ -346,7 +348,7 @@ public static partial class GameScene
         finalize.CharacterName = name;
         Hides(finalize, screen.transform);
         ui.finalizeCharacterButton = finalize;
-        NewButton<EnablePanelButton>(creation, "BackButton", "back", b => { b.Panel = screen.transform; b.enable = false; });
+        // No way back: opening the screen raised the cottage row's level, which only making the hero pays for.
 
         var portraits = Child(creation, "Portraits").AddComponent<TabHighlight>();
         portraits.Tabs = new List<GameObject>();
