@@ -82,8 +82,9 @@ public class GameHost
         string where = PathOf(go);   // before the frame: a click may load another scene
         Selectable control = go.GetComponents<Selectable>().FirstOrDefault(s => s is Button || s is Toggle);
         if (control == null) return $"{where} is not a button";
-        string why = EngineLoop.Click(control);
+        string why = Usable(control);
         if (why != null) return $"cannot click {where}: {why}";
+        EngineLoop.Click(control);
         EngineLoop.Tick(Step);
         return $"clicked {where}";
     }

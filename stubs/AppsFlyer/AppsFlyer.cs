@@ -5,7 +5,6 @@ public static class AppsFlyer
 {
     static string devKey;
     static string appId;
-    static string uninstallToken;
 
     public static void setAppsFlyerKey(string key)
     {
@@ -25,7 +24,6 @@ public static class AppsFlyer
 
     public static void updateServerUninstallToken(string token)
     {
-        uninstallToken = token;
-        Debug.Log("AppsFlyer: uninstall token " + uninstallToken);
+        Debug.Log("AppsFlyer: uninstall token " + token);
     }
 }

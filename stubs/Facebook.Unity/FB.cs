@@ -5,16 +5,10 @@ using UnityEngine;
 
 namespace Facebook.Unity
 {
-    public delegate void FacebookDelegate<T>(T result) where T : IResult;
+    public delegate void FacebookDelegate<T>(T result);
 
-    public interface IResult
+    public interface ILoginResult
     {
-        string Error { get; }
-    }
-
-    public interface ILoginResult : IResult
-    {
-        AccessToken AccessToken { get; }
     }
 
     public class AccessToken
@@ -23,10 +17,9 @@ namespace Facebook.Unity
 
         public string TokenString { get; private set; }
 
-        internal static AccessToken LogIn()
+        internal static void LogIn()
         {
             CurrentAccessToken = new AccessToken { TokenString = Guid.NewGuid().ToString("N") };
-            return CurrentAccessToken;
         }
     }
 
@@ -37,23 +30,17 @@ namespace Facebook.Unity
             get { return AccessToken.CurrentAccessToken != null; }
         }
 
-        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
         {
             EngineLoop.Post(() =>
             {
-                LoginResult result = new LoginResult { AccessToken = AccessToken.LogIn() };
-                if (callback != null) callback(result);
+                AccessToken.LogIn();
+                if (callback != null) callback(new LoginResult());
             });
         }
 
         class LoginResult : ILoginResult
         {
-            public AccessToken AccessToken { get; set; }
-
-            public string Error
-            {
-                get { return null; }
-            }
         }
     }
 }

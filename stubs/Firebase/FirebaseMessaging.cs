@@ -44,16 +44,11 @@ namespace Firebase.Messaging
 
     public class MessageReceivedEventArgs : EventArgs
     {
-        public MessageReceivedEventArgs(FirebaseMessage message)
-        {
-            Message = message;
-        }
-
-        public FirebaseMessage Message { get; private set; }
+        public FirebaseMessage Message { get; }
     }
 
     public class FirebaseMessage
     {
-        public string From { get; set; }
+        public string From { get; }
     }
 }

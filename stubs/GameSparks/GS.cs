@@ -29,9 +29,6 @@ namespace GameSparks.Core
         // Host-facing: the object whose public methods answer LogEventRequest and LeaderboardDataRequest.
         public static object Backend;
 
-        // Host-facing: the display name kept by ChangeUserDetailsRequest and RegistrationRequest.
-        public static string DisplayName { get; internal set; }
-
         internal static string UserId;
 
         // Host-facing: forgets the backend, the signed-in user and every handler.
@@ -39,7 +36,6 @@ namespace GameSparks.Core
         {
             available = null;
             Backend = null;
-            DisplayName = null;
             UserId = null;
             ScriptMessage.Listener = null;
         }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using System.Text;
+using UnityEngine;
 
 namespace GameSparks.Core
 {
@@ -137,7 +138,7 @@ namespace GameSparks.Core
         static void Write(StringBuilder sb, object v)
         {
             if (v == null) sb.Append("null");
-            else if (v is string || v is char) WriteString(sb, v.ToString());
+            else if (v is string || v is char) JsonUtility.WriteString(sb, v.ToString());
             else if (v is bool) sb.Append((bool)v ? "true" : "false");
             else if (v is Enum) sb.Append(Convert.ToInt64(v));
             else if (v is IFormattable && v.GetType().IsPrimitive || v is decimal) sb.Append(((IFormattable)v).ToString(null, CultureInfo.InvariantCulture));
@@ -150,7 +151,7 @@ namespace GameSparks.Core
                 {
                     if (!first) sb.Append(',');
                     first = false;
-                    WriteString(sb, e.Key.ToString());
+                    JsonUtility.WriteString(sb, e.Key.ToString());
                     sb.Append(':');
                     Write(sb, e.Value);
                 }
@@ -177,27 +178,12 @@ namespace GameSparks.Core
                 {
                     if (!first) sb.Append(',');
                     first = false;
-                    WriteString(sb, f.Name);
+                    JsonUtility.WriteString(sb, f.Name);
                     sb.Append(':');
                     Write(sb, f.GetValue(v));
                 }
                 sb.Append('}');
             }
-        }
-
-        static void WriteString(StringBuilder sb, string s)
-        {
-            sb.Append('"');
-            foreach (char c in s)
-            {
-                if (c == '"' || c == '\\') sb.Append('\\').Append(c);
-                else if (c == '\n') sb.Append("\\n");
-                else if (c == '\r') sb.Append("\\r");
-                else if (c == '\t') sb.Append("\\t");
-                else if (c < ' ') sb.Append("\\u").Append(((int)c).ToString("x4"));
-                else sb.Append(c);
-            }
-            sb.Append('"');
         }
     }
 }

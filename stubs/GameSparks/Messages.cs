@@ -5,9 +5,9 @@ namespace GameSparks.Api.Messages
 {
     public class GSMessage
     {
-        public string Title { get; set; }
+        public string Title { get; }
 
-        public string Summary { get; set; }
+        public string Summary { get; }
     }
 
     public class ScriptMessage : GSMessage

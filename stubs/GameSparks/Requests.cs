@@ -20,14 +20,12 @@ namespace GameSparks.Api.Requests
 
         internal override AuthenticationResponse Answer()
         {
-            return AuthenticationResponse.SignIn(null);
+            return AuthenticationResponse.SignIn();
         }
     }
 
     public class RegistrationRequest : GSTypedRequest<RegistrationRequest, AuthenticationResponse>
     {
-        string displayName;
-
         public RegistrationRequest SetUserName(string userName)
         {
             return this;
@@ -40,13 +38,12 @@ namespace GameSparks.Api.Requests
 
         public RegistrationRequest SetDisplayName(string displayName)
         {
-            this.displayName = displayName;
             return this;
         }
 
         internal override AuthenticationResponse Answer()
         {
-            return AuthenticationResponse.SignIn(displayName);
+            return AuthenticationResponse.SignIn();
         }
     }
 
@@ -54,7 +51,7 @@ namespace GameSparks.Api.Requests
     {
         internal override AuthenticationResponse Answer()
         {
-            return AuthenticationResponse.SignIn(null);
+            return AuthenticationResponse.SignIn();
         }
     }
 
@@ -67,7 +64,7 @@ namespace GameSparks.Api.Requests
 
         internal override AuthenticationResponse Answer()
         {
-            return AuthenticationResponse.SignIn(null);
+            return AuthenticationResponse.SignIn();
         }
     }
 
@@ -80,7 +77,7 @@ namespace GameSparks.Api.Requests
 
         internal override AuthenticationResponse Answer()
         {
-            return AuthenticationResponse.SignIn(null);
+            return AuthenticationResponse.SignIn();
         }
     }
 
@@ -96,7 +93,6 @@ namespace GameSparks.Api.Requests
 
         internal override ChangeUserDetailsResponse Answer()
         {
-            if (displayName != null) GS.DisplayName = displayName;
             ChangeUserDetailsResponse response = new ChangeUserDetailsResponse();
             // The backend keeps the name with the player's data when it takes it.
             if (GS.Backend != null && GS.Backend.GetType().GetMethod("ChangeUserDetails") != null)

@@ -9,10 +9,9 @@ namespace GameSparks.Api.Responses
         public string UserId { get; internal set; }
 
         // Signs in the one user of this process, made on first sign-in.
-        internal static AuthenticationResponse SignIn(string displayName)
+        internal static AuthenticationResponse SignIn()
         {
             if (GS.UserId == null) GS.UserId = GS.NewId();
-            if (displayName != null) GS.DisplayName = displayName;
             return new AuthenticationResponse { UserId = GS.UserId };
         }
     }

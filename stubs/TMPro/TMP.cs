@@ -28,63 +28,42 @@ namespace TMPro
         public class OptionData
         {
             [SerializeField] string m_Text;
-            [SerializeField] Sprite m_Image;
 
-            public OptionData() { }
             public OptionData(string text) => m_Text = text;
-            public OptionData(string text, Sprite image) : this(text) => m_Image = image;
 
-            public string text { get => m_Text; set => m_Text = value; }
-            public Sprite image { get => m_Image; set => m_Image = value; }
+            public string text => m_Text;
         }
 
         [Serializable]
         public class DropdownEvent : UnityEvent<int> { }
 
-        [SerializeField] TMP_Text m_CaptionText;
         [SerializeField] List<OptionData> m_Options = new List<OptionData>();
         [SerializeField] int m_Value;
         [SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
 
-        public TMP_Text captionText { get => m_CaptionText; set { m_CaptionText = value; RefreshShownValue(); } }
-        public List<OptionData> options { get => m_Options; set { m_Options = value; RefreshShownValue(); } }
-        public DropdownEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
+        public List<OptionData> options => m_Options;
+        public DropdownEvent onValueChanged => m_OnValueChanged;
 
-        public int value { get => m_Value; set => Set(value, true); }
-
-        public void SetValueWithoutNotify(int input) => Set(input, false);
-
-        void Set(int input, bool sendCallback)
+        public int value
         {
-            if (input == m_Value || m_Options.Count == 0) return;
-            m_Value = Mathf.Clamp(input, 0, m_Options.Count - 1);
-            RefreshShownValue();
-            if (sendCallback) m_OnValueChanged.Invoke(m_Value);
-        }
-
-        public void RefreshShownValue()
-        {
-            if (m_CaptionText != null)
-                m_CaptionText.text = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text : "";
-        }
-
-        public void AddOptions(List<OptionData> options)
-        {
-            m_Options.AddRange(options);
-            RefreshShownValue();
+            get => m_Value;
+            set
+            {
+                if (value == m_Value || m_Options.Count == 0) return;
+                m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
+                m_OnValueChanged.Invoke(m_Value);
+            }
         }
 
         public void AddOptions(List<string> options)
         {
             foreach (string s in options) m_Options.Add(new OptionData(s));
-            RefreshShownValue();
         }
 
         public void ClearOptions()
         {
             m_Options.Clear();
             m_Value = 0;
-            RefreshShownValue();
         }
     }
 }

@@ -8,15 +8,12 @@ namespace UnityEngine.Events
 {
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
     [Serializable]
     public abstract class UnityEventBase
     {
         [NonSerialized] internal readonly List<Delegate> listeners = new List<Delegate>();
         [SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-
-        public void RemoveAllListeners() => listeners.Clear();
 
         // For scene builders, as the editor's UnityEventTools.AddVoidPersistentListener sets it up.
         public void AddPersistentListener(Object target, string methodName)
@@ -43,7 +40,6 @@ namespace UnityEngine.Events
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
 
         public void Invoke()
         {
@@ -56,23 +52,10 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
 
         public void Invoke(T0 arg0)
         {
             foreach (Delegate d in Snapshot()) ((UnityAction<T0>)d)(arg0);
-        }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0, T1> call) => listeners.Remove(call);
-
-        public void Invoke(T0 arg0, T1 arg1)
-        {
-            foreach (Delegate d in Snapshot()) ((UnityAction<T0, T1>)d)(arg0, arg1);
         }
     }
 }

@@ -2,7 +2,7 @@
 // a load takes effect at the end of the frame.
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single, Additive }
+    public enum LoadSceneMode { Single }
 
     public struct Scene
     {
@@ -13,8 +13,6 @@ namespace UnityEngine.SceneManagement
     {
         public static Scene GetActiveScene() => new Scene { name = EngineLoop.activeScene };
 
-        public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
-
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => EngineLoop.RequestLoad(sceneName, mode == LoadSceneMode.Additive);
+        public static void LoadScene(string sceneName, LoadSceneMode mode) => EngineLoop.RequestLoad(sceneName);
     }
 }

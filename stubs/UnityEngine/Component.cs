@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine's Component, Behaviour and MonoBehaviour (headless): the per-script lifecycle state
 // (Awake once, OnEnable/OnDisable with activation, Start before the first Update).
-using System;
 
 namespace UnityEngine
 {
@@ -15,12 +14,6 @@ namespace UnityEngine
         public override string name { get => owner.name; set => owner.name = value; }
 
         public T GetComponent<T>() => owner.GetComponent<T>();
-
-        public Component GetComponent(Type type) => owner.GetComponent(type);
-
-        public T[] GetComponents<T>() => owner.GetComponents<T>();
-
-        public T GetComponentInChildren<T>(bool includeInactive = false) => owner.GetComponentInChildren<T>(includeInactive);
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => owner.GetComponentsInChildren<T>(includeInactive);
     }

@@ -24,10 +24,8 @@ namespace UnityEngine
         static List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static List<MonoBehaviour> pendingStarts = new List<MonoBehaviour>();
         static readonly List<Object> destroyQueue = new List<Object>();
-        static readonly List<(Object obj, float at)> timedDestroys = new List<(Object, float)>();
         static readonly List<GameObject> sceneObjects = new List<GameObject>();
         static string pendingScene;
-        static bool pendingAdditive;
         internal static bool loading;
         internal static string activeScene = "";
 
@@ -64,27 +62,18 @@ namespace UnityEngine
         // A prefab asset root: it and everything parented under it never get messages; Instantiate makes live copies.
         public static GameObject CreatePrefab(string name) => new GameObject(name, true);
 
-        // Clicks as a finger would. Returns null when clicked, otherwise why not.
-        public static string Click(UI.Selectable control)
+        // Clicks as a finger would (the host has checked that it can); an exception in the handler is logged.
+        public static void Click(UI.Selectable control)
         {
-            if (!control) return "it is gone";
-            if (!control.gameObject.activeInHierarchy) return "it is not active";
-            if (!control.enabled) return "it is disabled";
-            if (!control.IsInteractable()) return "it is not interactable";
-            if (!(control is EventSystems.IPointerClickHandler handler)) return "it is not clickable";
-            try { handler.OnPointerClick(new EventSystems.PointerEventData(EventSystems.EventSystem.current)); }
+            var click = new EventSystems.PointerEventData(EventSystems.EventSystem.current);
+            try { ((EventSystems.IPointerClickHandler)control).OnPointerClick(click); }
             catch (Exception e) { Debug.LogException(e); }
-            return null;
         }
 
         // Loads a scene immediately (at startup, outside a frame).
-        public static void LoadSceneNow(string name) => Load(name, false);
+        public static void LoadSceneNow(string name) => Load(name);
 
-        internal static void RequestLoad(string name, bool additive)
-        {
-            pendingScene = name;
-            pendingAdditive = additive;
-        }
+        internal static void RequestLoad(string name) => pendingScene = name;
 
         public static void Tick(float step)
         {
@@ -96,11 +85,6 @@ namespace UnityEngine
                 posted.Clear();
             }
             foreach (Action a in actions) Guard(a);
-            foreach (var d in timedDestroys.Where(d => d.at <= Time.time).ToList())
-            {
-                timedDestroys.Remove(d);
-                QueueDestroy(d.obj, 0f);
-            }
             RunStarts();
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (mb.started && mb.onEnabled && !mb.destroyed) Send(mb, m => m.Update);
@@ -112,7 +96,7 @@ namespace UnityEngine
             {
                 string name = pendingScene;
                 pendingScene = null;
-                Load(name, pendingAdditive);
+                Load(name);
             }
         }
 
@@ -127,7 +111,6 @@ namespace UnityEngine
             pendingStarts = new List<MonoBehaviour>();
             lock (posted) posted.Clear();
             destroyQueue.Clear();
-            timedDestroys.Clear();
             sceneObjects.Clear();
             scenes.Clear();
             pendingScene = null;
@@ -142,19 +125,16 @@ namespace UnityEngine
             EventSystems.EventSystem.current = null;
         }
 
-        static void Load(string name, bool additive)
+        static void Load(string name)
         {
             if (!scenes.TryGetValue(name, out Action build))
             {
                 Debug.LogError($"Scene '{name}' couldn't be loaded because it has not been added to the build settings.");
                 return;
             }
-            if (!additive)
-            {
-                foreach (GameObject go in objects.ToArray())
-                    if (!go.destroyed && !go.asset && go.transform.parent == null && !go.dontDestroyOnLoad) DestroyNow(go);
-                ProcessDestroys();
-            }
+            foreach (GameObject go in objects.ToArray())
+                if (!go.destroyed && !go.asset && go.transform.parent == null && !go.dontDestroyOnLoad) DestroyNow(go);
+            ProcessDestroys();
             activeScene = name;
             sceneObjects.Clear();
             loading = true;
@@ -216,10 +196,9 @@ namespace UnityEngine
                 if (child.gameObject.activeSelfFlag) RefreshTree(child.gameObject);
         }
 
-        internal static void QueueDestroy(Object obj, float delay)
+        internal static void QueueDestroy(Object obj)
         {
-            if (delay > 0f) timedDestroys.Add((obj, Time.time + delay));
-            else if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj);
+            if (!destroyQueue.Contains(obj)) destroyQueue.Add(obj);
         }
 
         static void ProcessDestroys()

@@ -15,11 +15,6 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, false) { }
 
-        public GameObject(string name, params Type[] components) : this(name, false)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
-
         internal GameObject(string name, bool asset)
         {
             this.name = name;
@@ -67,8 +62,7 @@ namespace UnityEngine
         {
             if (typeof(Transform).IsAssignableFrom(componentType)) return transform;
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Component c = Attach((Component)Activator.CreateInstance(componentType));
             if (c is MonoBehaviour mb)
             {
@@ -98,12 +92,6 @@ namespace UnityEngine
             foreach (Component c in components)
                 if (c is T t && !c.destroyed) list.Add(t);
             return list.ToArray();
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
-        {
-            T[] all = GetComponentsInChildren<T>(includeInactive);
-            return all.Length > 0 ? all[0] : default;
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -11,55 +11,38 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        public static string ToJson(object obj) => ToJson(obj, false);
-
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
-            if (obj == null) return "";
-            Type t = obj.GetType();
-            if (t.IsPrimitive || t.IsEnum || obj is string || Serialization.ElementType(t) != null) return "{}";
             var sb = new StringBuilder();
-            WriteObject(sb, obj, prettyPrint, 0, 0);
+            WriteObject(sb, obj, 0);
             return sb.ToString();
         }
 
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
-
-        public static object FromJson(string json, Type type)
+        public static T FromJson<T>(string json)
         {
-            if (string.IsNullOrEmpty(json)) return null;
-            if (typeof(Object).IsAssignableFrom(type))
-                throw new ArgumentException($"Cannot deserialize JSON to new instances of type '{type.Name}.'");
-            object obj = Serialization.New(type);
-            FromJsonOverwrite(json, obj);
-            return obj;
-        }
-
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json)) return;
+            if (string.IsNullOrEmpty(json)) return default;
+            object obj = Serialization.New(typeof(T));
             using JsonDocument doc = JsonDocument.Parse(json);
             if (doc.RootElement.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON must represent an object type.");
-            Populate(objectToOverwrite, doc.RootElement, 0);
+            Populate(obj, doc.RootElement, 0);
+            return (T)obj;
         }
 
-        static void WriteObject(StringBuilder sb, object obj, bool pretty, int indent, int depth)
+        static void WriteObject(StringBuilder sb, object obj, int depth)
         {
             FieldInfo[] fields = Serialization.Fields(obj.GetType());
             sb.Append('{');
             for (int i = 0; i < fields.Length; i++)
             {
                 if (i > 0) sb.Append(',');
-                NewLine(sb, pretty, indent + 1);
                 WriteString(sb, fields[i].Name);
-                sb.Append(pretty ? ": " : ":");
-                WriteValue(sb, fields[i].GetValue(obj), fields[i].FieldType, pretty, indent + 1, depth + 1);
+                sb.Append(':');
+                WriteValue(sb, fields[i].GetValue(obj), fields[i].FieldType, depth + 1);
             }
-            if (fields.Length > 0) NewLine(sb, pretty, indent);
             sb.Append('}');
         }
 
-        static void WriteValue(StringBuilder sb, object v, Type type, bool pretty, int indent, int depth)
+        static void WriteValue(StringBuilder sb, object v, Type type, int depth)
         {
             if (typeof(Object).IsAssignableFrom(type))
             {
@@ -75,10 +58,8 @@ namespace UnityEngine
                     foreach (object item in (IEnumerable)v)
                     {
                         if (i++ > 0) sb.Append(',');
-                        NewLine(sb, pretty, indent + 1);
-                        WriteValue(sb, item, element, pretty, indent + 1, depth);
+                        WriteValue(sb, item, element, depth);
                     }
-                if (i > 0) NewLine(sb, pretty, indent);
                 sb.Append(']');
                 return;
             }
@@ -94,10 +75,11 @@ namespace UnityEngine
                 case IConvertible n: sb.Append(Convert.ToString(n, CultureInfo.InvariantCulture)); return;
             }
             if (depth > 10) { sb.Append("{}"); return; }
-            WriteObject(sb, v ?? Serialization.New(type), pretty, indent, depth);
+            WriteObject(sb, v ?? Serialization.New(type), depth);
         }
 
-        static void WriteString(StringBuilder sb, string s)
+        // Also GSData's JSON text.
+        internal static void WriteString(StringBuilder sb, string s)
         {
             sb.Append('"');
             foreach (char c in s)
@@ -116,11 +98,6 @@ namespace UnityEngine
                 }
             }
             sb.Append('"');
-        }
-
-        static void NewLine(StringBuilder sb, bool pretty, int indent)
-        {
-            if (pretty) sb.Append('\n').Append(' ', indent * 4);
         }
 
         static void Populate(object obj, JsonElement e, int depth)

@@ -38,13 +38,11 @@ namespace UnityEngine
 
         public override string ToString() => $"{name} ({GetType().FullName})";
 
-        // Destroyed at the end of the frame (or t seconds of game time later); until then it stays non-null.
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-
-        public static void Destroy(Object obj, float t)
+        // Destroyed at the end of the frame; until then it stays non-null.
+        public static void Destroy(Object obj)
         {
             if (IsNull(obj)) return;
-            EngineLoop.QueueDestroy(obj, t);
+            EngineLoop.QueueDestroy(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)
@@ -59,34 +57,13 @@ namespace UnityEngine
             go.dontDestroyOnLoad = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (GameObject go in EngineLoop.Objects)
-            {
-                if (!go.activeInHierarchy) continue;
-                if (go is T g) return g;
-                foreach (Component c in go.components)
-                    if (c is T t && (!(c is Behaviour b) || b.enabled)) return t;
-            }
-            return null;
-        }
+        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
 
-        public static Object Instantiate(Object original) => Instantiate(original, null, false);
-
-        public static Object Instantiate(Object original, Transform parent) => Instantiate(original, parent, false);
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
+        public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            return Cloner.Clone(original, parent);
+            return (T)Cloner.Clone(original, parent);
         }
-
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original, null, false);
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent, false);
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-            => (T)Instantiate((Object)original, parent, worldPositionStays);
     }
 
     public class ScriptableObject : Object
@@ -97,8 +74,6 @@ namespace UnityEngine
     }
 
     // Blank assets: no pixels, glyphs or samples headless.
-    public class Texture : Object { }
-    public class Texture2D : Texture { }
     public class Sprite : Object { }
     public class Font : Object { }
     public class AudioClip : Object { }

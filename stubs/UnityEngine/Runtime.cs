@@ -10,10 +10,6 @@ namespace UnityEngine
         static float scale = 1f;
 
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
-        public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static int frameCount { get; private set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
@@ -26,16 +22,13 @@ namespace UnityEngine
         internal static void Advance(float step)
         {
             frameCount++;
-            unscaledDeltaTime = step;
-            unscaledTime += step;
             deltaTime = Math.Min(step, MaximumDeltaTime) * scale;
-            time += deltaTime;
         }
 
         internal static void Reset()
         {
             scale = 1f;
-            deltaTime = unscaledDeltaTime = time = unscaledTime = 0f;
+            deltaTime = 0f;
             frameCount = 0;
             fixedDeltaTime = 0.02f;
         }
@@ -73,11 +66,7 @@ namespace UnityEngine
         public static int Range(int min, int max) => max <= min ? min : min + (int)(Next() % (uint)(max - min));
     }
 
-    public enum RuntimePlatform
-    {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
-        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17
-    }
+    public enum RuntimePlatform { Android = 11 }
 
     public static class Application
     {
@@ -85,8 +74,6 @@ namespace UnityEngine
         // Files shipped with the game: the StreamingAssets folder beside the program.
         public static string streamingAssetsPath => System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static bool isFocused => true;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
-        public static int targetFrameRate { get; set; } = -1;
 
         // No browser headless: the address goes to the log as "OpenURL: <url>".
         public static void OpenURL(string url) => EngineLoop.Log(LogType.Log, "OpenURL: " + url);
@@ -101,18 +88,12 @@ namespace UnityEngine
         static string Text(object message) => message?.ToString() ?? "Null";
 
         public static void Log(object message) => EngineLoop.Log(LogType.Log, Text(message));
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => EngineLoop.Log(LogType.Warning, Text(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => EngineLoop.Log(LogType.Error, Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => EngineLoop.Log(LogType.Exception, exception.ToString());
         public static void LogException(Exception exception, Object context) => LogException(exception);
 
         // Nothing is drawn headless.
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration = 0f) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
+        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
     }
 }

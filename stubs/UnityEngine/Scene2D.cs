@@ -7,10 +7,7 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition => Vector3.zero;
-        public static int touchCount => 0;
         public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
     }
 
     public struct Ray
@@ -20,7 +17,7 @@ namespace UnityEngine
         public Ray(Vector3 origin, Vector3 direction)
         {
             this.origin = origin;
-            this.direction = direction.normalized;
+            this.direction = direction;
         }
     }
 
@@ -55,39 +52,24 @@ namespace UnityEngine
     {
         [SerializeField] int m_Mask;
 
-        public int value { get => m_Mask; set => m_Mask = value; }
-
         public static implicit operator int(LayerMask mask) => mask.m_Mask;
-        public static implicit operator LayerMask(int intVal) => new LayerMask { m_Mask = intVal };
     }
 
     public class Collider2D : Behaviour { }
 
     public struct RaycastHit2D
     {
-        public Collider2D collider { get; set; }
+        public Collider2D collider { get; }
         public Transform transform => collider ? collider.transform : null;
-
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
     {
-        public const int DefaultRaycastLayers = -5;
-
         // Nothing to hit headless.
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = float.PositiveInfinity,
-            int layerMask = DefaultRaycastLayers) => default;
+        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask) => default;
     }
 
-    public class Renderer : Component
-    {
-        [SerializeField] bool m_Enabled = true;
-        [SerializeField] int m_SortingOrder;
-
-        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
-    }
+    public class Renderer : Component { }
 
     public class SpriteRenderer : Renderer
     {
@@ -98,21 +80,7 @@ namespace UnityEngine
         public Color color { get => m_Color; set => m_Color = value; }
     }
 
-    public class TrailRenderer : Renderer
-    {
-        [SerializeField] bool m_Emitting = true;
-
-        public bool emitting { get => m_Emitting; set => m_Emitting = value; }
-
-        public void Clear() { }
-    }
-
-    public class Animator : Behaviour
-    {
-        [SerializeField] RuntimeAnimatorController m_Controller;
-
-        public RuntimeAnimatorController runtimeAnimatorController { get => m_Controller; set => m_Controller = value; }
-    }
+    public class TrailRenderer : Renderer { }
 
     // Plays nothing; records what it was told.
     public class AudioSource : Behaviour
@@ -130,7 +98,5 @@ namespace UnityEngine
 
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 }

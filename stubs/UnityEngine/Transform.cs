@@ -29,11 +29,7 @@ namespace UnityEngine
 
         public void Rotate(Vector3 eulers) => localRotation = localRotation * Quaternion.Euler(eulers);
 
-        public Transform parent
-        {
-            get => parentT;
-            set => SetParent(value);
-        }
+        public Transform parent => parentT;
 
         public Transform root
         {
@@ -61,11 +57,6 @@ namespace UnityEngine
             parentT = p;
             p?.children.Add(this);
             EngineLoop.RefreshTree(gameObject);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform child in children.ToArray()) child.SetParent(null);
         }
 
         public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
@@ -105,13 +96,13 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        public enum Axis { Horizontal, Vertical }
+        public enum Axis { Horizontal }
 
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
 
-        public Rect rect => new Rect(-sizeDelta.x / 2f, -sizeDelta.y / 2f, sizeDelta.x, sizeDelta.y);
+        public Rect rect => new Rect(sizeDelta.x, sizeDelta.y);
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)
-            => sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
+            => sizeDelta = new Vector2(size, sizeDelta.y);
     }
 }
