@@ -468,10 +468,14 @@ public class Character : MonoBehaviour
     #region Abilities
     /// <summary>
     /// Abilities start at level 1 (stored 0); one that depends on another needs that one at
-    /// dependedLevel.
+    /// dependedLevel. An empty ability slot has nothing to use.
     /// </summary>
     public bool CanUseAbility(AbilityData ability)
     {
+        if (ability == null)
+        {
+            return false;
+        }
         if (ability.abilityDependedOn == null)
         {
             return true;

@@ -35,8 +35,8 @@ public class HeroJobsTests : IDisposable
         s.Click("PartyButton");
     }
 
-    // A second hero, a warrior with Fury, in a cottage in slot 4.
-    void SecondHero()
+    // A second hero, a warrior with Fury unless told otherwise, in a cottage in slot 4.
+    void SecondHero(string ability = "Fury")
     {
         s.Click("CheatGold");
         s.Click("Canvas/Village/Slots/VillageSlot(Clone)#4/Button");
@@ -44,7 +44,7 @@ public class HeroJobsTests : IDisposable
         // The cottage's price rose as the screen opened and is charged when the hero is made: there is no way back.
         Assert.DoesNotContain("BackButton", s.Look("CreateCharacterScreen"));
         s.Click("Warrior");
-        s.Click("Fury");
+        s.Click(ability);
         s.Click("FinalizeButton");
     }
 
@@ -170,6 +170,12 @@ public class HeroJobsTests : IDisposable
         PlayAgain();
         s.Click(Party + "/Heroes/Hero0/AbilitySlot(Clone)");
         Assert.Contains("Name: \"Level 1 Poison Arrow\"", s.Look(Ability));
+        // A warrior made with a bow's ability gets none: its slot is empty.
+        SecondHero("PoisonArrow");
+        s.Click("PartyButton");
+        s.Click("Hero1");
+        s.Click(Party + "/Heroes/Hero1/AbilitySlot(Clone)");
+        Assert.Contains("Description: \"Nothing here\"", s.Look(Ability));
         Assert.Empty(s.Errors);
     }
 
