@@ -20,6 +20,21 @@ public class AchievementManager : MonoBehaviour
             item.transform.SetParent(AchievementListParent, false);
             item.GetComponent<AchievementListItem>().SetAchievementData(data);
         }
+        ApplicationManager.instance.listenerManager.StartListening(ListenerName.TutorialComplete, () => Earn(AchievementEnum.TutorialComplete));
+        ApplicationManager.instance.listenerManager.StartListening(ListenerName.KilledZoneBoss, () => Earn(AchievementEnum.KilledZoneBoss));
+        ApplicationManager.instance.listenerManager.StartListening(ListenerName.UnlockedCastle, () => Earn(AchievementEnum.UnlockedCastle));
+    }
+
+    /// <summary>
+    /// Earned the first time its event fires; the server keeps the whole earned list.
+    /// </summary>
+    private void Earn(AchievementEnum type)
+    {
+        if (!EarnedAchievements.Contains(type))
+        {
+            EarnedAchievements.Add(type);
+            ApplicationManager.instance.serverManager.SaveAchievements(EarnedAchievements.ConvertAll(a => (int)a).ToArray());
+        }
     }
 
     /// <summary>

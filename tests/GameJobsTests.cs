@@ -1,8 +1,9 @@
 // Issue 4: the Game scene's jobs J8 (play: the save is read, a new player gets the tutorial) and J9 (save and
 // restore after a restart), played through the host's own commands on a fresh data folder, as a user types them;
-// and the creature spawning that the adventure rests on (issue 3).
+// J17 (an achievement earned by play and kept); and the creature spawning that the adventure rests on (issue 3).
 using System;
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class GameJobsTests : IDisposable
@@ -49,6 +50,37 @@ public class GameJobsTests : IDisposable
         Assert.Contains("ItemName: \"Bow\"", party);
         s.Click("MaesterButton");
         Assert.Contains("Go out and hunt for food.", s.Look(Session.Dialog));
+        Assert.Empty(s.Errors);
+    }
+
+    [Fact]
+    public void J17_AnAchievementIsEarnedWhenItsEventFirstFires_AndStaysEarnedAfterARestart()
+    {
+        s.Play();
+        s.Click("AchievementsButton");
+        string list = s.Look("AchievementsPanel");
+        Assert.Equal(3, Regex.Matches(list, "/Name: ").Count);
+        Assert.DoesNotContain("Earned", list);
+        s.Click("Canvas/AchievementsPanel/CloseButton");
+
+        // The tutorial ends with the first hero fed after a hunt.
+        s.FirstHero();
+        s.Click("MaesterButton");
+        for (int i = 0; i < 4; i++) s.Click("Choice0");
+        s.Click("CombatButton");
+        for (int i = 0; i < 40 && Session.Game.resourceManager.CurrentResources[ResourceType.Food] < 10; i++) s.Wait(30);
+        s.Click("PartyButton");
+        s.Click("LevelUpButton");
+        s.Click("Canvas/PartyPanel/CloseButton");
+        s.Click("AchievementsButton");
+        Assert.Contains("List/Achievement(Clone)/Earned: \"✓\"", s.Look("AchievementsPanel"));
+
+        s.Restart();
+        s.Play();
+        s.Click("AchievementsButton");
+        list = s.Look("AchievementsPanel");
+        Assert.Contains("List/Achievement(Clone)/Earned: \"✓\"", list);
+        Assert.Single(Regex.Matches(list, "/Earned"));
         Assert.Empty(s.Errors);
     }
 
