@@ -206,13 +206,13 @@ public class ItemManager : MonoBehaviour
 
         // Twenty inventory items count as full. A full inventory shows the "full" text without
         // playing the sound or increasing the counter.
+        ItemsFoundCallToAction.SetActive(true);
         if(ApplicationManager.instance.gameManager.playerManager.InventoryItems.Count >= 20)
         {
             ItemsFoundCallToActionText.text = string.Format("{0}", UIManager.Capitalize(ApplicationManager.instance.localizationManager.GetLocalizedValue("full"), false));
         }else
         {
             ApplicationManager.instance.audioManager.PlaySound(lootSound);
-            ItemsFoundCallToAction.SetActive(true);
             currentNewItemCount++;
             ItemsFoundCallToActionText.text = string.Format("+{0} {1}", currentNewItemCount.ToString(), ApplicationManager.instance.localizationManager.GetLocalizedValue("items"));
         }

@@ -112,8 +112,8 @@ public class ItemJobsTests : IDisposable
         s.Click("WarehouseButton");
         string warehouse = s.Look(Smith + "/Warehouse");
         Assert.Contains("Warehouse/Items/Slot0 [button]", warehouse);
-        Assert.Contains("Warehouse/Inventory/InventoryPanel/Content/Mule/Backpack/ItemList/Slot0 [button]", warehouse);
-        s.Click(Smith + "/Warehouse/Inventory/InventoryPanel/Content/Mule/Backpack/ItemList/Slot1");
+        Assert.Contains("Warehouse/Inventory/Mule/Backpack/ItemList/Slot0 [button]", warehouse);
+        s.Click(Smith + "/Warehouse/Inventory/Mule/Backpack/ItemList/Slot1");
         string chest = Name(s.Look(Smith + "/Warehouse/Inventory"));
         Assert.Contains(chest, new[] { "Plate", "Vest", "Robe" });
 
@@ -303,7 +303,9 @@ public class ItemJobsTests : IDisposable
         s.Click(Bag(0));
         Assert.DoesNotContain("Nothing Here", s.Look(Shown));
 
-        for (int i = 1; i < 21; i++) Loot();
+        for (int i = 1; i < 20; i++) Loot();
+        s.Click("ItemsFound");
+        Loot();
         Assert.Contains("ItemsFound [button] \"Full\"", s.Look("Canvas/HUD"));
         Assert.Equal(20, Session.Game.playerManager.InventoryItems.Count);
         Assert.Empty(s.Errors);

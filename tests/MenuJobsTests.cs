@@ -28,6 +28,12 @@ public class MenuJobsTests : IDisposable
         host.Wait(1);
     }
 
+    void Agree()
+    {
+        host.Click("AgreeToggle");
+        host.Click("PrivacyAgreeButton");
+    }
+
     public void Dispose()
     {
         EngineLoop.Reset();
@@ -45,6 +51,7 @@ public class MenuJobsTests : IDisposable
         host.Click("PlayButton");
         host.Wait(2);
         Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        screen = host.Look();
         Assert.DoesNotContain("OptionsButton", screen);
         Assert.DoesNotContain("ServerMessagePanel", screen);
 
@@ -59,6 +66,7 @@ public class MenuJobsTests : IDisposable
     public void J2_DeviceLogin_ReadsTheOptionsAndShowsPlayAndOptions()
     {
         LogIn();
+        Agree();
         string screen = host.Look();
         Assert.True(ApplicationManager.instance.isAuthenticated);
         Assert.Contains("Canvas/PlayButton [button] \"Play\"", screen);
@@ -74,6 +82,7 @@ public class MenuJobsTests : IDisposable
         Assert.Contains("DeviceLoginButton [button, disabled]", host.Look("LoginPanel"));
         host.Wait(1);
         Assert.Contains("DeviceLoginButton [button]", host.Look("LoginPanel"));
+        Agree();
         Assert.Contains("\"Play\"", host.Look("PlayButton"));
     }
 
@@ -85,6 +94,7 @@ public class MenuJobsTests : IDisposable
         Assert.Contains("not interactable", host.Click("DeviceLoginButton"));
         Assert.Contains("\"Loading...\"", host.Look("PlayButton"));
         host.Wait(5);
+        Agree();
         Assert.Contains("\"Play\"", host.Look("PlayButton"));
         Assert.Contains("GoogleLoginButton [button]", host.Look("LoginPanel"));
     }
@@ -94,13 +104,17 @@ public class MenuJobsTests : IDisposable
     {
         LogIn();
         Assert.Contains("not interactable", host.Click("PrivacyAgreeButton"));
-        host.Click("AgreeToggle");
-        host.Click("PrivacyAgreeButton");
+        host.Click("PlayButton");   // covered by the panel
+        host.Wait(2);
+        Assert.Equal("Menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        Agree();
         Assert.DoesNotContain("PrivacyPanel", host.Look());
+        Assert.Contains("Canvas/PlayButton [button] \"Play\"", host.Look());
 
         Restart();
         LogIn();
         Assert.DoesNotContain("PrivacyPanel", host.Look());
+        Assert.Contains("Canvas/PlayButton [button] \"Play\"", host.Look());
     }
 
     [Fact]
@@ -175,6 +189,7 @@ public class MenuJobsTests : IDisposable
         string[] files = Directory.GetFiles(Path.Combine(data, "SaveData"), "*.json");
         Assert.Equal(15, files.Length);
         Assert.StartsWith("{\"OptionsCollection\":", File.ReadAllText(Path.Combine(data, "SaveData", "OptionsCollection.json")));
+        Assert.Matches("\"lastSaveTime\":\"\\d{4}-\\d\\d-\\d\\dT", File.ReadAllText(Path.Combine(data, "SaveData", "PlayerCatchUpTime.json")));
 
         host.Click("BackButton");
         Assert.Contains("Canvas/LoginPanel", host.Look());

@@ -38,10 +38,15 @@ sealed class Session : IDisposable
         Wait(1);
     }
 
-    // Logged in on this device and in the Game scene.
+    // Logged in on this device and in the Game scene; a new player agrees to the privacy policy first.
     public void Play()
     {
         LogIn();
+        if (Look().Contains("PrivacyAgreeButton"))
+        {
+            Click("AgreeToggle");
+            Click("PrivacyAgreeButton");
+        }
         Click("PlayButton");
         Wait(2);
     }

@@ -35,14 +35,17 @@ public static partial class GameScene
         BuildModify(modify);
         NewButton<ShowPanelButton>(buttons, "ModifyButton", "modify", b => b.Panel = modify);
 
-        // The warehouse shows the party's inventory panel beside it; the party screen takes it back.
+        // The warehouse shows the party's backpack (the mule) beside it; the party screen takes it back.
         Transform warehouse = Child(content, "Warehouse", false).transform;
         ItemList(warehouse, InventoryEquipmentPanel.InventorySource.Warehouse);
         NewButton<HidePanelButton>(warehouse, "CloseButton", "close", h => { h.Panel = warehouse; h.deactivate = true; });
         var open = NewButton<ShowPanelButton>(buttons, "WarehouseButton", "warehouse", b => b.Panel = warehouse);
-        open.gameObject.AddComponent<MoveInventoryPanel>().destination = Child(warehouse, "Inventory").transform;
+        open.gameObject.AddComponent<MoveMulePanel>().destination = Child(warehouse, "Inventory").transform;
         foreach (Component partyButton in new Component[] { ui.PartyButton, found })
+        {
             partyButton.gameObject.AddComponent<MoveInventoryPanel>().destination = equipmentTab;
+            partyButton.gameObject.AddComponent<MoveMulePanel>().destination = ui.MuleTransform.parent;
+        }
     }
 
     // Crafting: a tier (as many as the blacksmith's level opens) and a slot (in ItemSlot order), the button and its

@@ -77,10 +77,14 @@ public static class MenuScene
         var playButton = NewButton<StartGameBtn>(c, "PlayButton", null, b => b.fade = fade);
         playButton.playText = Child(playButton.transform, "Text").AddComponent<TextMeshProUGUI>();
 
-        // Shown after a login until the player agrees; hidden again by the agreement.
+        // Shown after a login until the player agrees; hidden again by the agreement. Meanwhile it covers the play
+        // button: a login hides the button (heard before PrivacyPolicyPanel, whose offline answer comes at once) and
+        // the agreement, or the server's word that it was given, shows it again.
         GameObject privacy = Child(c, "PrivacyPanel", false);
+        OnTrigger(canvas, ListenerName.LoginSuccess, playButton.gameObject, false);
         canvas.AddComponent<PrivacyPolicyPanel>().PrivacyPanel = privacy;
         OnTrigger(canvas, ListenerName.AgreedToPrivacyPolicy, privacy, false);
+        OnTrigger(canvas, ListenerName.AgreedToPrivacyPolicy, playButton.gameObject, true);
         Label(privacy.transform, "Text", "privacy_policy_text");
         Toggle checkbox = Child(privacy.transform, "AgreeToggle").AddComponent<Toggle>();
         Label(checkbox.transform, "Label", "privacy_checkbox");

@@ -140,6 +140,7 @@ namespace GameSparks.Core
             if (v == null) sb.Append("null");
             else if (v is string || v is char) JsonUtility.WriteString(sb, v.ToString());
             else if (v is bool) sb.Append((bool)v ? "true" : "false");
+            else if (v is DateTime) JsonUtility.WriteString(sb, ((DateTime)v).ToString("o", CultureInfo.InvariantCulture));
             else if (v is Enum) sb.Append(Convert.ToInt64(v));
             else if (v is IFormattable && v.GetType().IsPrimitive || v is decimal) sb.Append(((IFormattable)v).ToString(null, CultureInfo.InvariantCulture));
             else if (v is GSData) Write(sb, ((GSData)v).BaseData);
