@@ -51,6 +51,16 @@ public class AbilityItemButton : MonoBehaviour {
 		
 		displayIcon = _AbilityDisplay.displayIcon;
 		isInit = true;
+		ApplicationManager.instance.listenerManager.StartListening(ListenerName.RefreshedCharacterDetail, Reselect);
+	}
+
+	// The selected ability is decided again (equip, upgrade, level) for the hero now shown.
+	void Reselect()
+	{
+		if (equipButton != null && equipButton.selectedButton == this)
+		{
+			Selected();
+		}
 	}
 
 	public void SetAbilityData(AbilityData _abilityData)

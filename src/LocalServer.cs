@@ -425,6 +425,14 @@ public class LocalServer : MonoBehaviour
             return response;
         }
         save.CharacterData.Remove(character);
+        // The heroes behind it move up a place, so the places stay 0 to count-1 after a restart.
+        foreach (CharacterSaveData other in save.CharacterData)
+        {
+            if (other.fightIndex > character.fightIndex)
+            {
+                other.fightIndex--;
+            }
+        }
         save.MasterItemCollection.RemoveAll(item => item.characterId == characterId);
         return response;
     }

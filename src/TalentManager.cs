@@ -56,6 +56,12 @@ public class TalentManager : MonoBehaviour
         this.StrPointsText.text = (this.character.characterData.strTalentPoints).ToString();
         this.DexPointsText.text = (this.character.characterData.dexTalentPoints).ToString();
         this.IntPointsText.text = (this.character.characterData.intTalentPoints).ToString();
+
+        // The selected talent is shown again for this character: its level, and the button checked against its points.
+        if(this.talentChooseButton.talentData != null)
+        {
+            this.SetTalentUpgradeData(this.talentChooseButton.talentData);
+        }
     }
 
     public void SetTalentUpgradeData(TalentData talentData)

@@ -35,15 +35,15 @@ public class HeroJobsTests : IDisposable
         s.Click("PartyButton");
     }
 
-    // A second hero, a warrior with Fury unless told otherwise, in a cottage in slot 4.
-    void SecondHero(string ability = "Fury")
+    // A second hero: a warrior with Fury, in a cottage in slot 4, unless told otherwise.
+    void SecondHero(string ability = "Fury", int slot = 4)
     {
         s.Click("CheatGold");
-        s.Click("Canvas/Village/Slots/VillageSlot(Clone)#4/Button");
+        s.Click("Canvas/Village/Slots/VillageSlot(Clone)#" + slot + "/Button");
         s.Click(Session.Cottage);
         // The cottage's price rose as the screen opened and is charged when the hero is made: there is no way back.
         Assert.DoesNotContain("BackButton", s.Look("CreateCharacterScreen"));
-        s.Click("Warrior");
+        s.Click("Canvas/CreateCharacterScreen/CharacterCreation/Portraits/Warrior");
         s.Click(ability);
         s.Click("FinalizeButton");
     }
@@ -65,6 +65,9 @@ public class HeroJobsTests : IDisposable
         SecondHero();
         Assert.Contains("Canvas/Village/Slots/VillageSlot(Clone)#4/Cottage(Clone) [button] \"Cottage\"", s.Look("Canvas/Village"));
         Assert.Contains("Gold: \"900\"", s.Look("HUD"));
+        SecondHero("Fury", 5);
+        s.Click("Canvas/Village/Slots/VillageSlot(Clone)#6/Button");
+        Assert.DoesNotContain("CottageRow", s.Look("PurchaseBuildingPanel"));   // three heroes at most
 
         PlayAgain();
         s.Click("Hero1");
@@ -140,6 +143,11 @@ public class HeroJobsTests : IDisposable
         Assert.Contains("List/Speed [button] \"speed | 0\"", talents);
         Assert.Contains("DexterityPoints: \"5\"", talents);
         Assert.Contains("Gold: \"950\"", s.Look("HUD"));
+        s.Click("Speed");
+        SecondHero();
+        s.Click("PartyButton");
+        s.Click("Hero1");
+        Assert.Contains("Selected/UpgradeButton [button, disabled]", s.Look(Talents));   // the warrior has no dexterity points
         Assert.Empty(s.Errors);
     }
 
@@ -173,7 +181,10 @@ public class HeroJobsTests : IDisposable
         // A warrior made with a bow's ability gets none: its slot is empty.
         SecondHero("PoisonArrow");
         s.Click("PartyButton");
+        s.Click("Hero0");
+        s.Click(Known(6));
         s.Click("Hero1");
+        Assert.DoesNotContain("EquipButton", s.Look(Ability));   // a bow's ability, not for the warrior
         s.Click(Party + "/Heroes/Hero1/AbilitySlot(Clone)");
         Assert.Contains("Description: \"Nothing here\"", s.Look(Ability));
         Assert.Empty(s.Errors);
@@ -231,6 +242,7 @@ public class HeroJobsTests : IDisposable
     {
         OpenParty();
         SecondHero();
+        SecondHero("Fury", 5);
         s.Click("PartyButton");
         s.Click("Hero0");
         Assert.Contains("DismissButton [button, disabled]", s.Look(Party));
@@ -240,11 +252,13 @@ public class HeroJobsTests : IDisposable
         s.Click("ConfirmButton");
         string party = s.Look(Party);
         Assert.DoesNotContain("Hero1", party);
-        Assert.DoesNotContain("PromotionButtons", party);
         Assert.Contains("ItemName: \"Bow\"", party);
 
         PlayAgain();
-        Assert.DoesNotContain("Hero1", s.Look(Party));
+        s.Click("Hero1");   // the third hero has moved up to second place
+        s.Click("DismissButton");
+        s.Click("ConfirmButton");
+        Assert.DoesNotContain("PromotionButtons", s.Look(Party));
         s.Click("Canvas/Village/Slots/VillageSlot(Clone)#4/Cottage(Clone)");   // its cottage stays, with nobody to upgrade
         Assert.Contains("Rooms/Bed/UpgradeButton [button, disabled]", s.Look("Canvas/Village/Buildings"));
         Assert.Empty(s.Errors);

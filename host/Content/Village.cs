@@ -26,7 +26,8 @@ public static partial class GameContent
         }
     }
 
-    public static int BuildingLimit(BuildingType type) => type == BuildingType.Cottage ? 0 : 1;
+    // A cottage houses a hero, of whom a party has three at most (CottageIncrementor); the row hides at the limit.
+    public static int BuildingLimit(BuildingType type) => type == BuildingType.Cottage ? 3 : 1;
 
     public const int UpgradeMaxLevel = 3;
 
