@@ -59,7 +59,8 @@ public class ItemJobsTests : IDisposable
         s.Click(Modify + "/SelectItemButton");
     }
 
-    int Hud(string resource) => int.Parse(Regex.Match(s.Look("Canvas/HUD/" + resource), "\"(\\d+)\"").Groups[1].Value);
+    // The exact amount (the HUD shows "1.2k" from a thousand on).
+    int Hud(string resource) => Session.Game.resourceManager.CurrentResources[(ResourceType)Enum.Parse(typeof(ResourceType), resource)];
 
     int Price(string button) => int.Parse(Regex.Match(s.Look(Actions), button + " \\[button[^\\]]*\\] \"[^|]*\\| (\\d+)\"").Groups[1].Value);
 
