@@ -17,7 +17,7 @@ public class GiftManager : MonoBehaviour
 
     /// <summary>
     /// Equipment gifts show a level requirement until a hero is high enough, so the list is
-    /// redrawn when heroes join, which happens after the gifts load.
+    /// redrawn when heroes join, which happens after the gifts load, and when the gift box opens.
     /// </summary>
     void Start()
     {
@@ -102,7 +102,7 @@ public class GiftManager : MonoBehaviour
         }
     }
 
-    private void ShowGifts()
+    public void ShowGifts()
     {
         // Walking backwards keeps child indices valid while the old rows are removed.
         for (int i = GiftListParent.childCount - 1; i >= 0; i--)

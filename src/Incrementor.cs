@@ -80,10 +80,11 @@ public class Incrementor : MonoBehaviour
             serverTimer.progressImage = progressImage;
             serverTimer.timeDisplay = ResearchTimeText;
             // Research that finished while away is applied at once, which levels up without
-            // charging.
+            // charging, and only then is the server told the timer is done.
             if (serverTimer.started && serverTimer.complete)
             {
                 OnResearchComplete();
+                ApplicationManager.instance.gameManager.serverTimerManager.CompleteServerTimer(timerKey);
             }
             else if (!serverTimer.started)
             {

@@ -7,8 +7,8 @@ using TMPro;
 /// <summary>
 /// A countdown kept in step with a timer on the server under timerKey. timer is the time left;
 /// started is set once it runs, complete when it reaches zero, and ready while it can be started
-/// again. When it completes, doOnComplete runs; a repeating timer then starts over, any other tells
-/// the server it is done and drops its callbacks.
+/// again. When it completes, doOnComplete runs; a repeating timer then starts over, any other drops
+/// its callbacks and, when it had any, tells the server it is done (an owner that comes later does).
 /// </summary>
 public class ServerTimer : MonoBehaviour
 {
@@ -66,7 +66,7 @@ public class ServerTimer : MonoBehaviour
         ready = true;
         ShowTime();
 
-        if (!repeat)
+        if (!repeat && doOnComplete.Count > 0)
         {
             ApplicationManager.instance.gameManager.serverTimerManager.CompleteServerTimer(timerKey);
         }

@@ -90,6 +90,16 @@ public class RewardJobsTests : IDisposable
         Assert.Contains(Gift + "#2/Name: \"Tier 2 equipment\"", gifts);
         Assert.Contains(Gift + "#2/LevelRequired: \"Level 15 Required\"", gifts);
         Assert.DoesNotContain(Gift + "#2/ClaimButton", gifts);
+
+        // A hero reaching level 15 unlocks the claim, shown when the gift box opens again.
+        s.FirstHero();
+        for (int talk = 0; talk < 2; talk++) { s.Click("MaesterButton"); s.Click("Choice0"); s.Click("Choice0"); }
+        s.Click("PartyButton");
+        for (int i = 0; i < 11; i++) s.Click("CheatFood");
+        for (int level = 1; level < 15; level++) s.Click("LevelUpButton");
+        s.Click("GiftsButton");
+        s.Click(Gift + "#2/ClaimButton");
+        Assert.DoesNotContain("Tier 2 equipment", s.Look("GiftPanel"));
         Assert.Empty(s.Errors);
     }
 

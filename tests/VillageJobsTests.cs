@@ -95,6 +95,20 @@ public class VillageJobsTests : IDisposable
         s.Wait(60);
         Assert.Equal(food + 3, Hud("Food"));
         Assert.Equal(ore + 2, Hud("Ore"));
+
+        // Research that ends in a session where its row is never shown is applied once, when the row starts.
+        s.Click(Ore + "/Upgrade/UpgradeButton");
+        ApplicationManager.instance.saveManager.saveData.PlayerServerTimers.Find(t => t.timerKey == "oreResearch").startTime = DateTime.UtcNow.AddSeconds(-120);
+        ApplicationManager.instance.saveManager.SaveGame();
+        s.Restart();
+        s.Play();
+        for (int start = 0; start < 2; start++)
+        {
+            s.Restart();
+            s.Play();
+            s.Click("UpgradesButton");
+            Assert.Contains(Ore + "/Level: \"Level 3\"", s.Look(Ore));
+        }
         Assert.Empty(s.Errors);
     }
 

@@ -55,7 +55,11 @@ public static partial class GameScene
     {
         GiftManager g = gm.giftManager;
         GameObject panel = Child(canvas, "GiftPanel", false);
-        NewButton<ShowPanelButton>(gameMenu, "GiftsButton", "gifts", b => b.Panel = panel.transform);
+        NewButton<ShowPanelButton>(gameMenu, "GiftsButton", "gifts", b =>
+        {
+            b.Panel = panel.transform;
+            b.btn.onClick.AddListener(g.ShowGifts);
+        });
         Label(panel.transform, "Title", "gifts");
         g.GiftListParent = Child(panel.transform, "List").transform;
         NewButton<HidePanelButton>(panel.transform, "CloseButton", "close", h => { h.Panel = panel.transform; h.deactivate = true; });
