@@ -1,6 +1,7 @@
 // The Game scene's jobs J15 (the new player's tutorial, the Maester's first tasks) and J16 (his later tasks), played
 // through the host's own commands on a fresh data folder, as a user types them.
 using System;
+using System.Linq;
 using Xunit;
 
 public class TaskJobsTests : IDisposable
@@ -97,7 +98,13 @@ public class TaskJobsTests : IDisposable
         Assert.Contains("Gift(Clone)/Amount: \"100\"", s.Look("Canvas/GiftPanel"));
         s.Wait(11);
 
-        // Wood is done for good; the kill task counts the kills of its creature from when it is taken.
+        // Wood is done for good; the kill task counts the kills of its creature from when it is taken, fought where it
+        // lives: the party starts again on the nearest tile of the first creature in the task order.
+        string target = Session.Game.progressManager.CreatureList[0].GetName;
+        LocationManager map = Session.Game.locationManager;
+        ApplicationManager.instance.localServer.SaveCurrentZone(map.Locations.Keys.Where(i => i >= map.currentLocationIndex).OrderBy(i => i)
+            .First(i => map.Locations[i].data.baseLocationData.creaturePool[0].creatures[0].GetName == target));
+        ApplicationManager.instance.saveManager.SaveGame();
         s.Restart();
         s.Play();
         dialog = Maester();
@@ -110,11 +117,13 @@ public class TaskJobsTests : IDisposable
         var kills = new System.Collections.Generic.List<string>();
         ApplicationManager.instance.listenerManager.StartListening(ListenerName.KilledCreature, kills.Add);
         s.Click("CombatButton");
-        s.Wait(120);
+        Session.Game.creatureManager.godMode = true;
+        for (int t = 0; t < 120 && !kills.Contains(target); t++) s.Wait(1);
         Maester();
         s.Click("Choice1");
-        string target = Session.Game.progressManager.CreatureList[0].GetName;
-        Assert.Contains($"You have slain {Math.Min(10, kills.FindAll(k => k == target).Count)} of 10", s.Look(Session.Dialog));
+        int slain = kills.FindAll(k => k == target).Count;
+        Assert.True(slain > 0);
+        Assert.Contains($"You have slain {Math.Min(10, slain)} of 10", s.Look(Session.Dialog));
         Assert.Empty(s.Errors);
     }
 }
