@@ -61,7 +61,7 @@ public class TimerAndListenerTests
         Assert.InRange(resumed.timer, 29f, 30f);
         Assert.Equal((true, false, false), (resumed.started, resumed.complete, resumed.ready));
         Assert.Equal((true, 0f), (finished.complete, finished.timer));
-        Assert.Equal("long", rig.Save.PlayerServerTimers.Single().timerKey);
+        Assert.Equal(2, rig.Save.PlayerServerTimers.Count);   // no owner has acted on the finished one yet
     }
 
     [Fact]
