@@ -11,5 +11,6 @@ public enum Ability
     PoisonArrow,
     RapidFire,
     RainOfArrows,
-    ToxicCloud
+    ToxicCloud,
+    MultipleShot
 }

@@ -157,13 +157,15 @@ public class CharacterData
 
         abilityLevels = new Dictionary<Ability, int> ();
 
-        for (int i = 0; i < data.abilityLevels.Count; i++) {
-            abilityLevels [(Ability)i] = data.abilityLevels [i];
+        // An ability added after the save was made starts at 0.
+        int abilityCount = Enum.GetValues (typeof(Ability)).GetLength (0);
+        for (int i = 0; i < abilityCount; i++) {
+            abilityLevels [(Ability)i] = i < data.abilityLevels.Count ? data.abilityLevels [i] : 0;
         }
 
         abilityExperience = new Dictionary<Ability, int> ();
-        for (int i = 0; i < data.abilityExperience.Count; i++) {
-            abilityExperience [(Ability)i] = data.abilityExperience [i];
+        for (int i = 0; i < abilityCount; i++) {
+            abilityExperience [(Ability)i] = i < data.abilityExperience.Count ? data.abilityExperience [i] : 0;
         }
 
         cottageLevels = new Dictionary<CottageCharacterIncrementor.CottageIncrementorType, int> ();

@@ -379,8 +379,8 @@ public class PlayerManager : MonoBehaviour
     {
         Transform starterAbilityButton = ApplicationManager.instance.gameManager.abilityManager.SelectedAbilityItemButton.transform;
 
-        // Builds nine empty ability slots, all copied from the starter ability button.
-        for (int i = 0; i < 9; i++)
+        // Builds an empty ability slot per ability, all copied from the starter ability button.
+        for (int i = 0; i < ApplicationManager.instance.gameManager.abilityManager.AbilityList.Count; i++)
         {
             GameObject obj = Instantiate(AbilitySlotPrefab);
             obj.transform.SetParent(KnownSpellsItemList, false);

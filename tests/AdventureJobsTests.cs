@@ -62,6 +62,15 @@ public class AdventureJobsTests : IDisposable
         s.Click("Canvas/Abilities/SelectedAbilityPanel/" + button);
     }
 
+    // The archer (the second hero) equips the ability from the party panel.
+    void EquipArcher(Ability ability)
+    {
+        s.Click("PartyButton");
+        s.Click("Canvas/PartyPanel/Heroes/Hero1");
+        SelectAbility((int)ability, "EquipButton");
+        s.Click("Canvas/PartyPanel/CloseButton");
+    }
+
     static string TilePath(int index) => GameHost.PathOf(Map.LocationTiles[index]);
 
     [Fact]
@@ -137,11 +146,11 @@ public class AdventureJobsTests : IDisposable
         Assert.Contains("Zone Level: 1", s.Look("HUD"));
         WaitUntil(() => s.Look("HUD").Contains("Zone Level: 2"));
         Game.creatureManager.godMode = false;
-        WaitUntil(() => s.Look().Contains("RetreatPanel"), 600);
+        // Read once the countdown has shown (it is written from the panel's first frame).
+        WaitUntil(() => s.Look().Contains("RetreatPanel/Timer: \""), 600);
         string screen = s.Look("RetreatPanel");
         Assert.Contains("Header: \"Your party is beaten.\"", screen);
         Assert.Contains(Checkpoint + " [button] \"level 1\"", screen);
-        Assert.Contains("Timer: \"", screen);
         Assert.Contains("ReviveRow/Label", screen);
         Assert.DoesNotContain("GameMenu", s.Look());
 
@@ -207,6 +216,24 @@ public class AdventureJobsTests : IDisposable
         s.Click("CombatButton");
         for (int i = 0; i < 3; i++) s.Click("Canvas/AbilityIcons/AbilityButton" + i);
 
+        // Multiple Shot, the bow's fourth: cast at the first of two living creatures, it also strikes the second, where
+        // nothing else aims; the strike is read with the fight paused, once the shots have landed.
+        EquipArcher(Ability.MultipleShot);
+        var creatures = Game.creatureManager.currentCreatures;
+        CharacterData archer = Hero(1).characterData;
+        float before = archer.Mana;
+        for (int frame = 0; frame < 9000 && !(archer.Mana < before && creatures.Count == 2 && creatures.All(c => c.creatureData.Health > 0)); frame++)
+        {
+            before = archer.Mana;
+            s.Wait(GameHost.Step);
+        }
+        float second = creatures[1].creatureData.Health;
+        s.Click("PauseButton");
+        s.Wait(2);
+        Assert.True(creatures[1].creatureData.Health < second);
+        s.Click("CombatButton");
+        EquipArcher(Ability.PoisonTips);
+
         // Round r: each hero's r-th ability of its weapon (the first is the one it starts with); what the round's casts
         // leave on the creatures and allies.
         ElementType?[] strikes = { null, ElementType.Fire, ElementType.Toxic };
@@ -233,6 +260,19 @@ public class AdventureJobsTests : IDisposable
             });
         }
         Assert.Empty(s.Errors);
+
+        // A save from before Multiple Shot (each hero one ability short) loads, and its heroes are saved again.
+        foreach (CharacterSaveData c in ApplicationManager.instance.saveManager.saveData.CharacterData)
+        {
+            c.abilityLevels.RemoveAt((int)Ability.MultipleShot);
+            c.abilityExperience.RemoveAt((int)Ability.MultipleShot);
+        }
+        ApplicationManager.instance.saveManager.SaveGame();
+        s.Restart();
+        s.Play();
+        EquipArcher(Ability.MultipleShot);
+        Assert.Equal(Ability.MultipleShot, Hero(1).currentAbility.ability);
+        Assert.Empty(s.Errors);
     }
 
     [Fact]
@@ -252,7 +292,10 @@ public class AdventureJobsTests : IDisposable
 
         s.Click("Canvas/AbilityIcons/AbilityButton0");
         CharacterData hero = Hero().characterData;
-        WaitUntil(() => hero.Health < hero.TotalHealth && hero.Mana < hero.TotalMana);
+        WaitUntil(() => hero.Health < hero.TotalHealth && hero.Mana < hero.TotalMana && !Hero().resting);
+        // Paused, so that no blow lands between drinking and reading.
+        s.Click("PauseButton");
+        Assert.True(hero.Health < hero.TotalHealth && hero.Mana < hero.TotalMana);
         s.Click("Canvas/HealthPotionAbility/PotionButton");
         s.Click("Canvas/ManaPotionAbility/PotionButton");
         Assert.Equal(hero.TotalHealth, hero.Health);
@@ -296,6 +339,13 @@ public class AdventureJobsTests : IDisposable
         WaitUntil(() => s.Look().Contains("PurchaseBuildingPanel"));
         Assert.IsType<Event_Villager>(Game.eventManager.currentEvent);
         Assert.Contains("CottageRow(Clone)/Title: \"Cottage\"", s.Look("PurchaseBuildingPanel"));
+        // The hero hired lives in the first free slot, not in the last slot built on.
+        s.Click("CheatGold");
+        s.Click(Session.Cottage);
+        s.Click("Mage");
+        s.Click("FinalizeButton");
+        Assert.Contains("Slots/VillageSlot(Clone)/Cottage(Clone)", s.Look("Canvas/Village"));
+        Assert.Equal(2, Game.playerManager.GetCharacters().Count);
         Assert.Empty(s.Errors);
     }
 

@@ -44,8 +44,8 @@ public static partial class GameContent
         return list;
     }
 
-    // Every ability, three to a class weapon in Ability order; the weapon's first is each hero's starting one, and its
-    // third needs the first at level 2.
+    // Every ability, three to a class weapon in Ability order (Multiple Shot, added last, a fourth for the bow); the
+    // weapon's first is each hero's starting one, and its third needs the first at level 2.
     public static List<AbilityData> Abilities()
     {
         var list = new List<AbilityData>();
@@ -53,7 +53,7 @@ public static partial class GameContent
         {
             var data = Asset<AbilityData>(a.ToString());
             data.ability = a;
-            data.weaponRequirement = (WeaponType)((int)a / 3 + 1);
+            data.weaponRequirement = a == Ability.MultipleShot ? WeaponType.Bow : (WeaponType)((int)a / 3 + 1);
             data.castType = a == Ability.CounterAttack ? CastType.Trigger : CastType.Instant;   // a counter-attack answers hits by itself
             data.manaCost = 10;
             data.icon = new Sprite();

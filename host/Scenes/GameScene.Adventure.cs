@@ -4,6 +4,7 @@
 // hire screen a villager opens, and what each ability does in combat (the ability manager's action prefabs, in Ability
 // order, and the projectiles two of them fire).
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using static MenuScene;
@@ -60,11 +61,16 @@ public static partial class GameScene
             Potion(PotionType.Mana, ui.ManaPotionAbility = Child(canvas, "ManaPotionAbility", false).transform, "mana_potion"),
         };
 
-        // A villager met on the way offers to join: the list of buildings, where a cottage hires a hero.
-        var hire = gm.eventManager.gameObject.AddComponent<EnablePanelOnTrigger>();
-        hire.trigger = ListenerName.ShowVillagerHireScreen;
-        hire.panel = gm.buildingManager.PurchaseBuildingPanel.gameObject;
-        hire.repeat = true;
+        // A villager met on the way offers to join: the list of buildings, where a cottage hires a hero, opened as the
+        // first free slot's button opens it, for that slot (nothing opens while the list is open or no slot is free;
+        // the listener outlives this scene).
+        BuildingManager b = gm.buildingManager;
+        ApplicationManager.instance.listenerManager.StartListening(ListenerName.ShowVillagerHireScreen, () =>
+        {
+            Transform free = b == null || b.PurchaseBuildingPanel.gameObject.activeSelf ? null
+                : b.VillageSlotParent.Cast<Transform>().FirstOrDefault(slot => slot.GetChild(0).gameObject.activeSelf);
+            if (free != null) free.GetChild(0).GetComponent<Button>().onClick.Invoke();
+        });
 
         BuildAbilityActions();
     }
@@ -90,7 +96,8 @@ public static partial class GameScene
     }
 
     // Each ability's action, in Ability order (a counter-attack acts by itself); Fury and Rapid Fire shoot a
-    // projectile whose own action strikes where it lands, next to the weapon shot the party already has.
+    // projectile whose own action strikes where it lands, next to the weapon shot the party already has, which Multiple
+    // Shot fires at up to three creatures.
     static void BuildAbilityActions()
     {
         AbilityManager a = gm.abilityManager;
@@ -113,6 +120,7 @@ public static partial class GameScene
                 r.ExplodeSound = GameContent.Sound("Volley", "3,,0.2,0.4,0.3,0.1,,,,,,,,,,,,,1,,,,,0.4");
             }),
             ActionPrefab<ToxicCloudAction>(Ability.ToxicCloud),
+            ActionPrefab<MultipleShotAction>(Ability.MultipleShot, m => m.projectileData = a.weaponProjectileData),
         };
     }
 
