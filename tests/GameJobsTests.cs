@@ -67,11 +67,7 @@ public class GameJobsTests : IDisposable
         s.FirstHero();
         s.Click("MaesterButton");
         for (int i = 0; i < 4; i++) s.Click("Choice0");
-        s.Click("CombatButton");
-        for (int i = 0; i < 40 && Session.Game.resourceManager.CurrentResources[ResourceType.Food] < 10; i++) s.Wait(30);
-        s.Click("PartyButton");
-        s.Click("LevelUpButton");
-        s.Click("Canvas/PartyPanel/CloseButton");
+        s.HuntAndFeed();
         s.Click("AchievementsButton");
         Assert.Contains("List/Achievement(Clone)/Earned: \"✓\"", s.Look("AchievementsPanel"));
 

@@ -63,6 +63,17 @@ sealed class Session : IDisposable
         Click("FinalizeButton");
     }
 
+    // The hero hunts until there is food for a level; then the hero is fed from the party screen.
+    public void HuntAndFeed()
+    {
+        Click("CombatButton");
+        for (int i = 0; i < 40 && Game.resourceManager.CurrentResources[ResourceType.Food] < 10; i++) Wait(30);
+        Click("PartyButton");
+        Click("LevelUpButton");
+        Click("Canvas/PartyPanel/CloseButton");
+        Wait(1);
+    }
+
     public void Dispose()
     {
         EngineLoop.Reset();

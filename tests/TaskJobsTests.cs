@@ -16,17 +16,6 @@ public class TaskJobsTests : IDisposable
         return s.Look(Session.Dialog);
     }
 
-    // The hero hunts until there is food for a level; then the hero is fed from the party screen.
-    void HuntAndFeed()
-    {
-        s.Click("CombatButton");
-        for (int i = 0; i < 40 && Session.Game.resourceManager.CurrentResources[ResourceType.Food] < 10; i++) s.Wait(30);
-        s.Click("PartyButton");
-        s.Click("LevelUpButton");
-        s.Click("Canvas/PartyPanel/CloseButton");
-        s.Wait(1);
-    }
-
     [Fact]
     public void J15_Tutorial_RunsFromTheCottageThroughTheFoodTaskToItsEnd_AndStaysDoneAfterARestart()
     {
@@ -51,7 +40,7 @@ public class TaskJobsTests : IDisposable
         Assert.Contains("Has your hero reached level 2?", s.Look(Session.Dialog));
         s.Click(Session.Dialog + "/CloseButton");
 
-        HuntAndFeed();
+        s.HuntAndFeed();
         Assert.True(Session.Game.progressManager.TutorialComplete);
         Assert.Contains("Yes, level 2!", Maester());
         s.Click("Choice0");
