@@ -434,6 +434,8 @@ public class LocalServer : MonoBehaviour
             }
         }
         save.MasterItemCollection.RemoveAll(item => item.characterId == characterId);
+        // Its cottage comes down with it, so a restart counts only the cottages that house a hero.
+        DestroyBuilding((int)BuildingType.Cottage, character.cottageLocation);
         return response;
     }
 

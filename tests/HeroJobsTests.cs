@@ -259,8 +259,11 @@ public class HeroJobsTests : IDisposable
         s.Click("DismissButton");
         s.Click("ConfirmButton");
         Assert.DoesNotContain("PromotionButtons", s.Look(Party));
-        s.Click("Canvas/Village/Slots/VillageSlot(Clone)#4/Cottage(Clone)");   // its cottage stays, with nobody to upgrade
-        Assert.Contains("Rooms/Bed/UpgradeButton [button, disabled]", s.Look("Canvas/Village/Buildings"));
+
+        PlayAgain();
+        SecondHero("Fury", 4);   // the dismissed heroes' cottages came down, so a cottage makes a hero again
+        s.Click("PartyButton");
+        Assert.Contains("Hero1", s.Look(Party));
         Assert.Empty(s.Errors);
     }
 

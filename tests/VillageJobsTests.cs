@@ -45,6 +45,10 @@ public class VillageJobsTests : IDisposable
         s.Restart();
         s.Play();
         Assert.Contains(Alchemist + " [button] \"Alchemist\"", s.Look("Canvas/Village"));
+        // A Pet house closes the list too, so nothing more is bought for its slot.
+        s.Click(Slot(9));
+        s.Click(List + "/PetHouseRow(Clone)/PurchaseButton");
+        Assert.DoesNotContain("PurchaseBuildingPanel", s.Look());
         Assert.Empty(s.Errors);
     }
 

@@ -39,6 +39,10 @@ public static partial class GameScene
         foreach (BuildingType type in System.Enum.GetValues(typeof(BuildingType)))
             b.BuildingData.Add(Building(type, GameContent.BuildingPrice(type), GameContent.BuildingLimit(type), type == BuildingType.Cottage));
         b.VillageSlotPrefab = slot;
+        // No BuiltStructure is fired for a Pet house, so its buy button closes the list itself.
+        var petHouseClose = b.BuildingData[(int)BuildingType.PetHouse].incrementorPrefab.transform.Find("PurchaseButton").gameObject.AddComponent<HidePanelButton>();
+        petHouseClose.Panel = purchase.transform;
+        petHouseClose.deactivate = true;
 
         BuildUpgrades(village.transform);
         BuildMarket(village.transform);
