@@ -152,7 +152,7 @@ public class AbilityItemButton : MonoBehaviour {
 				finalizeCharacterButton.selectedAbility = abilityData;
 			}
 
-			if (equipButton != null && !IsAnEquippedSlot && ApplicationManager.instance.gameManager.uiManager.CurrentShownCharacter.weaponTypeEquipped == abilityData.weaponRequirement )
+			if (equipButton != null && !IsAnEquippedSlot && ApplicationManager.instance.gameManager.uiManager.CurrentShownCharacter != null && ApplicationManager.instance.gameManager.uiManager.CurrentShownCharacter.weaponTypeEquipped == abilityData.weaponRequirement )
 			{
 				equipButton.gameObject.SetActive(true);
 			}

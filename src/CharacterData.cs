@@ -199,6 +199,8 @@ public class CharacterData
         Defense = getDefense;
         HealthPerTap = getHealthPerTap;
         ManaPerTap = getManaPerTap;
+        HealthRegen = getHealthRegen;
+        ManaRegen = getManaRegen;
         DamagePerTap = getDamagePerTap;
         HealthSteal = getHealthSteal;
         Speed = getSpeed;
@@ -476,8 +478,8 @@ public class CharacterData
     public float getBlockChance {
         get {
             float buffMod = GetIncreaseFromBuff (AffixStat.incBlockChance);
-            // The cap applies before the buff multiplier, so a buff can push block above 0.75.
-            return Mathf.Min (0.75f, CalculateStatFromEquipment (0, AffixStat.blockChance, AffixStat.incBlockChance) / 100) * (1 + buffMod);
+            // The buff multiplies the equipment's block before the cap, so block never exceeds 0.75.
+            return Mathf.Min (0.75f, CalculateStatFromEquipment (0, AffixStat.blockChance, AffixStat.incBlockChance) / 100 * (1 + buffMod));
         }
     }
 
@@ -682,9 +684,6 @@ public class CharacterData
 
     public bool GetIsCrit ()
     {
-        // Reseeding from the frame number makes every crit roll within one frame give the same
-        // result. It also resets the global Unity random state.
-        UnityEngine.Random.InitState (Time.frameCount);
         float r = UnityEngine.Random.value;
         return r < CritChance;
     }

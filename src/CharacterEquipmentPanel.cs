@@ -64,11 +64,14 @@ public class CharacterEquipmentPanel : MonoBehaviour
 
         foreach (var slot in slots)
         {
-            // Slots with no entry in EquippedItems are not touched and keep whatever they showed
-            // before.
+            // Slots with no entry in EquippedItems are cleared.
             if (character.EquippedItems.ContainsKey(slot.equippedSlot))
             {
                 slot.SetItemData(character.EquippedItems[slot.equippedSlot], character);
+            }
+            else
+            {
+                slot.ClearItem();
             }
         }
     }

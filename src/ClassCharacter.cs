@@ -14,8 +14,10 @@ public class ClassCharacter : ScriptableObject {
     /// <param name="c">C.</param>
     public void init(ClassCharacter c) {
         Portrait = c.Portrait;
+        characterClass = c.characterClass;
         Name = c.Name;
         BaseStat = c.BaseStat;
+        descriptionKey = c.descriptionKey;
     }
 	
 }

@@ -134,9 +134,12 @@ public class DamagingHit
                 case ElementType.Toxic:
                     // Toxic lowers the target creature's defense by five times its damage, never
                     // below zero.
-                    creature.creatureData.CurrentDefense -= damageCalc * 5;
-                    if (creature.creatureData.CurrentDefense < 0) {
-                        creature.creatureData.CurrentDefense = 0;
+                    if (targetCreature)
+                    {
+                        creature.creatureData.CurrentDefense -= damageCalc * 5;
+                        if (creature.creatureData.CurrentDefense < 0) {
+                            creature.creatureData.CurrentDefense = 0;
+                        }
                     }
                     break;
             }

@@ -45,7 +45,7 @@ public class FightingState_CharacterChannel : TimedState
 			this.isComplete = true;
 			return;
 		}
-		if (this.character.resting || (this.character.currentAbility != null && this.character.characterData.Mana <= this.character.currentAbility.manaCost))
+		if (this.character.resting || (this.character.currentAbility != null && this.character.characterData.Mana < this.character.currentAbility.manaCost))
 		{
 			this.isComplete = true;
 			return;

@@ -15,10 +15,6 @@ public class FireArrowAction : AbilityAction
         List<Creature> creaturesList = ApplicationManager.instance.gameManager.creatureManager.currentCreatures;
         List<Character> charactersList = ApplicationManager.instance.gameManager.playerManager.GetCharacters();
 
-        // Seeds Unity's global random state from the frame count, which affects every later Random
-        // call this frame.
-        Random.InitState(Time.frameCount);
-
         if (creature.creatureData.Health > 0)
         {
             DamagingHit hit = character.characterData.GetWeaponStrike(true);

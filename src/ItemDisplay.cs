@@ -67,8 +67,8 @@ public class ItemDisplay : MonoBehaviour
             }
             // itemNameFormat placeholders index the localized words in itemNameWords order.
             ItemNameText.text = string.Format(itemData.itemNameFormat, localizedNames);
-            // Quality is 1-based, so quality 1 uses QualityColors[0].
-            ItemNameText.color = ApplicationManager.instance.gameManager.itemManager.QualityColors[itemData.Quality - 1];
+            // Quality is 1-based, so quality 1 uses QualityColors[0], as does quality 0.
+            ItemNameText.color = ApplicationManager.instance.gameManager.itemManager.QualityColors[Mathf.Max(itemData.Quality - 1, 0)];
             ImplicitText.text = $"{itemData.Offense} / {itemData.Defense}";
             ImplicitText.color = Color.white;
 

@@ -660,9 +660,10 @@ public class ItemManager : MonoBehaviour
             itemTierIndex = UnityEngine.Random.Range(0, TieredItems[ItemType.Standard][itemTier][slot].Count);
         }
 
-        // The standard entry is taken first, so a unique with no matching entry still has a base
-        // to fall back on.
-        ItemData tieredItemCopy = TieredItems[ItemType.Standard][itemTier][slot][itemTierIndex];
+        // The standard entry is taken first where the index is in its bucket, so a unique with no
+        // matching entry still has a base to fall back on.
+        List<ItemData> standardBucket = TieredItems[ItemType.Standard][itemTier][slot];
+        ItemData tieredItemCopy = itemTierIndex < standardBucket.Count ? standardBucket[itemTierIndex] : null;
 
         if (itemType == ItemType.Unique)
         {
@@ -841,9 +842,9 @@ public class ItemManager : MonoBehaviour
         {
             System.Random Random = new System.Random();
 
-            // The candidate pools come from the item's standard catalogue entry, found by its
-            // tier, slot and tieredSlotIndex.
-            ItemData tieredItemCopy = TieredItems[ItemType.Standard][item.itemTier][item.slot][item.tieredSlotIndex];
+            // The candidate pools come from the item's catalogue entry, found by its type, tier,
+            // slot and tieredSlotIndex.
+            ItemData tieredItemCopy = TieredItems[item.itemType][item.itemTier][item.slot][item.tieredSlotIndex];
             
             List<AffixStatData> possiblePrefixs = new List<AffixStatData>();
             List<AffixStatData> possibleSuffixs = new List<AffixStatData>();
@@ -884,8 +885,9 @@ public class ItemManager : MonoBehaviour
 
             AffixData aff = ScriptableObject.CreateInstance<AffixData>();
 
-            // Prefixes fill first, up to 3, and only after that are suffixes added.
-            if (currPrefixCount < 3)
+            // Prefixes fill first, up to 3 or until the item holds every prefix it may have, and
+            // only after that are suffixes added.
+            if (currPrefixCount < 3 && possiblePrefixs.Count > 0)
             {
                 aff.statData = possiblePrefixs[Random.Next(0,possiblePrefixs.Count)];
             }

@@ -37,8 +37,8 @@ public class ItemSlotDisplay : MonoBehaviour
         ItemIcon.enabled = true;
         ItemQualityBackground.enabled = true;
         ItemIcon.sprite = itemData.icon;
-        // Quality 0 would make the index -1, which passes this check and makes the indexer throw.
-        if (ApplicationManager.instance.gameManager.itemManager.QualityColors.Count > itemData.Quality - 1)
+        // Quality 0 or one past the colours takes the first colour.
+        if (itemData.Quality > 0 && ApplicationManager.instance.gameManager.itemManager.QualityColors.Count > itemData.Quality - 1)
         {
             ItemQualityBackground.color = ApplicationManager.instance.gameManager.itemManager.QualityColors[itemData.Quality - 1];
         }

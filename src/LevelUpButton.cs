@@ -25,9 +25,9 @@ public class LevelUpButton : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The character is set only by Clicked or UpdateValues, so this check keeps the poll from
-        // running before the game has started.
-        if(ApplicationManager.instance.gameManager.playerManager.GameStarted == false) { return; }
+        // The character is set only by Clicked or UpdateValues, so these checks keep the poll from
+        // running before the game has started or while no character is shown.
+        if(ApplicationManager.instance.gameManager.playerManager.GameStarted == false || character == null) { return; }
 
         if (ApplicationManager.instance.gameManager.resourceManager.CurrentResources[ResourceType.Food] < cost || character.characterData.Level >= character.characterData.MaxLevel) {
             if(character.characterData.Level >= character.characterData.MaxLevel)

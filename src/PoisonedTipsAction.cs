@@ -35,8 +35,7 @@ public class PoisonedTipsAction : AbilityAction
                     hasteModifier.preventsAction = false;
 
                     chara.characterData.AddStateModifier(hasteModifier);
-                    // The visual is keyed as Haste while the modifier itself is PoisonedWeapons.
-                    chara.AddBuffEffect(CharacterStatus.Haste, buffEffectPrefab, 3f);
+                    chara.AddBuffEffect(CharacterStatus.PoisonedWeapons, buffEffectPrefab, 3f);
                 }
             }
         }

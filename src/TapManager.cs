@@ -91,11 +91,10 @@ public class TapManager : MonoBehaviour
         // Repeats the tap tapBonus times; with a bonus of 3 this runs three times.
         for (int t = 0; t < this.tapBonus; t++)
         {
-            // Totals accumulate across passes, so with 1 per tap a character gains 1, then 2, then
-            // 3, which adds up to 6, not 3.
-            totalMana += manaPerTap;
-            totalHealth += healthPerTap;
-            totalDamage += damagePerTap;
+            // Each pass gives the per-tap amounts once, so with 1 per tap three passes give 3.
+            totalMana = manaPerTap;
+            totalHealth = healthPerTap;
+            totalDamage = damagePerTap;
 
             ApplicationManager.instance.gameManager.abilityManager.UseGodAbility(ApplicationManager.instance.gameManager.playerManager.currentGodHand);
             
@@ -140,10 +139,6 @@ public class TapManager : MonoBehaviour
         Vector3 spawnVector = new Vector3();
 
         Camera camera = Camera.main;
-
-        // Seeding with the instance id makes the offset repeat whenever the same pooled object is
-        // reused.
-        Random.InitState(p.GetInstanceID());
 
         // The offset adds up to half a unit on each axis around the doubled touch point.
         spawnVector = camera.ScreenToWorldPoint(Input.mousePosition) * 2 + new Vector3(Random.value - .5f, Random.value - .5f);

@@ -20,6 +20,7 @@ public class ToxicCloudAction : AbilityAction
         if (ApplicationManager.instance.gameManager.locationManager.IsWalking)
         {
             Destroy(this.gameObject);
+            return;
         }
 
         timer += Time.deltaTime;

@@ -6,6 +6,7 @@ using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -166,16 +167,24 @@ public class AdventureJobsTests : IDisposable
     public void J38_Taps_HealRestoreManaChargeDamageCastThePayload_PickUpLoot_AndMine()
     {
         Adventure();
+        // The swipe hand, bought (paid by the test's own call), makes each tap count twice.
+        StandardPurchasingModule.Instance().useFakeStoreAlways = true;
+        s.Click("StoreButton");
+        s.Click("Canvas/StorePanel/Products/hand_swipe/PurchaseButton");
+        s.Click("ConfirmButton");
+        s.Wait(1);
+        s.Click("Canvas/StorePanel/CloseButton");
         s.Click("Canvas/AbilityIcons/AbilityButton0");   // auto-cast: the hero's ability spends mana
         CharacterData hero = Hero().characterData;
-        WaitUntil(() => hero.Health < hero.TotalHealth && hero.Mana < hero.TotalMana && !Hero().resting && !Game.locationManager.IsWalking);
-        float mana = hero.Mana;
+        WaitUntil(() => hero.Health < hero.TotalHealth && hero.Mana <= hero.TotalMana - 5 && !Hero().resting && !Game.locationManager.IsWalking);
         s.Wait(0.3f);
+        float mana = hero.Mana;
         s.Click(Tap);
-        // What the tap gives flies to the hero: health, mana and tap damage.
+        // What the tap gives flies to the hero: health, mana and tap damage; mana twice 1 + the hero's per tap.
         Assert.Equal(new[] { "DamageParticle(Clone)", "HealthParticle(Clone)", "ManaParticle(Clone)" },
-            GameHost.Resolve("World/TapEffects", out _).transform.Cast<Transform>().Where(p => p.gameObject.activeSelf).Select(p => p.name).OrderBy(n => n));
-        Assert.True(hero.Mana > mana && hero.CurrentTapDamage > 0);
+            GameHost.Resolve("World/TapEffects", out _).transform.Cast<Transform>().Where(p => p.gameObject.activeSelf).Select(p => p.name).Distinct().OrderBy(n => n));
+        Assert.Equal(mana + 2 * (1 + hero.ManaPerTap), hero.Mana);
+        Assert.True(hero.CurrentTapDamage > 0);
 
         s.Click("Canvas/Adventure/Payloads/FireArrow");
         Creature target = Game.creatureManager.currentCreatures.First(c => c.creatureData.Health > 0);

@@ -154,6 +154,8 @@ public class HeroRulesTests
         DamagingHit crit = Hit(hero, target, (ElementType.Physical, 100));
         crit.isCrit = true;
         Assert.Equal(150, crit.TotalDamage(true));
+        hero.characterData.CritChance = 0.5f;                              // rolls in one frame still differ
+        Assert.Equal(2, Enumerable.Range(0, 40).Select(_ => hero.characterData.GetIsCrit()).Distinct().Count());
 
         rig.Game.playerManager.damageMultiplier = true;
         Assert.Equal(150, Hit(hero, target, (ElementType.Physical, 100)).TotalDamage(true));
@@ -173,6 +175,9 @@ public class HeroRulesTests
         Assert.Equal(66, Hit(hero, null, (ElementType.Physical, 110)).TotalDamage(false));   // 110 / 1.1 / 1.5
         Assert.Equal(51, Hit(hero, null, (ElementType.Fire, 100)).TotalDamage(false));       // 100 × (1 - 23%) / 1.5
         Assert.Equal(1, Hit(hero, null, (ElementType.Physical, 0.01f)).TotalDamage(false));
+        Creature attacker = Creature(20);                                                        // a toxic swing: 100 / 1.5, its defense kept
+        Assert.Equal(66, Hit(hero, attacker, (ElementType.Toxic, 100)).TotalDamage(false));
+        Assert.Equal(20f, attacker.creatureData.CurrentDefense);
     }
 
     [Fact]

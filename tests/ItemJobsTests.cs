@@ -68,6 +68,19 @@ public class ItemJobsTests : IDisposable
 
     string Name(string look) => Regex.Match(look, "(ItemName|Item/Name): \"\\s*(\\w+)\"").Groups[2].Value;
 
+    // What the hero's helm place in the blacksmith's list of worn items shows, picked; then back to the party screen.
+    string BlacksmithHelm()
+    {
+        s.Click("Canvas/PartyPanel/CloseButton");
+        s.Click("Blacksmith(Clone)");
+        s.Click("ModifyButton");
+        s.Click(Modify + "/Heroes/Hero0/Hero/Helm");
+        string picked = s.Look(Modify + "/Selected");
+        s.Click("Exit Building");
+        s.Click("PartyButton");
+        return picked;
+    }
+
     [Fact]
     public void J27_AnItemMovesBetweenBackpackAndHero_AWornOneSwapsBack_NotOneTheHeroCannotUse()
     {
@@ -75,6 +88,7 @@ public class ItemJobsTests : IDisposable
         CraftItem(1, 1);
         s.Click(Craft + "/Upgrade/UpgradeButton");
         CraftItem(2, 1);
+        CraftItem(1, 2);
         s.Click("Exit Building");
         s.Click("PartyButton");
 
@@ -87,18 +101,23 @@ public class ItemJobsTests : IDisposable
         s.Click("EquipButton");
         s.Click(Equipment + "/Slots/Helm");
         Assert.Equal(helm, Name(s.Look(Shown)));
-        s.Click(Bag(1));
+        s.Click(Bag(2));
         Assert.Contains("ItemName: \"Hood\"", s.Look(Shown));
+        Assert.Equal(helm, Name(BlacksmithHelm()));
 
         s.Click(Equipment + "/Slots/Helm");
         s.Click("RemoveButton");
         Assert.Contains("ItemName: \"Nothing Here\"", s.Look(Shown));
+        // Another item put on (the chest): the blacksmith's list of worn items shows the helm's place empty.
+        s.Click(Bag(1));
+        s.Click("EquipButton");
+        Assert.Contains("Item/Name: \"Select an Item\"", BlacksmithHelm());
         s.Restart();
         s.Play();
         s.Click("PartyButton");
         s.Click(Equipment + "/Slots/Helm");
         Assert.Contains("ItemName: \"Nothing Here\"", s.Look(Shown));
-        string[] backpack = Enumerable.Range(0, 3).Select(i => { s.Click(Bag(i)); return Name(s.Look(Shown)); }).ToArray();
+        string[] backpack = Enumerable.Range(0, 4).Select(i => { s.Click(Bag(i)); return Name(s.Look(Shown)); }).ToArray();
         Assert.Contains(helm, backpack);
         Assert.Contains("Hood", backpack);
         Assert.Empty(s.Errors);

@@ -77,6 +77,7 @@ sealed class Session : IDisposable
     public void Dispose()
     {
         EngineLoop.Reset();
+        UnityEngine.Purchasing.StandardPurchasingModule.Instance().useFakeStoreAlways = false;   // a test's payments end with it
         Directory.Delete(Data, true);
     }
 }
