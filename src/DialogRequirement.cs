@@ -9,7 +9,7 @@ public class DialogRequirement
 
     public DialogRequirement(CheckRequirementDelegate reqFunc)
     {
-        doCheckRequirement = new CheckRequirementDelegate(reqFunc);
+        doCheckRequirement = reqFunc;
     }
 
     public bool CheckRequirement()

@@ -69,6 +69,7 @@ public class FadeOnEvent : MonoBehaviour
             }
             else
             {
+                living = true;
                 if(doOnComplete != null)
                 {
                     doOnComplete();

@@ -23,14 +23,14 @@ public class FireEventOnEvent : MonoBehaviour
     {
         if (triggered)
         {
-            // timer is zeroed only in Start. Once it is past delayTime, a later trigger is relayed
-            // on the next Update.
+            // timer is zeroed in Start and after each relay, so every trigger waits delayTime.
             timer += Time.deltaTime;
             if(timer > delayTime)
             {
                 if(triggered)
                 {
                     triggered = false;
+                    timer = 0f;
                     ApplicationManager.instance.listenerManager.TriggerEvent(thrownEvent);
                     if (disableOnTrigger)
                     {

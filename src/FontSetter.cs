@@ -30,7 +30,7 @@ public class FontSetter : MonoBehaviour
             
         // Base width and size are recorded once at start; each change is added on top of them, so
         // adjustments never pile up.
-        initialWidth = GetComponent<RectTransform>().rect.width;
+        initialWidth = widthObject.GetComponent<RectTransform>().rect.width;
         initialFontSize = textField.fontSize;
         // Both font and language changes reapply, since either can affect size.
         ApplicationManager.instance.listenerManager.StartListening(ListenerName.FontChanged, SetFont);

@@ -14,8 +14,8 @@ public class GiftDisplay : MonoBehaviour
     public TextMeshProUGUI amountText;
     public TextMeshProUGUI levelReqText;
     public Button btn;
-    // Start is called before the first frame update
-    void Start()
+    // Awake runs before the first OnEnable, which needs btn
+    void Awake()
     {
         if(btn==null)
         {

@@ -77,9 +77,8 @@ public class NPCStatement
 
         foreach (DialogRequirement req in requirements)
         {
-            // Calls the delegate directly, unlike DialogRequirement.CheckRequirement, so a
-            // requirement with a null delegate throws here.
-            if (!req.doCheckRequirement())
+            // A requirement with a null delegate counts as met.
+            if (!req.CheckRequirement())
             {
                 canComplete = false;
                 break;

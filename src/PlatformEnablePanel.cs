@@ -14,9 +14,8 @@ public class PlatformEnablePanel : MonoBehaviour
     void Start()
     {
         gameObject.SetActive(defaultEnabled);
-        // The comparison is against the configured platform field, not the platform the game is
-        // running on.
-        if(platform == RuntimePlatform.Android)
+        // The configured platform is compared with the platform the game is running on.
+        if(Application.platform == platform)
         {
             gameObject.SetActive(shouldEnableOnPlatform);
         }

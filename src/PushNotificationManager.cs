@@ -48,6 +48,7 @@ public class PushNotificationManager : MonoBehaviour
     {
         FirebaseMessaging.MessageReceived -= OnMessageReceived;
         FirebaseMessaging.TokenReceived -= OnTokenReceived;
+        GameSparks.Api.Messages.ScriptMessage.Listener -= OnGSMessageReceived;
     }
 
     private void OnTokenReceived(object sender, TokenReceivedEventArgs token)

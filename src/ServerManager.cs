@@ -182,6 +182,7 @@ public class ServerManager : MonoBehaviour
 
         if (!available)
         {
+            isConnected = false;
 
             if (ApplicationManager.instance == null) {
                 Application.Quit();

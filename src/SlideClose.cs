@@ -18,9 +18,6 @@ public class SlideClose : MonoBehaviour
 
     void Awake()
     {
-        // The end position is taken from the panel's SlideOnEnable so the exit starts where the
-        // entry finished.
-        finalPos = Panel.GetComponent<SlideOnEnable>().finalPos;
         // Starting past timeToRun keeps the slide idle until a click resets the timer.
         timer = timeToRun + 1.0f;
     }
@@ -41,6 +38,9 @@ public class SlideClose : MonoBehaviour
 
     void Clicked()
     {
+        // The end position is taken from the panel's SlideOnEnable, awake once the panel shows, so
+        // the exit starts where the entry finished.
+        finalPos = Panel.GetComponent<SlideOnEnable>().finalPos;
         // Disabling the button stops repeated clicks from restarting the slide.
         living = false;
         timer = 0.0f;

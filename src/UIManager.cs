@@ -746,7 +746,8 @@ public class UIManager : MonoBehaviour
                 number.transform.localScale = new Vector3(number.transform.localScale.x * 1.5f, number.transform.localScale.y * 1.5f, number.transform.localScale.z * 1.5f);
                 number.GetComponent<SpriteRenderer>().color = Color.red;
             }
-            number.GetComponent<SpriteRenderer>().color = GetColorForElement(hit.primaryElement);
+            else
+                number.GetComponent<SpriteRenderer>().color = GetColorForElement(hit.primaryElement);
             anim.SetPosition(new Vector3(pos.x, pos.y, 0) + new Vector3(i * padding * number.transform.localScale.x, 0, 0));
             anim.BeginAnimation(1f);
             i++;

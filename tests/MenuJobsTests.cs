@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class MenuJobsTests : IDisposable
@@ -226,5 +227,54 @@ public class MenuJobsTests : IDisposable
         }
         Assert.Contains(log, l => l.StartsWith("GameSparks: push id") && l.Contains("(FCM) registered as"));
         Assert.Contains(log, l => l.StartsWith("AppsFlyer: uninstall token"));
+    }
+
+    [Fact]
+    public void AnAndroidPanel_KeepsItsDefaultOnAnotherPlatform()
+    {
+        var panel = new GameObject("AndroidPanel").AddComponent<PlatformEnablePanel>();
+        panel.platform = RuntimePlatform.Android;
+        panel.shouldEnableOnPlatform = false;
+        host.Wait(0.1f);
+        Assert.True(panel.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void SlideClose_StartsWhereThePanelRests_ThoughThePanelWokeAfterIt()
+    {
+        var panel = new GameObject("SlidePanel");
+        panel.SetActive(false);
+        panel.transform.localPosition = new Vector3(40f, 30f, 0f);
+        var slideIn = panel.AddComponent<SlideOnEnable>();
+        slideIn.timeToRun = 1f;
+        slideIn.xMovement = slideIn.yMovement = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 0f));
+        var button = new GameObject("SlideCloseButton");
+        button.SetActive(false);
+        button.AddComponent<Button>();
+        var slideOut = button.AddComponent<SlideClose>();
+        slideOut.Panel = panel.transform;
+        slideOut.timeToRun = 1f;
+        slideOut.xMovement = slideOut.yMovement = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+        button.SetActive(true);
+        panel.SetActive(true);
+        host.Wait(2);
+        host.Click("SlideCloseButton");   // and a frame of the slide out
+        Assert.InRange(panel.transform.localPosition.x, 39f, 40f);
+        Assert.InRange(panel.transform.localPosition.y, 29f, 30f);
+    }
+
+    [Fact]
+    public void J8_AFadeThatStaysShown_CompletesOnce()
+    {
+        var curtain = new GameObject("Curtain");
+        curtain.AddComponent<RawImage>();
+        var fade = curtain.AddComponent<FadeOnEvent>();
+        fade.timeToRun = 0.5f;
+        fade.fadeCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f));
+        fade.disableOnComplete = false;
+        int completed = 0;
+        fade.Trigger(() => completed++);
+        host.Wait(2);
+        Assert.Equal(1, completed);
     }
 }

@@ -3,7 +3,9 @@
 // Time away is made by moving the save's own timer start (and the last login) back, as the local server keeps them.
 using System;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using UnityEngine.Purchasing;
+using UnityEngine.UI;
 using Xunit;
 
 public class RewardJobsTests : IDisposable
@@ -118,6 +120,16 @@ public class RewardJobsTests : IDisposable
         s.Click("GiftsButton");
         Assert.DoesNotContain(Gift, s.Look("GiftPanel"));
         Assert.Equal(100, Hud("Gold"));
+        Assert.Empty(s.Errors);
+    }
+
+    [Fact]
+    public void J51_AGiftWithNoButtonSet_ShowsItsOwnButtonClaimable()
+    {
+        var gift = new GameObject("Gift");
+        gift.AddComponent<Button>().interactable = false;
+        gift.AddComponent<GiftDisplay>();
+        Assert.True(gift.GetComponent<Button>().interactable);
         Assert.Empty(s.Errors);
     }
 

@@ -115,4 +115,12 @@ public class TaskJobsTests : IDisposable
         Assert.Contains($"You have slain {Math.Min(10, slain)} of 10", s.Look(Session.Dialog));
         Assert.Empty(s.Errors);
     }
+
+    [Fact]
+    public void J16_ARequirementWithNoCheck_CountsAsMet()
+    {
+        var statement = new NPCStatement(null, () => "");
+        statement.requirements.Add(new DialogRequirement(null));
+        Assert.True(statement.CanComplete());
+    }
 }

@@ -66,7 +66,7 @@ namespace UnityEngine
         public static int Range(int min, int max) => max <= min ? min : min + (int)(Next() % (uint)(max - min));
     }
 
-    public enum RuntimePlatform { Android = 11 }
+    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, Android = 11, LinuxPlayer = 13 }
 
     public static class Application
     {
@@ -74,6 +74,9 @@ namespace UnityEngine
         // Files shipped with the game: the StreamingAssets folder beside the program.
         public static string streamingAssetsPath => System.IO.Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static bool isFocused => true;
+        // Headless on the desktop: the player of the machine's own system.
+        public static RuntimePlatform platform => OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer
+            : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
 
         // No browser headless: the address goes to the log as "OpenURL: <url>".
         public static void OpenURL(string url) => EngineLoop.Log(LogType.Log, "OpenURL: " + url);
