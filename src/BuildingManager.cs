@@ -315,11 +315,14 @@ public class BuildingManager : MonoBehaviour {
             // before this build.
             BuildingCounts[buildingType] -= 1;
 
-            // Enable the purchase building panel
-            PurchasePanels[buildingType].SetActive(true);
+            // Types blocked in Init have no purchase panel or incrementor to restore.
+            if (PurchasePanels.ContainsKey(buildingType)) {
+                // Enable the purchase building panel
+                PurchasePanels[buildingType].SetActive(true);
 
-            // Undo the price increment
-            IncrementorDict[buildingType].DecrementLevel();
+                // Undo the price increment
+                IncrementorDict[buildingType].DecrementLevel();
+            }
 
             var buildingSlot = VillageSlotParent.GetChild(location);
             Destroy(buildingSlot.GetChild(1).gameObject);

@@ -68,7 +68,7 @@ public class CreatureManager : MonoBehaviour
         Random.InitState(Time.frameCount);
         CreatureSpawnData template = pool[Random.Range(0, pool.Count)];
 
-        // init reads the flags of the copy, so they are set from the encounter and the tile first.
+        // The copy records the encounter and the tile; init gives the creatures the template's flags.
         CreatureSpawnData spawnData = ScriptableObject.CreateInstance<CreatureSpawnData>();
         spawnData.isBoss = bossEncounter;
         spawnData.isFort = locationManager.isFort(locationManager.currentLocationIndex);

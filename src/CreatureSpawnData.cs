@@ -8,8 +8,8 @@ public class CreatureSpawnData : ScriptableObject {
 
 
     /// <summary>
-    /// Only the first creature in a boss group becomes the boss. The template's fightIndex is set
-    /// to its list position before it is copied.
+    /// The boss, fort and castle flags are the template's; only the first creature in a boss group
+    /// becomes the boss. The template's fightIndex is set to its list position before it is copied.
     /// </summary>
     public void init(CreatureSpawnData s) {
         
@@ -21,7 +21,7 @@ public class CreatureSpawnData : ScriptableObject {
             // changed by init.
             CreatureData data = (CreatureData)CreateInstance(s.creatures[i].GetType());
             s.creatures[i].fightIndex = i;
-            data.init(s.creatures[i],isBoss && i == 0,isFort, isCastle);
+            data.init(s.creatures[i],s.isBoss && i == 0,s.isFort, s.isCastle);
             creatures.Add(data);
         }
 

@@ -36,23 +36,24 @@ public class Event_TreasureChest : EventSpawnData
     }
 
     /// <summary>
-    /// Exactly one resource is granted per chest. Rolls below 0.5 give gold, below 0.75 wood, below
-    /// 0.99 ore, and the rest gems, about 1 in 100.
+    /// Exactly one resource is granted per chest. Rolls below GoldChance give gold, below WoodChance
+    /// wood, below OreChance ore, and the rest gems; by default 0.5, 0.75 and 0.99, so gems about 1 in
+    /// 100.
     /// </summary>
     public void ReceiveTreasure()
     {
         Random.InitState(Time.frameCount);
         float rand = Random.value;
 
-        if(rand < 0.5f)
+        if(rand < GoldChance)
         {
             ApplicationManager.instance.gameManager.resourceManager.AddResources(ResourceType.Gold, GoldAmt);
         }
-        else if(rand < 0.75f)
+        else if(rand < WoodChance)
         {
             ApplicationManager.instance.gameManager.resourceManager.AddResources(ResourceType.Wood, WoodAmt);
         }
-        else if (rand < 0.99f)
+        else if (rand < OreChance)
         {
             ApplicationManager.instance.gameManager.resourceManager.AddResources(ResourceType.Ore, OreAmt);
         }

@@ -122,9 +122,9 @@ public class IdleRewardManager : MonoBehaviour
                 // amounts.
                 watchAdButton.SetReward(AdReward.IdleReward, secondsSinceStart * 2);
 
-                // Splitting on '.' drops the fractional part and any day count from the TimeSpan
-                // text, which keeps only hours, minutes and seconds.
-                descriptionText.text = string.Format("{0}: {1}", UIManager.Capitalize(ApplicationManager.instance.localizationManager.GetLocalizedValue("duration")), span.ToString().Split('.')[0]);
+                // The seconds are whole, so the TimeSpan text has no fraction: 00:10:00, or with the
+                // day count first, 1.02:03:04.
+                descriptionText.text = string.Format("{0}: {1}", UIManager.Capitalize(ApplicationManager.instance.localizationManager.GetLocalizedValue("duration")), span.ToString());
 
                 this.ShowPanel();
             }

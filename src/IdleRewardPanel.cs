@@ -28,13 +28,13 @@ public class IdleRewardPanel : MonoBehaviour
     }
 
     /// <summary>
-    /// Adds currentReward as Food once. rewardClaimed blocks a repeat until Reset clears it.
+    /// Adds currentReward as Gold once. rewardClaimed blocks a repeat until Reset clears it.
     /// </summary>
     public void GrantReward()
     {
         if (!rewardClaimed)
         {
-            ApplicationManager.instance.gameManager.resourceManager.AddResources(ResourceType.Food, currentReward);
+            ApplicationManager.instance.gameManager.resourceManager.AddResources(ResourceType.Gold, currentReward);
             currentReward = 0;
             rewardClaimed = true;
         }
@@ -99,16 +99,16 @@ public class IdleRewardPanel : MonoBehaviour
             }
             if (secondsSinceStart > minimumIdleTime && !rewardClaimed)
             {
-                TimeSpan t = TimeSpan.FromSeconds(secondsSinceStart);
+                TimeSpan t = TimeSpan.FromSeconds((int)secondsSinceStart);
 
                 currentReward = (int)(secondsSinceStart * idleCollectionRate);
                 SetResourceValues(currentReward);
                 // The ad offers twice the base reward, the same doubling GrantGifts gives gold.
                 watchAdButton.SetReward(AdReward.IdleReward, currentReward * 2);
 
-                // Splitting on '.' drops the fractional seconds, e.g. 00:02:05.5000000 shows as
-                // 00:02:05.
-                descriptionText.text = $"{UIManager.Capitalize(ApplicationManager.instance.localizationManager.GetLocalizedValue("duration"))}: {t.ToString().Split('.')[0]}";
+                // Whole seconds leave no fraction in the text, e.g. 125.5 s shows as 00:02:05, and a
+                // day or more shows its day count first, as 1.00:02:05.
+                descriptionText.text = $"{UIManager.Capitalize(ApplicationManager.instance.localizationManager.GetLocalizedValue("duration"))}: {t.ToString()}";
                 ShowPanel();
             }
             else

@@ -42,6 +42,8 @@ public class IncrementorButton : MonoBehaviour
         } else {
             btn.interactable = true;
         }
+        // A button at its max level stays locked whatever is afforded.
+        CheckMaxLevel();
 
     }
 

@@ -32,6 +32,7 @@ public class IncrementorData : ScriptableObject
     public void Init(IncrementorData baseData)
     {
         currentLevel = baseData.currentLevel;
+        maxLevel = baseData.maxLevel;
         priceData = baseData.priceData;
         // Shares the dictionary with baseData until UpdatePrice replaces it.
         Price = baseData.Price;

@@ -27,9 +27,8 @@ public class IncrementorManager : MonoBehaviour
     private void AddUpgrades()
     {
         int max = Enum.GetValues(typeof(UpgradeType)).GetLength(0);
-        // The loop runs up to and including max, so it adds one key beyond the enum's count, and
-        // it assumes the enum values start at 0 and are contiguous.
-        for(int i = 0; i <= max; i++)
+        // One key per enum value; it assumes the enum values start at 0 and are contiguous.
+        for(int i = 0; i < max; i++)
         {
             UpgradeLevels.Add((UpgradeType)i, 0);
         }

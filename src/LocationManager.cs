@@ -1409,6 +1409,7 @@ public class LocationManager : MonoBehaviour
         {
             GameObject mapObj = Instantiate(obj);
             mapObj.transform.SetParent(LocationTiles[locationIndex].transform, false);
+            MapObjectInstances.Add(locationIndex, mapObj);
         }
     }
 

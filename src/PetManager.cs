@@ -27,13 +27,23 @@ public class PetManager : MonoBehaviour
 
     public void CheckForPet()
     {
+        // A bought pet ends a rental: the rented pet makes way for it and the timer stops.
+        if (rentedPet && (ApplicationManager.instance.gameManager.iaPurchasingManager.PlayerOwnedPurchases.Contains(IAPurchasingManager.pet_large) ||
+            ApplicationManager.instance.gameManager.iaPurchasingManager.PlayerOwnedPurchases.Contains(IAPurchasingManager.pet_small)))
+        {
+            rentedPet = false;
+            rentTimer = 0;
+            Destroy(petObj);
+        }
+
         // The large pet wins when both are owned; a small one already spawned is destroyed and
-        // replaced.
+        // replaced, and forgotten, so later events leave the large one be.
         if (ApplicationManager.instance.gameManager.iaPurchasingManager.PlayerOwnedPurchases.Contains(IAPurchasingManager.pet_large))
         {
             if (spawnedSmall && petObj != null)
             {
                 Destroy(petObj);
+                spawnedSmall = false;
             }
 
             

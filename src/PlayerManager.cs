@@ -325,13 +325,17 @@ public class PlayerManager : MonoBehaviour
 
     public void PauseAdventure()
     {
+        bool wasPaused = !stateContext.enabled;
         stateContext.enabled = false;
         adventuring = false;
         ApplicationManager.instance.gameManager.catchUpTimeManager.activated = false;
 
-        // The walking flag is stored so ResumeCurrentAdventure can restore it; PauseAdventure
-        // twice in a row stores false.
-        wasWalking = ApplicationManager.instance.gameManager.locationManager.IsWalking;
+        // The walking flag is stored so ResumeCurrentAdventure can restore it; only the first of
+        // two pauses in a row stores it, as the second would store false.
+        if (!wasPaused)
+        {
+            wasWalking = ApplicationManager.instance.gameManager.locationManager.IsWalking;
+        }
         ApplicationManager.instance.gameManager.locationManager.IsWalking = false;
 
     }

@@ -232,9 +232,10 @@ public class ProgressManager : MonoBehaviour
                 foreach (var creature in locationData.creaturePool)
                 {
                     var creatureName = creature.creatures[0].GetPluralName;
-                    // Only the first creature of each pool is used; creatures already queued or
-                    // whose kill task is done are skipped, so reloading does not add duplicates.
-                    if (!CreatureList.Contains(creature.creatures[0]) && (!CompletedTasks.Contains(GetKillTaskName(creatureName))))
+                    // Only the first creature of each pool is used; creatures already queued, from
+                    // this act or an earlier one, or whose kill task is done are skipped, so neither
+                    // two pools nor reloading add duplicates.
+                    if (!CreatureList.Contains(creature.creatures[0]) && !unfoughtCreatures.Contains(creature.creatures[0]) && (!CompletedTasks.Contains(GetKillTaskName(creatureName))))
                     {
                         unfoughtCreatures.Add(creature.creatures[0]);
                     }
@@ -645,8 +646,12 @@ public class ProgressManager : MonoBehaviour
 
     public NPCTask BuildKillCreatureTask()
     {
-        // Kill tasks wrap around the creature list once every creature has had one; an empty list
-        // still throws on the lookup below.
+        // Returns null when every creature's kill task is done; AddNewTask ignores null.
+        if (CreatureList.Count == 0)
+        {
+            return null;
+        }
+        // Kill tasks wrap around the creature list once every creature has had one.
         if (killCreatureIndex >= CreatureList.Count)
         {
             killCreatureIndex = 0;

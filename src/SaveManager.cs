@@ -73,6 +73,9 @@ public class SaveManager : MonoBehaviour
                 {
                     saveData = new AccountSaveData();
                     Debug.LogError("Error reading save data.");
+                    // The unreadable file is kept aside, since the next save writes over it.
+                    file.Close();
+                    File.Copy(FullFileName, FullFileName + ".bak", true);
                 }
 
             }

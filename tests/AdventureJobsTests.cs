@@ -322,10 +322,14 @@ public class AdventureJobsTests : IDisposable
         int chest = Tile<Event_TreasureChest>(), shortcut = Tile<Event_ShortCut>(), villager = Tile<Event_Villager>();
 
         ReturnAt(chest, 0);
-        int resources = Hud("Gold") + Hud("Wood") + Hud("Ore") + Hud("Gem");
+        int resources = Hud("Gold") + Hud("Wood") + Hud("Ore") + Hud("Gem"), gems = Hud("Gem");
+        // A chest whose asset gives no chance of gold, wood or ore pays gems.
+        var treasure = (Event_TreasureChest)Map.Locations[chest].data.baseLocationData.eventPool[0];
+        treasure.GoldChance = treasure.WoodChance = treasure.OreChance = 0;
         WaitUntil(() => Game.eventManager.hasEvent);
         WaitUntil(() => !Game.eventManager.hasEvent);
         Assert.True(Hud("Gold") + Hud("Wood") + Hud("Ore") + Hud("Gem") > resources);
+        Assert.Equal(gems + treasure.GemAmt, Hud("Gem"));
 
         ReturnAt(shortcut, 0);
         FarmingState farming = ((LocationState)Map.locationStateContext.state).farmingState;
@@ -366,8 +370,12 @@ public class AdventureJobsTests : IDisposable
 
         // The fort won gives the third key.
         ReturnAt(fort - Map.NumColumns, 2);
+        // Its task marker, placed again on its tile in view (as a load of the tasks does), goes with the fort won.
+        Map.AddObjectToMapTile(fort, Game.progressManager.TaskMarkerPrefab);
+        Transform fortTile = Map.LocationTiles[fort].transform;
         WaitUntil(() => Map.currentLevel == 9);
         Assert.Equal(3, ApplicationManager.instance.saveManager.saveData.playerSaveData.privateData.numKeys);
+        Assert.Null(fortTile.Find("TaskMarker(Clone)"));
 
         ReturnAt(castle - Map.NumColumns, 3);
         WaitUntil(() => Map.currentLevel == 29);

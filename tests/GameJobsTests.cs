@@ -102,6 +102,12 @@ public class GameJobsTests : IDisposable
         Assert.Contains(game.creatureManager.currentCreatureData, c => c.isBoss);
         Assert.Contains(bosses, group => group.creatures.Count == game.creatureManager.currentCreatures.Count);
         Assert.Same(game.creatureManager.currentCreatureData[0], game.uiManager.creature);
+
+        // A fresh group made from a fort's boss group keeps the template's flags: its leader is the fort's boss.
+        var fortBoss = UnityEngine.ScriptableObject.CreateInstance<CreatureSpawnData>();
+        fortBoss.init(game.locationManager.ActList[0].fortData.bossPool[0]);
+        Assert.True(fortBoss.creatures[0].isBoss && fortBoss.creatures[0].isFort);
+        Assert.False(fortBoss.creatures[1].isBoss);
         Assert.Empty(s.Errors);
     }
 }

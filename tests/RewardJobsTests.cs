@@ -60,6 +60,10 @@ public class RewardJobsTests : IDisposable
         ReturnAfter(5);
         Assert.DoesNotContain(Idle, s.Look());
         Assert.Equal(10, Hud("Gold"));
+
+        // A day or more away shows the days with the hours, minutes and seconds.
+        ReturnAfter(90060);
+        Assert.Contains("Duration: \"Time away: 1.01:01:0", s.Look(Idle));
         Assert.Empty(s.Errors);
     }
 
@@ -193,6 +197,26 @@ public class RewardJobsTests : IDisposable
         Assert.Contains("Pet(Clone)", s.Look("World"));
         s.Wait(2);
         Assert.DoesNotContain("Pet(Clone)", s.Look("World"));
+        Assert.Empty(s.Errors);
+    }
+
+    [Fact]
+    public void J54_ABoughtPetEndsTheRental_AndStaysWhateverIsBoughtNext()
+    {
+        s.Play();
+        s.Click("StoreButton");
+        s.Click("RentPetButton");
+        StandardPurchasingModule.Instance().useFakeStoreAlways = true;
+        foreach (string product in new[] { "pet_small", "pet_large", "multiplier_gold" })
+        {
+            s.Click("Canvas/StorePanel/Products/" + product + "/PurchaseButton");
+            s.Click("ConfirmButton");
+            s.Wait(1);
+            Assert.Contains("World/Pets/Pet(Clone)/Label", s.Look("World"));
+            Assert.DoesNotContain("Pet(Clone)#2", s.Look("World"));
+        }
+        s.Wait(300);
+        Assert.Contains("World/Pets/Pet(Clone)/Label", s.Look("World"));
         Assert.Empty(s.Errors);
     }
 

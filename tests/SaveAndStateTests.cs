@@ -63,6 +63,17 @@ public class SaveAndStateTests
         Assert.Equal(new[] { "Error reading save data." }, rig.Errors);
     }
 
+    [Fact]
+    public void SaveManager_KeepsAnUnreadableSave_WhichTheNextSaveWouldWriteOver()
+    {
+        using var rig = new Rig();
+        SaveManager saves = rig.App.saveManager;
+        File.WriteAllText(saves.FullFileName, "not a save");
+        saves.ReadSaveFile();
+        saves.SaveGame();
+        Assert.Equal("not a save", File.ReadAllText(saves.FullFileName + ".bak"));
+    }
+
     // A StateContext on an object drives its state once a frame, as PlayerManager's does.
     static StateContext Drive(State state)
     {

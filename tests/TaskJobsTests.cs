@@ -115,4 +115,22 @@ public class TaskJobsTests : IDisposable
         Assert.Contains($"You have slain {Math.Min(10, slain)} of 10", s.Look(Session.Dialog));
         Assert.Empty(s.Errors);
     }
+
+    [Fact]
+    public void J16_WithEveryKillTaskDone_TheMaestersOtherTasksStillLoad()
+    {
+        s.Play();
+        s.FirstHero();
+        LocalServer server = ApplicationManager.instance.localServer;
+        foreach (string task in new[] { "TutorialBuildCottage", "TutorialLevelUp", "Collect Wood" }) server.CompleteTask(task);
+        foreach (CreatureData creature in Session.Game.progressManager.CreatureList) server.CompleteTask("Kill " + creature.GetPluralName);
+        ApplicationManager.instance.saveManager.SaveGame();
+        s.Restart();
+        s.Play();
+        string dialog = Maester();
+        Assert.Contains("Choice0 [button] \"Collect Ore\"", dialog);
+        Assert.DoesNotContain("\"Kill ", dialog);
+        Assert.Contains("Choice1 [button]", dialog);
+        Assert.Empty(s.Errors);
+    }
 }

@@ -70,6 +70,31 @@ public class VillageJobsTests : IDisposable
     }
 
     [Fact]
+    public void J44_ABuildingOfATypeNoLongerOffered_IsSalvagedAndItsSlotFreed()
+    {
+        s.Play();
+        BuildAlchemist();
+        s.Restart();
+        // The game scene of this start no longer offers the Alchemist for sale.
+        Action fill = UnityEngine.EngineLoop.AfterSceneBuilt;
+        UnityEngine.EngineLoop.AfterSceneBuilt = () =>
+        {
+            fill();
+            foreach (UnityEngine.GameObject go in UnityEngine.EngineLoop.SceneObjects)
+                go.GetComponent<BuildingManager>()?.CannotConstructBuildings.Add(BuildingType.Alchemist);
+        };
+        s.Play();
+        s.Click(Alchemist);
+        s.Click("SalvageSubmit");
+        Assert.Contains(Slot(5) + " [button] \"Build\"", s.Look("Canvas/Village"));
+        Assert.Empty(s.Errors);
+
+        s.Restart();
+        s.Play();
+        Assert.Contains(Slot(5) + " [button] \"Build\"", s.Look("Canvas/Village"));
+    }
+
+    [Fact]
     public void J45_UpgradesRiseAtOnceOrWhenTheResearchEnds_OrSoonerForGold_AndProductionPaysEachMinute()
     {
         s.Play();
