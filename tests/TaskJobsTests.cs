@@ -123,4 +123,22 @@ public class TaskJobsTests : IDisposable
         statement.requirements.Add(new DialogRequirement(null));
         Assert.True(statement.CanComplete());
     }
+
+    [Fact]
+    public void J16_WithEveryKillTaskDone_TheMaestersOtherTasksStillLoad()
+    {
+        s.Play();
+        s.FirstHero();
+        LocalServer server = ApplicationManager.instance.localServer;
+        foreach (string task in new[] { "TutorialBuildCottage", "TutorialLevelUp", "Collect Wood" }) server.CompleteTask(task);
+        foreach (CreatureData creature in Session.Game.progressManager.CreatureList) server.CompleteTask("Kill " + creature.GetPluralName);
+        ApplicationManager.instance.saveManager.SaveGame();
+        s.Restart();
+        s.Play();
+        string dialog = Maester();
+        Assert.Contains("Choice0 [button] \"Collect Ore\"", dialog);
+        Assert.DoesNotContain("\"Kill ", dialog);
+        Assert.Contains("Choice1 [button]", dialog);
+        Assert.Empty(s.Errors);
+    }
 }
