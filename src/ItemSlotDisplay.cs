@@ -37,7 +37,7 @@ public class ItemSlotDisplay : MonoBehaviour
         ItemIcon.enabled = true;
         ItemQualityBackground.enabled = true;
         ItemIcon.sprite = itemData.icon;
-        // Quality 0 or one past the colours takes the first colour.
+        // Quality 0, or a quality past the last colour, takes the first colour.
         if (itemData.Quality > 0 && ApplicationManager.instance.gameManager.itemManager.QualityColors.Count > itemData.Quality - 1)
         {
             ItemQualityBackground.color = ApplicationManager.instance.gameManager.itemManager.QualityColors[itemData.Quality - 1];

@@ -747,7 +747,9 @@ public class UIManager : MonoBehaviour
                 number.GetComponent<SpriteRenderer>().color = Color.red;
             }
             else
+            {
                 number.GetComponent<SpriteRenderer>().color = GetColorForElement(hit.primaryElement);
+            }
             anim.SetPosition(new Vector3(pos.x, pos.y, 0) + new Vector3(i * padding * number.transform.localScale.x, 0, 0));
             anim.BeginAnimation(1f);
             i++;
