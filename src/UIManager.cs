@@ -724,13 +724,13 @@ public class UIManager : MonoBehaviour
         
         // instantiate the damage number in the position for each digit
         
-        foreach (var c_ in damageNumber)
+        foreach (var digitChar in damageNumber)
         {
             // Each character of totalDmg's text must be a digit from 0 to 9, the only keys in
             // NumberDict. A minus sign gives -1 and the lookup throws KeyNotFoundException, so
             // totalDmg must not be negative.
-            int j = (int) Char.GetNumericValue(c_);
-            Sprite s = NumberDict[j];
+            int digit = (int) Char.GetNumericValue(digitChar);
+            Sprite s = NumberDict[digit];
             
             GameObject number = ApplicationManager.instance.gameManager.objectPoolManager.GetObject(numberPrefab);
             number.transform.SetParent(damageNumberParent, false);
@@ -797,27 +797,27 @@ public class UIManager : MonoBehaviour
         {
             return;
         }
-        GameObject food = ApplicationManager.instance.gameManager.objectPoolManager.GetObject(prefab);
+        GameObject explosion = ApplicationManager.instance.gameManager.objectPoolManager.GetObject(prefab);
         if (_parent != null)
         {
-            food.transform.SetParent(_parent, false);
+            explosion.transform.SetParent(_parent, false);
         }            
         else
         {
-            food.transform.SetParent(resourceExplosionParent, false);
+            explosion.transform.SetParent(resourceExplosionParent, false);
         }
-        food.transform.localPosition = pos;
+        explosion.transform.localPosition = pos;
     }
 
     public void SetProgressBar(float amt, GameObject panel, RawImage progressImage)
     {
         var progressImageDefaultSize = progressImage.rectTransform.rect;
         var rt = panel.GetComponent<RectTransform>();
-        var howToPlayWidth = rt.rect.width;
+        var panelWidth = rt.rect.width;
 
         // amt is a fraction of the panel width: 0.75 on a 200-wide panel gives 150. The bar keeps
         // its current height.
-        progressImage.GetComponent<RectTransform>().sizeDelta = new Vector2(amt * howToPlayWidth,
+        progressImage.GetComponent<RectTransform>().sizeDelta = new Vector2(amt * panelWidth,
             progressImageDefaultSize.height);       
     }
 
@@ -844,7 +844,7 @@ public class UIManager : MonoBehaviour
     public string GetLocalizedFormattedString(List<string> words, string format, bool capitalize = false)
     {
         int i = 0;
-        string[] localizedWrds = new string[words.Count];
+        string[] localizedWords = new string[words.Count];
         foreach (var w in words)
         {
             var locWord = ApplicationManager.instance.localizationManager.GetLocalizedValue(w);
@@ -862,11 +862,11 @@ public class UIManager : MonoBehaviour
                 locWord = w;
             }
             
-            localizedWrds[i] = locWord;
+            localizedWords[i] = locWord;
             i++;
         }
 
-        return string.Format(format, localizedWrds);
+        return string.Format(format, localizedWords);
     }
     
     public static string Capitalize(string input, bool all = false)
@@ -881,11 +881,11 @@ public class UIManager : MonoBehaviour
         // With all set, each space-separated word is capitalized and rejoined with single spaces.
         // Example: "iron sword" gives "Iron Sword". Two adjacent spaces produce an empty word,
         // which throws in the single-word call.
-        var halves = input.Split(' ');
+        var words = input.Split(' ');
         string finalString = string.Empty;
-        foreach (var half in halves)
+        foreach (var word in words)
         {
-            finalString = string.Format("{0} {1}", finalString.Trim(), Capitalize(half).Trim());
+            finalString = string.Format("{0} {1}", finalString.Trim(), Capitalize(word).Trim());
         }
 
         return finalString.Trim();
@@ -898,26 +898,26 @@ public class UIManager : MonoBehaviour
     /// </summary>
     public static string abbreviate(int num)
     {
-        string alpha = string.Empty;
-        double num2 = num;
+        string suffix = string.Empty;
+        double scaled = num;
 
         if (num >= 1000)
         {
-            num2 = (((float) num / 1000));
-            alpha = "k";
+            scaled = (((float) num / 1000));
+            suffix = "k";
         
             if (num > 1000000)
             {
-                num2 = (((float) num / 1000000));
-                alpha = "m";
+                scaled = (((float) num / 1000000));
+                suffix = "m";
             }
 
             // Example: 15678 becomes 15.678, then 16, shown as "16k". 1250 becomes 1.25 and rounds
             // to 1.2, because decimal Math.Round sends midpoints to even, giving "1.2k".
-            num2 = SetSigFigs(num2, 2);
+            scaled = SetSigFigs(scaled, 2);
         }
         
-        return string.Format("{0}{1}", num2.ToString(), alpha);
+        return string.Format("{0}{1}", scaled.ToString(), suffix);
     }
 
     public static double SetSigFigs(double d, int digits)
