@@ -46,9 +46,9 @@ public class PermanentAdBuffRow : MonoBehaviour
         // exist for every reward name passed in.
         titleText.text = ApplicationManager.instance.localizationManager.GetLocalizedValue(string.Format("permAdReward_{0}_title", rewardText));
         descriptionText.text = ApplicationManager.instance.localizationManager.GetLocalizedValue(string.Format("permAdReward_{0}_description", rewardText));
-        // Integer division would truncate to 0 or 1, hence the float casts; e.g. 7 of 10 fills to
+        // Integer division would truncate to 0 or 1, hence the float cast; e.g. 7 of 10 fills to
         // 0.7.
-        progressImage.fillAmount = (float)rewardProgress / (float)rewardCost;
+        progressImage.fillAmount = (float)rewardProgress / rewardCost;
         progressText.text = string.Format("{0} / {1}", rewardProgress, rewardCost);
     }
 

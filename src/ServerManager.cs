@@ -1183,7 +1183,7 @@ public class ServerManager : MonoBehaviour
 
         if(countList != null) {
             for (int i = 0; i < countList.Count; i++) {
-                int gsVal = (int)countList[i];
+                int gsVal = countList[i];
                 if (gsVal >= 0) {
                     ApplicationManager.instance.gameManager.buildingManager.Init();
                     if (ApplicationManager.instance.gameManager.buildingManager.IncrementorDict.ContainsKey((BuildingType)i)) {
@@ -1231,7 +1231,7 @@ public class ServerManager : MonoBehaviour
 
         if(countList != null) {
             for (int i = 0; i < countList.Count; i++) {
-                int gsVal = (int)countList[i];
+                int gsVal = countList[i];
                 if (gsVal >= 0) {
                     ApplicationManager.instance.gameManager.incrementorManager.UpgradeLevels[(UpgradeType)i] = gsVal;
                 }

@@ -20,7 +20,7 @@ public class SpawnPrefabButton : MonoBehaviour {
 	}
 	
 	void Clicked () {
-		GameObject spawn = (GameObject) Instantiate(spawnPrefab, this.transform);
+		GameObject spawn = Instantiate(spawnPrefab, this.transform);
 
         // With the toggle off, the first sprite and colour are always used; toggle still flips.
         if (toggle || !shouldUseToggle ) {

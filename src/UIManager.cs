@@ -261,7 +261,7 @@ public class UIManager : MonoBehaviour
             {
                 // Example: Health 45.4 of 60 gives 0.757, shown as "45 / 60 (76%)" with a bar
                 // 75.7% of the panel width. Health of zero or less takes the Dead branch instead.
-                var pctHealth = (float) creature.Health / creature.TotalHealth;
+                var pctHealth = creature.Health / creature.TotalHealth;
                 CreatureHealthText.text = "Level " + creature.Rank + " " + creature.GetName + " - " +
                                           Mathf.RoundToInt(creature.Health) + " / " + creature.TotalHealth + " (" +
                                           (Mathf.RoundToInt(pctHealth * 100)) + "%)";
