@@ -417,7 +417,6 @@ public class ServerManager : MonoBehaviour
     public void SaveCharacters(CharacterSaveData[] cObjs, System.Action<ServerEventResponse> callback)
     {
 
-        ServerEventRequest req = new ServerEventRequest();
         foreach (CharacterSaveData data in cObjs)
         {
             SaveCharacter(data, callback);
@@ -802,8 +801,6 @@ public class ServerManager : MonoBehaviour
 
             List<MasterItemSaveData> itemDataLst = (List<MasterItemSaveData>) result.ScriptData.BaseData["PlayerInventory"];
 
-            GSData itemData = new GSData();
-
             foreach (MasterItemSaveData mItemData in itemDataLst) {
                 ItemData newItemData = ApplicationManager.instance.gameManager.itemManager.GetItemDataFromMasterItemSaveData(mItemData);
                 ApplicationManager.instance.gameManager.playerManager.AddItemToMule(newItemData, null, false);
@@ -841,8 +838,6 @@ public class ServerManager : MonoBehaviour
         }
         else {
             List<MasterItemSaveData> itemDataLst = (List<MasterItemSaveData>)result.ScriptData.BaseData["WarehouseInventory"];
-
-            GSData itemData = new GSData();
 
             foreach (MasterItemSaveData mItemData in itemDataLst) {
                 ItemData newItemData = ApplicationManager.instance.gameManager.itemManager.GetItemDataFromMasterItemSaveData(mItemData);
@@ -1401,7 +1396,7 @@ public class ServerManager : MonoBehaviour
     public void OnGetServerTimers(ServerEventResponse response)
     {
 
-        List<GSData> timerLst = new List<GSData>();
+        List<GSData> timerLst;
 
         if (isOffline)
         {

@@ -389,7 +389,7 @@ public class UIManager : MonoBehaviour
             }
             else
             {
-                var errorMsg = string.Empty;
+                string errorMsg;
                 // CanEquipItem fills errorMsg when it returns false, and that text is shown in
                 // place of the equip button. Salvage is offered for any unequipped item either
                 // way.
