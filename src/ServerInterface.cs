@@ -73,7 +73,7 @@ public class ServerInterface : MonoBehaviour {
     /// <summary>
     /// Callers passing a callback must not wait on it, since it is never called.
     /// </summary>
-    public void SaveCharacters(CharacterSaveData[] cObjs, Action<ServerEventResponse> callback) {
+    public void SaveCharacters(CharacterSaveData[] characterSaves, Action<ServerEventResponse> callback) {
     }
 
     public void SaveCharacter(CharacterSaveData saveData, Action<ServerEventResponse> callback) {

@@ -414,10 +414,10 @@ public class ServerManager : MonoBehaviour
         SaveCatchUpTime(ApplicationManager.instance.gameManager.catchUpTimeManager.catchUpTime);
     }
 
-    public void SaveCharacters(CharacterSaveData[] cObjs, System.Action<ServerEventResponse> callback)
+    public void SaveCharacters(CharacterSaveData[] characterSaves, System.Action<ServerEventResponse> callback)
     {
 
-        foreach (CharacterSaveData data in cObjs)
+        foreach (CharacterSaveData data in characterSaves)
         {
             SaveCharacter(data, callback);
         }

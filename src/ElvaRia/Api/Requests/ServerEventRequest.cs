@@ -20,7 +20,7 @@ namespace ElvaRia.Api.Requests {
         /// </summary>
         private Dictionary<string, object> eventAttributes = new Dictionary<string, object>();
         private Dictionary<string, string> stringEventAttributes = new Dictionary<string, string>();
-        private Dictionary<string, int> longEventAttributes = new Dictionary<string, int>();
+        private Dictionary<string, int> intEventAttributes = new Dictionary<string, int>();
 
         public ServerEventRequest() {
         }
@@ -35,7 +35,7 @@ namespace ElvaRia.Api.Requests {
         public void SetEventAttribute(string key, int value) {
             if (!eventAttributes.ContainsKey(key)) {
                 eventAttributes.Add(key, value);
-                longEventAttributes.Add(key, value);
+                intEventAttributes.Add(key, value);
             }
         }
 
@@ -50,16 +50,14 @@ namespace ElvaRia.Api.Requests {
             if (!ApplicationManager.instance.serverManager.isOffline) {
                 LogEventRequest request = new LogEventRequest();
                 request.SetEventKey(eventKey);
-                string key;
                 // Online, each attribute is sent with its typed setter, looked up in the string or
                 // int table by key.
-                foreach (var item in eventAttributes.Keys) {
-                    key = item;
+                foreach (var key in eventAttributes.Keys) {
                     if (stringEventAttributes.ContainsKey(key)) {
                         request.SetEventAttribute(key, stringEventAttributes[key]);
                     }
-                    else if (longEventAttributes.ContainsKey(key)) {
-                        request.SetEventAttribute(key, longEventAttributes[key]);
+                    else if (intEventAttributes.ContainsKey(key)) {
+                        request.SetEventAttribute(key, intEventAttributes[key]);
                     }
                 }
 
