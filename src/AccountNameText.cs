@@ -12,7 +12,7 @@ public class AccountNameText : MonoBehaviour {
 
     private void SetText()
     {
-        TextMeshProUGUI CharacterLevel = GetComponent<TextMeshProUGUI>();
-        CharacterLevel.text = ApplicationManager.instance.serverManager.currentLoggedInAccountName;
+        TextMeshProUGUI accountNameText = GetComponent<TextMeshProUGUI>();
+        accountNameText.text = ApplicationManager.instance.serverManager.currentLoggedInAccountName;
     }
 }

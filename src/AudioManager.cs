@@ -58,7 +58,7 @@ public class AudioManager : MonoBehaviour {
     public int maxSoundsPerFrame = 10;
 
     private int numSoundsPlayedThisFrame;
-    private int isPlayingCount;
+    private int notPlayingCount;
     private int currSynth;
     private int songToPlay;
 
@@ -97,8 +97,8 @@ public class AudioManager : MonoBehaviour {
         if (Application.isFocused == true && MusicPlayer.isPlaying == false) {
             // Music is only restarted after the player has been idle for two focused frames in a
             // row, so a single-frame gap does not restart the track.
-            isPlayingCount++;
-            if (isPlayingCount > 1) {
+            notPlayingCount++;
+            if (notPlayingCount > 1) {
                 Random.InitState(Time.frameCount);
                 // An out-of-range track index wraps to the first track instead of throwing.
                 if (songToPlay >= MusicTracks.Count ) {
@@ -109,7 +109,7 @@ public class AudioManager : MonoBehaviour {
 
             }
         } else {
-            isPlayingCount = 0;
+            notPlayingCount = 0;
         }
 
         MusicPlayer.mute = false;

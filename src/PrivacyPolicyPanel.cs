@@ -24,8 +24,8 @@ public class PrivacyPolicyPanel: MonoBehaviour
     {
         // A value of 0 means not yet agreed; any other value fires AgreedToPrivacyPolicy instead
         // of opening the panel.
-        int reward = (int)response.ScriptData.GetInt("hasAgreed");
-        if(reward == 0)
+        int hasAgreed = (int)response.ScriptData.GetInt("hasAgreed");
+        if(hasAgreed == 0)
         {
             PrivacyPanel.SetActive(true);
         }
