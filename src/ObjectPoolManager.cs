@@ -16,9 +16,9 @@ public class ObjectPoolManager : MonoBehaviour
 
     public void Clear()
     {
-        foreach(string type in objects.Keys)
+        foreach(string prefabName in objects.Keys)
         {
-            foreach(GameObject obj in objects[type])
+            foreach(GameObject obj in objects[prefabName])
             {
                 Destroy(obj);
             }
@@ -27,13 +27,13 @@ public class ObjectPoolManager : MonoBehaviour
         objects.Clear();
     }
 
-    public GameObject GetObject(GameObject type)
+    public GameObject GetObject(GameObject prefab)
     {
-        // type.name is read before the null check below, so a null prefab throws here rather than
+        // prefab.name is read before the null check below, so a null prefab throws here rather than
         // returning null.
-        if(objects.ContainsKey(type.name))
+        if(objects.ContainsKey(prefab.name))
         {
-            List<GameObject> objList = objects[type.name];
+            List<GameObject> objList = objects[prefab.name];
 
             if(objList != null)
             {
@@ -52,19 +52,19 @@ public class ObjectPoolManager : MonoBehaviour
         }
         else
         {
-            objects[type.name] = new List<GameObject>();
+            objects[prefab.name] = new List<GameObject>();
         }
 
         // Reached when no inactive object was found; with canGrow false the caller gets null.
-        if (canGrow && type != null)
+        if (canGrow && prefab != null)
         {
-            GameObject obj = Instantiate(type);
-            if (objects[type.name] == null)
+            GameObject obj = Instantiate(prefab);
+            if (objects[prefab.name] == null)
             {
-                objects[type.name] = new List<GameObject>();
+                objects[prefab.name] = new List<GameObject>();
             }
 
-            objects[type.name].Add(obj);
+            objects[prefab.name].Add(obj);
             return obj;
         }
         return null;
