@@ -31,7 +31,7 @@ public class BurningTipsAction : AbilityAction
                     // Each ability level adds 10%: item fire damage 20 at level 3 gives 20 * 1.3 =
                     // 26.
                     hasteModifier.buffAmt = character.characterData.ElementalItemDamage(ElementType.Fire) *
-                                                            (1f + 0.1f * (float) character.characterData.abilityLevels[Ability.BurningTips]);
+                                                            (1f + 0.1f * character.characterData.abilityLevels[Ability.BurningTips]);
                     hasteModifier.behaviour = new TimedState(3f);
                     hasteModifier.preventsAction = false;
 

@@ -62,7 +62,7 @@ public class DamagingHit
                         if (creature.creatureData.AilmentStacks[ElementType.Fire] > 0) {
                             // Each fire stack adds 10 percent, so 3 stacks make a fire hit 1.3
                             // times as strong.
-                            newDamage *= (1f + ((float)creature.creatureData.AilmentStacks[ElementType.Fire] * 0.1f));
+                            newDamage *= (1f + (creature.creatureData.AilmentStacks[ElementType.Fire] * 0.1f));
                         }
                         break;
                     case (ElementType.Water):
@@ -175,7 +175,7 @@ public class DamagingHit
             totalDamage = 0;
         }
 
-        totalDamage = (int) Mathf.Max(totalDamage, 1);
+        totalDamage = Mathf.Max(totalDamage, 1);
         return totalDamage;
     }
 

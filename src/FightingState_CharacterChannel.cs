@@ -75,7 +75,7 @@ public class FightingState_CharacterChannel : TimedState
 		{
 			ApplicationManager.instance.gameManager.abilityManager.UseAbility(this.character.characterData.fightIndex, this.creature);
 			this.began = true;
-			((UnityEngine.Component)this.character.CharacterTrail).gameObject.SetActive(true);
+			this.character.CharacterTrail.gameObject.SetActive(true);
 		}
 		base.Behave();
 		// Tap damage is cleared every frame after the timer advances.

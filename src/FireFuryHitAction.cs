@@ -17,7 +17,7 @@ public class FireFuryHitAction : AbilityAction
             DamagingHit hit = character.characterData.GetWeaponStrike(false);
             // Half the physical damage becomes fire, plus 10% per Fury level: physical 100, level
             // 1 gives 50 * 1.1 = 55 fire.
-            hit.damage[ElementType.Fire] += hit.damage[ElementType.Physical] / 2 * (1f + 0.1f * (float) character.characterData.abilityLevels[Ability.Fury]) *
+            hit.damage[ElementType.Fire] += hit.damage[ElementType.Physical] / 2 * (1f + 0.1f * character.characterData.abilityLevels[Ability.Fury]) *
                 character.characterData.ElementalAbilityDamage(ElementType.Fire);
             hit.damage[ElementType.Physical] = 0;
             hit.creature = creature;

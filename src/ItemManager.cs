@@ -589,7 +589,7 @@ public class ItemManager : MonoBehaviour
             // Random.Range with ints excludes its upper bound, and the bound is already count - 1.
             // The last two enum values by position are therefore never picked.
             UnityEngine.Random.InitState(Time.frameCount);
-            slot = ((ItemSlot)(UnityEngine.Random.Range(0, (int)System.Enum.GetValues(typeof(ItemSlot)).GetLength(0) - 1)));
+            slot = ((ItemSlot)(UnityEngine.Random.Range(0, System.Enum.GetValues(typeof(ItemSlot)).GetLength(0) - 1)));
         }
         // Both ring slots share the Ring1 catalogue bucket.
         if (slot == ItemSlot.Ring2)
@@ -625,7 +625,7 @@ public class ItemManager : MonoBehaviour
         else
         {
             UnityEngine.Random.InitState(Time.frameCount);
-            slot = ((ItemSlot)(UnityEngine.Random.Range(0, (int)System.Enum.GetValues(typeof(ItemSlot)).GetLength(0) - 1)));
+            slot = ((ItemSlot)(UnityEngine.Random.Range(0, System.Enum.GetValues(typeof(ItemSlot)).GetLength(0) - 1)));
         }
         if (slot == ItemSlot.Ring2)
         {

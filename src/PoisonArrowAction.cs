@@ -15,7 +15,7 @@ public class PoisonArrowAction : AbilityAction
             DamagingHit hit = character.characterData.GetWeaponStrike(true);
             // Adds toxic damage on top of the physical strike; unlike the fire arrow, the physical
             // part is kept.
-            hit.damage[ElementType.Toxic] += hit.damage[ElementType.Physical] * (0.25f + 0.025f * (float)character.characterData.abilityLevels[Ability.PoisonArrow]) *
+            hit.damage[ElementType.Toxic] += hit.damage[ElementType.Physical] * (0.25f + 0.025f * character.characterData.abilityLevels[Ability.PoisonArrow]) *
                             character.characterData.ElementalAbilityDamage(ElementType.Toxic);
             // Tap damage goes in as physical damage.
             hit.damage[ElementType.Physical] += TapDmg;

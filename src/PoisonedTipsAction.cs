@@ -30,7 +30,7 @@ public class PoisonedTipsAction : AbilityAction
                     hasteModifier.buffStat = AffixStat.toxicDmg;
                     // Toxic item damage 20 at level 2 gives 20 * 1.2 = 24.
                     hasteModifier.buffAmt = character.characterData.ElementalItemDamage(ElementType.Toxic) *
-                                                            (1f + 0.1f * (float) character.characterData.abilityLevels[Ability.PoisonTips]);
+                                                            (1f + 0.1f * character.characterData.abilityLevels[Ability.PoisonTips]);
                     hasteModifier.behaviour = new TimedState(3f);
                     hasteModifier.preventsAction = false;
 

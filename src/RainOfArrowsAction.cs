@@ -51,7 +51,7 @@ public class RainOfArrowsAction : AbilityAction
             {
                 DamagingHit hit = character.characterData.GetWeaponStrike(false);
                 // 10% more physical damage per level: 100 at level 3 gives 130.
-                hit.damage[ElementType.Physical] *= (1f + 0.1f * (float) character.characterData.abilityLevels[Ability.RainOfArrows]);
+                hit.damage[ElementType.Physical] *= (1f + 0.1f * character.characterData.abilityLevels[Ability.RainOfArrows]);
                 hit.damage[ElementType.Physical] +=  TapDmg;
                 hit.creature = creature;
                 hit.character = character;

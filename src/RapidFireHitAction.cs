@@ -18,7 +18,7 @@ public class RapidFireHitAction : AbilityAction
             DamagingHit hit = character.characterData.GetWeaponStrike(true);
             // Physical 100 at level 2 gives 50 * 1.2 = 60.
             hit.damage[ElementType.Physical] = (hit.damage[ElementType.Physical] / 2);
-            hit.damage[ElementType.Physical] *= (1f + 0.1f * (float)character.characterData.abilityLevels[Ability.RapidFire]);
+            hit.damage[ElementType.Physical] *= (1f + 0.1f * character.characterData.abilityLevels[Ability.RapidFire]);
             hit.creature = creature;
             hit.character = character;
             hit.isCrit = character.characterData.GetIsCrit();

@@ -45,7 +45,7 @@ public class ToxicCloudAction : AbilityAction
                 Dictionary<ElementType, float> dmg = new Dictionary<ElementType, float>()
                 {
                     { ElementType.Toxic, (character.characterData.Offense + character.characterData.ElementalItemDamage(ElementType.Toxic) + TapDmg) *
-                                         (1f + 0.1f * (float) character.characterData.abilityLevels[Ability.ToxicCloud]) }
+                                         (1f + 0.1f * character.characterData.abilityLevels[Ability.ToxicCloud]) }
                 };
 
 
