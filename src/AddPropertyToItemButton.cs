@@ -71,10 +71,10 @@ public class AddPropertyToItemButton : MonoBehaviour {
         if (slot.itemData != null) {
             
             PriceData currentPriceData = orePriceData;
-            int level = 0;
+            int level;
             ResourceType type = ResourceType.Ore;
 
-            Dictionary<ResourceType, int> prices = new Dictionary<ResourceType, int>();
+            Dictionary<ResourceType, int> prices;
 
             // The displayed price is left unchanged when the item is full.
             if (slot.itemData.affixList.Count == 6) {

@@ -513,7 +513,7 @@ public class CharacterData
             baseDamage = 1;
         }
         float incMod = GetIncreasedStatFromEquipment (ApplicationManager.instance.gameManager.itemManager.IncreasedDamageStatAffixByElement [element]);
-        float talentMod = 0;
+        float talentMod;
         if (element == ElementType.Toxic) {
             talentMod = talents [Talent.ToxicDamage] * REGEN_DAMPEN;
         } else {
@@ -527,7 +527,7 @@ public class CharacterData
     {
         float baseDamage = GetFlatStatFromEquipment (ApplicationManager.instance.gameManager.itemManager.FlatDamageStatAffixByElement [element]);
         float incMod = GetIncreasedStatFromEquipment (ApplicationManager.instance.gameManager.itemManager.IncreasedDamageStatAffixByElement [element]);
-        float talentMod = 0;
+        float talentMod;
         float buffMod = 0;
         if (element == ElementType.Toxic) {
             talentMod = talents [Talent.ToxicDamage] * REGEN_DAMPEN;

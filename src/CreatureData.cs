@@ -76,7 +76,7 @@ public class CreatureData : ScriptableObject {
     /// <value>The total health.</value>
     public int TotalHealth {
 		get {
-			float scale = 1;
+			float scale;
 			// Up to level 30 health grows linearly, so level 10 gives 75. Above that it grows by a
 			// power curve, and bosses get multiplied by 5, by 15 in a fort, or by 25 in a castle.
 			if(Level <= 30) {

@@ -12,9 +12,6 @@ public class FireArrowAction : AbilityAction
     private void DoAction()
     {
         //base damage
-        List<Creature> creaturesList = ApplicationManager.instance.gameManager.creatureManager.currentCreatures;
-        List<Character> charactersList = ApplicationManager.instance.gameManager.playerManager.GetCharacters();
-
         if (creature.creatureData.Health > 0)
         {
             DamagingHit hit = character.characterData.GetWeaponStrike(true);

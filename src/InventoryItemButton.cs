@@ -62,10 +62,9 @@ public class InventoryItemButton : MonoBehaviour
         SlotImage.color = Color.white;
         if (itemData != null && ApplicationManager.instance.gameManager.uiManager.CurrentShownCharacter != null) {
             var character = ApplicationManager.instance.gameManager.uiManager.CurrentShownCharacter;
-            string cantEquipReason = string.Empty;
             // An item is tinted when the shown character cannot equip it or when the item is
             // disabled.
-            if (!character.CanEquipItem(itemData, out cantEquipReason, !IsAnEquippedSlot) || !itemData.isEnabled) {
+            if (!character.CanEquipItem(itemData, out _, !IsAnEquippedSlot) || !itemData.isEnabled) {
                 SlotImage.color = ApplicationManager.instance.gameManager.uiManager.CantEquipItemColor;
                 Debug.Log(itemData.itemName + " turning red ");
             }

@@ -509,7 +509,7 @@ public class ItemManager : MonoBehaviour
     public int GetItemQuality(string itemId)
     {
         char[] itemIdChar = itemId.Replace("Item", string.Empty).ToCharArray();
-        int qual = 0;
+        int qual;
         if (itemIdChar.Length == 5)
         {
             qual = int.Parse(itemIdChar[3].ToString() + itemIdChar[4].ToString());
@@ -612,9 +612,7 @@ public class ItemManager : MonoBehaviour
         string itemInstanceId = item.itemInstanceId;
         string itemId = item.itemId;
 
-        int itemTier = -1;
-
-        itemTier = item.itemTierIndex;
+        int itemTier = item.itemTierIndex;
         
         ItemSlot slot;
 
@@ -774,7 +772,6 @@ public class ItemManager : MonoBehaviour
     {
         // Dropdown values are zero-based and tiers start at 1, hence the + 1.
         PriceData price = GetCraftingPrice(CraftTier.value + 1);
-        Dictionary<ResourceType, int> roundedPrice = price.GetPrices();
         if (ApplicationManager.instance.gameManager.resourceManager.CanAfford(price, 0))
         {
             // The price is charged only when there is room, so a full inventory costs nothing.
@@ -969,8 +966,6 @@ public class ItemManager : MonoBehaviour
     {
         if (item.affixList.Count > 0)
         {
-            System.Random Random = new System.Random();
-
             item.affixes.Clear();
             item.affixList.Clear();
 

@@ -40,7 +40,6 @@ public class RainOfArrowsAction : AbilityAction
         // Iterates the creature GameObjects rather than currentCreatures, so every object needs a
         // Creature component.
         List<GameObject> creaturesList = ApplicationManager.instance.gameManager.creatureManager.creatures;
-        List<Character> charactersList = ApplicationManager.instance.gameManager.playerManager.GetCharacters();
 
         ApplicationManager.instance.audioManager.PlaySound(ExplodeSound);
 

@@ -84,9 +84,8 @@ public class TapManager : MonoBehaviour
         ApplicationManager.instance.listenerManager.TriggerEvent(ListenerName.ScreenTap, null);
 
         List<Character> characters = ApplicationManager.instance.gameManager.playerManager.GetCharacters();
-        int totalMana = 0;
-        int totalHealth = 0;
-        int totalDamage = 0;
+        int totalMana;
+        int totalHealth;
 
         // Repeats the tap tapBonus times; with a bonus of 3 this runs three times.
         for (int t = 0; t < this.tapBonus; t++)
@@ -94,7 +93,6 @@ public class TapManager : MonoBehaviour
             // Each pass gives the per-tap amounts once, so with 1 per tap three passes give 3.
             totalMana = manaPerTap;
             totalHealth = healthPerTap;
-            totalDamage = damagePerTap;
 
             ApplicationManager.instance.gameManager.abilityManager.UseGodAbility(ApplicationManager.instance.gameManager.playerManager.currentGodHand);
             
@@ -136,7 +134,7 @@ public class TapManager : MonoBehaviour
     {
         GameObject p = ApplicationManager.instance.gameManager.objectPoolManager.GetObject(particle);
         p.transform.SetParent(this.effectParent);
-        Vector3 spawnVector = new Vector3();
+        Vector3 spawnVector;
 
         Camera camera = Camera.main;
 

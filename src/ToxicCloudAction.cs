@@ -36,7 +36,6 @@ public class ToxicCloudAction : AbilityAction
     {
         //base damage
         List<Creature> creaturesList = ApplicationManager.instance.gameManager.creatureManager.currentCreatures;
-        List<Character> charactersList = ApplicationManager.instance.gameManager.playerManager.GetCharacters();
 
         foreach (Creature creature in creaturesList)
         {
