@@ -50,22 +50,21 @@ public class FightingState_CharacterChannel : TimedState
 			this.isComplete = true;
 			return;
 		}
-		bool flag = true;
+		bool noCreatureAlive = true;
 		// Any living monster keeps the state running; a dead current target is swapped for a
 		// living one.
 		foreach (Creature current in this.creatures)
 		{
-			float health = current.creatureData.Health;
-			if (health > 0f)
+			if (current.creatureData.Health > 0f)
 			{
-				flag = false;
+				noCreatureAlive = false;
 				if (this.creature.creatureData.Health <= 0f)
 				{
 					this.creature = current;
 				}
 			}
 		}
-		if (flag)
+		if (noCreatureAlive)
 		{
 			this.isComplete = true;
 			return;

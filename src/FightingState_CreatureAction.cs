@@ -32,7 +32,7 @@ public class FightingState_CreatureAction : State
 		}
 		if (this.creature.creatureData.stateModifiers.Count > 0)
 		{
-			bool flag = true;
+			bool canAct = true;
 			// Loops backwards so that RemoveAt does not skip the next modifier.
 			for (int i = this.creature.creatureData.stateModifiers.Count - 1; i >= 0; i--)
 			{
@@ -45,10 +45,10 @@ public class FightingState_CreatureAction : State
 				// A finished modifier that prevents action still blocks this frame.
 				if (characterModifier.preventsAction)
 				{
-					flag = false;
+					canAct = false;
 				}
 			}
-			if (!flag)
+			if (!canAct)
 			{
 				return;
 			}

@@ -68,30 +68,30 @@ public class FightingState_CreatureAttack : TimedState
 				// repeat.
 				UnityEngine.Random.InitState(UnityEngine.Time.frameCount);
 				ApplicationManager.instance.audioManager.PlaySound(ApplicationManager.instance.audioManager.meleeHitAudioData);
-				System.Collections.Generic.Dictionary<ElementType, float> dictionary = new System.Collections.Generic.Dictionary<ElementType, float>();
-				dictionary.Add(this.creature.creatureData.AttackElement, this.creature.creatureData.Offense);
-				DamagingHit damagingHit = new DamagingHit(dictionary);
+				System.Collections.Generic.Dictionary<ElementType, float> damageByElement = new System.Collections.Generic.Dictionary<ElementType, float>();
+				damageByElement.Add(this.creature.creatureData.AttackElement, this.creature.creatureData.Offense);
+				DamagingHit damagingHit = new DamagingHit(damageByElement);
 				damagingHit.character = this.currTarget;
 				damagingHit.creature = this.creature;
 				damagingHit.isCrit = false;
-				float num = damagingHit.TotalDamage(false);
-				if (num > 0f)
+				float damage = damagingHit.TotalDamage(false);
+				if (damage > 0f)
 				{
-					this.currTarget.RemoveHealth(num);
+					this.currTarget.RemoveHealth(damage);
 					this.currTarget.TakeHit();
-					ApplicationManager.instance.gameManager.uiManager.SpawnDamageNumber(damagingHit, (int)num, false);
+					ApplicationManager.instance.gameManager.uiManager.SpawnDamageNumber(damagingHit, (int)damage, false);
 				}
 				if (damagingHit.character.currentAbility != null && damagingHit.character.currentAbility.ability == Ability.CounterAttack)
 				{
 					ElementType attackElement = this.creature.creatureData.AttackElement;
 					// The counter scales the monster's own offense by 2.5% per level, e.g. level 4
 					// gives 1.1 times the offense.
-					dictionary[attackElement] = dictionary[attackElement] * (1f + 0.025f * damagingHit.character.characterData.abilityLevels[Ability.CounterAttack]);
-					DamagingHit damagingHit2 = new DamagingHit(dictionary);
-					damagingHit2.character = this.currTarget;
-					damagingHit2.creature = this.creature;
-					damagingHit2.isCrit = false;
-					ApplicationManager.instance.gameManager.creatureManager.CreatureTakeHit(damagingHit2);
+					damageByElement[attackElement] = damageByElement[attackElement] * (1f + 0.025f * damagingHit.character.characterData.abilityLevels[Ability.CounterAttack]);
+					DamagingHit counterHit = new DamagingHit(damageByElement);
+					counterHit.character = this.currTarget;
+					counterHit.creature = this.creature;
+					counterHit.isCrit = false;
+					ApplicationManager.instance.gameManager.creatureManager.CreatureTakeHit(counterHit);
 				}
 				this.didDamage = true;
 			}
