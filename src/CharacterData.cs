@@ -13,7 +13,7 @@ public class CharacterData
     /// Scales talent levels into multipliers; each talent level adds 10% (0.1) to the damage it
     /// affects.
     /// </summary>
-    private const float REGEN_DAMPEN = 0.1f;
+    private const float DAMAGE_STEP = 0.1f;
     
     //save data
     public string characterId;
@@ -240,25 +240,25 @@ public class CharacterData
     /// </summary>
     public int getStrengthTalentPoints {
         get {
-            int strSpent = attributes [CharacterAttribute.Strength] + attributes [CharacterAttribute.Endurance];
-            strSpent -= talents [Talent.HealthPerTap] + 2 * talents [Talent.PhysicalDamage] + 3 * talents [Talent.PhysicalResist] + 4 * talents [Talent.Health];
-            return strSpent;
+            int strPoints = attributes [CharacterAttribute.Strength] + attributes [CharacterAttribute.Endurance];
+            strPoints -= talents [Talent.HealthPerTap] + 2 * talents [Talent.PhysicalDamage] + 3 * talents [Talent.PhysicalResist] + 4 * talents [Talent.Health];
+            return strPoints;
         }
     }
 
     public int getDexterityTalentPoints {
         get {
-            int dexSpent = attributes [CharacterAttribute.Dexterity] + attributes [CharacterAttribute.Agility];
-            dexSpent -= talents [Talent.DamagePerTap] + 2 * talents [Talent.ToxicDamage] + 3 * talents [Talent.DodgeChance] + 4 * talents [Talent.Speed];
-            return dexSpent;
+            int dexPoints = attributes [CharacterAttribute.Dexterity] + attributes [CharacterAttribute.Agility];
+            dexPoints -= talents [Talent.DamagePerTap] + 2 * talents [Talent.ToxicDamage] + 3 * talents [Talent.DodgeChance] + 4 * talents [Talent.Speed];
+            return dexPoints;
         }
     }
 
     public int getIntelligenceTalentPoints {
         get {
-            int intSpent = attributes [CharacterAttribute.Intelligence] + attributes [CharacterAttribute.Wisdom];
-            intSpent -= talents [Talent.ManaPerTap] + 2 * talents [Talent.ElementalDamage] + 3 * talents [Talent.ElementalResist] + 4 * talents [Talent.CritDamage];
-            return intSpent;
+            int intPoints = attributes [CharacterAttribute.Intelligence] + attributes [CharacterAttribute.Wisdom];
+            intPoints -= talents [Talent.ManaPerTap] + 2 * talents [Talent.ElementalDamage] + 3 * talents [Talent.ElementalResist] + 4 * talents [Talent.CritDamage];
+            return intPoints;
         }
     }
 
@@ -289,11 +289,11 @@ public class CharacterData
         get {
             // One point per level after the first plus 5 starting points; at level 3 that is 7
             // minus every point already spent. A negative result means more was spent than earned.
-            int spentPoints = Level - 1 + 5;
+            int unspentPoints = Level - 1 + 5;
             foreach (CharacterAttribute attrib in attributes.Keys) {
-                spentPoints -= attributes [attrib];
+                unspentPoints -= attributes [attrib];
             }
-            return spentPoints;
+            return unspentPoints;
         }
     }
     #endregion
@@ -371,12 +371,12 @@ public class CharacterData
             }
             float flatMod = GetFlatStatFromEquipment (ApplicationManager.instance.gameManager.itemManager.FlatDamageStatAffixByElement [ElementType.Physical]);
             float incMod = GetIncreasedStatFromEquipment (ApplicationManager.instance.gameManager.itemManager.IncreasedDamageStatAffixByElement [ElementType.Physical]);
-            float talentMod = talents [Talent.PhysicalDamage] * REGEN_DAMPEN;
+            float talentMod = talents [Talent.PhysicalDamage] * DAMAGE_STEP;
             float buffMod = GetIncreaseFromBuff (AffixStat.incGlobalDmg);
             float adMod = 0;
             if (ApplicationManager.instance.gameManager.adManager.unlockedAdRewards.ContainsKey (PermanentAdRewards.damageIncrease1)
                 && ApplicationManager.instance.gameManager.adManager.unlockedAdRewards [PermanentAdRewards.damageIncrease1]) {
-                adMod = REGEN_DAMPEN;
+                adMod = DAMAGE_STEP;
             }
             // The physical damage layers multiply together. Base 1 plus 4 flat, with 50% increased
             // and 2 talent levels, gives 5 * 1.5 * 1.2 = 9 before buffs.
@@ -515,9 +515,9 @@ public class CharacterData
         float incMod = GetIncreasedStatFromEquipment (ApplicationManager.instance.gameManager.itemManager.IncreasedDamageStatAffixByElement [element]);
         float talentMod;
         if (element == ElementType.Toxic) {
-            talentMod = talents [Talent.ToxicDamage] * REGEN_DAMPEN;
+            talentMod = talents [Talent.ToxicDamage] * DAMAGE_STEP;
         } else {
-            talentMod = talents [Talent.ElementalDamage] * REGEN_DAMPEN;
+            talentMod = talents [Talent.ElementalDamage] * DAMAGE_STEP;
         }
         float buffMod = GetIncreaseFromBuff (AffixStat.incGlobalDmg);
         return baseDamage * (1 + incMod) * (1 + talentMod) * (1 + buffMod);
@@ -530,10 +530,10 @@ public class CharacterData
         float talentMod;
         float buffMod = 0;
         if (element == ElementType.Toxic) {
-            talentMod = talents [Talent.ToxicDamage] * REGEN_DAMPEN;
+            talentMod = talents [Talent.ToxicDamage] * DAMAGE_STEP;
             buffMod = GetIncreaseFromBuff (AffixStat.toxicDmg);
         } else {
-            talentMod = talents [Talent.ElementalDamage] * REGEN_DAMPEN;
+            talentMod = talents [Talent.ElementalDamage] * DAMAGE_STEP;
             if (element == ElementType.Fire) {
                 buffMod = GetIncreaseFromBuff (AffixStat.fireDmg);
             }
