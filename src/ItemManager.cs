@@ -122,13 +122,13 @@ public class ItemManager : MonoBehaviour
     /// </summary>
     public ItemData ReadItemResponse(ServerEventResponse response)
     {
-        GameSparks.Core.GSData data2 = response.ScriptData.GetGSData("DroppedItem");
+        GameSparks.Core.GSData droppedItem = response.ScriptData.GetGSData("DroppedItem");
 
-        if (data2 != null)
+        if (droppedItem != null)
         {
             Debug.Log("Item Not Null");
 
-            return GenerateAndSaveItem(data2);
+            return GenerateAndSaveItem(droppedItem);
         }
 
         return null;
@@ -140,9 +140,9 @@ public class ItemManager : MonoBehaviour
         ItemData newItem = ReadItemResponse(response);
         if (newItem != null)
         {
-            GameSparks.Core.GSData data2 = response.ScriptData.GetGSData("DroppedItem");
+            GameSparks.Core.GSData droppedItem = response.ScriptData.GetGSData("DroppedItem");
             
-            var charId = data2.GetString("characterId");
+            var charId = droppedItem.GetString("characterId");
 
             Debug.Log("GOT ITEM DROP");
 
@@ -222,19 +222,19 @@ public class ItemManager : MonoBehaviour
     /// Rebuilds an item from local save data. With no affixList, the item has never been rolled, so
     /// it is generated and its rolls saved instead.
     /// </summary>
-    public ItemData GetItemDataFromMasterItemSaveData(MasterItemSaveData mitem)
+    public ItemData GetItemDataFromMasterItemSaveData(MasterItemSaveData masterItem)
     {
-        if(mitem.affixList == null)
+        if(masterItem.affixList == null)
         {
-            return GenerateAndSaveItem(mitem);
+            return GenerateAndSaveItem(masterItem);
         }
 
-        ItemSlot slot = (ItemSlot)mitem.itemSlot;
-        string baseItemId = mitem.itemId;
+        ItemSlot slot = (ItemSlot)masterItem.itemSlot;
+        string baseItemId = masterItem.itemId;
         ItemType itemType = GetItemType(baseItemId);
         int tier = GetItemTier(baseItemId, slot);
         int quality = GetItemQuality(baseItemId);
-        int tierIndex = mitem.itemTierIndex;
+        int tierIndex = masterItem.itemTierIndex;
 
         ItemData tieredItemCopy = ScriptableObject.CreateInstance<ItemData>();
         // Uses the unique catalogue entry only if its tier, slot and index all exist. Otherwise it
@@ -256,22 +256,22 @@ public class ItemManager : MonoBehaviour
         ItemData itemReturn = ScriptableObject.CreateInstance<ItemData>();
         
         itemReturn.itemId = baseItemId;
-        itemReturn.itemInstanceId = mitem.itemInstanceId;
+        itemReturn.itemInstanceId = masterItem.itemInstanceId;
 
         itemReturn.init(tieredItemCopy);
         
         itemReturn.Quality = quality;
 
-        if (mitem.implicitList != null)
+        if (masterItem.implicitList != null)
         {
-            foreach (AffixSaveData itemGSData in mitem.implicitList)
+            foreach (AffixSaveData savedAffix in masterItem.implicitList)
             {
                 AffixData aff = ScriptableObject.CreateInstance<AffixData>();
                 // Only entries tagged implicit are read. An affixIndex past the end of the list is
                 // skipped rather than failing the whole item.
-                if (itemGSData.prefixSuffix == PrefixOrSuffix.implixit)
+                if (savedAffix.prefixSuffix == PrefixOrSuffix.implixit)
                 {
-                    int index = itemGSData.affixIndex;
+                    int index = savedAffix.affixIndex;
                     if (implixitList.Count > index)
                     {
                         aff.statData = implixitList[index];
@@ -281,7 +281,7 @@ public class ItemManager : MonoBehaviour
                         continue;
                     }
                     
-                    aff.init(tier, (int)itemGSData.maxRoll);
+                    aff.init(tier, (int)savedAffix.maxRoll);
 
                     // Keeps only the first affix of each stat, since both the dictionary and the
                     // list are keyed by stat.
@@ -294,15 +294,15 @@ public class ItemManager : MonoBehaviour
             }
         }
 
-        foreach (AffixSaveData itemGSData in mitem.affixList)
+        foreach (AffixSaveData savedAffix in masterItem.affixList)
         {
             AffixData aff = ScriptableObject.CreateInstance<AffixData>();
 
             // Anything not tagged prefix is read from the suffix list, including an entry tagged
             // implicit.
-            if (itemGSData.prefixSuffix == PrefixOrSuffix.prefix)
+            if (savedAffix.prefixSuffix == PrefixOrSuffix.prefix)
             {
-                int index = itemGSData.affixIndex;
+                int index = savedAffix.affixIndex;
                 if (prefixList.Count > index)
                 {
                     aff.statData = prefixList[index];
@@ -314,7 +314,7 @@ public class ItemManager : MonoBehaviour
             }
             else
             {
-                int index = itemGSData.affixIndex;
+                int index = savedAffix.affixIndex;
                 if (suffixList.Count > index)
                 {
                     aff.statData = suffixList[index];
@@ -325,7 +325,7 @@ public class ItemManager : MonoBehaviour
                 }
 
             }
-            aff.init(tier, (int)itemGSData.maxRoll);
+            aff.init(tier, (int)savedAffix.maxRoll);
 
             if (!itemReturn.affixes.ContainsKey(aff.statData.affixStat))
             {
@@ -570,12 +570,12 @@ public class ItemManager : MonoBehaviour
         Debug.Log("instanceId: " + itemInstanceId);
         Debug.Log("ItemId: " + itemId);
 
-        int itemTier = -1;
+        int tierIndex = -1;
 
         if (item.ContainsKey("itemTierIndex"))
         {
-            itemTier = (int)item.GetInt("itemTierIndex");
-            Debug.Log("itemTierIndex: " + itemTier);
+            tierIndex = (int)item.GetInt("itemTierIndex");
+            Debug.Log("itemTierIndex: " + tierIndex);
         }
 
         ItemSlot slot;
@@ -597,11 +597,11 @@ public class ItemManager : MonoBehaviour
             slot = ItemSlot.Ring1;
         }
 
-        int itemTierT = GetItemTier(itemId, slot);
+        int tier = GetItemTier(itemId, slot);
 
         int itemQuality = GetItemQuality(itemId);
 
-        return CreateItemOfType(itemInstanceId, itemId, slot, 0, itemQuality, itemTierT, itemTier);
+        return CreateItemOfType(itemInstanceId, itemId, slot, 0, itemQuality, tier, tierIndex);
     }
 
     /// <summary>
@@ -612,7 +612,7 @@ public class ItemManager : MonoBehaviour
         string itemInstanceId = item.itemInstanceId;
         string itemId = item.itemId;
 
-        int itemTier = item.itemTierIndex;
+        int tierIndex = item.itemTierIndex;
         
         ItemSlot slot;
 
@@ -630,11 +630,11 @@ public class ItemManager : MonoBehaviour
             slot = ItemSlot.Ring1;
         }
 
-        int itemTierT = GetItemTier(itemId, slot);
+        int tier = GetItemTier(itemId, slot);
 
         int itemQuality = GetItemQuality(itemId);
 
-        return CreateItemOfType(itemInstanceId, itemId, slot, 0, itemQuality, itemTierT, itemTier);
+        return CreateItemOfType(itemInstanceId, itemId, slot, 0, itemQuality, tier, tierIndex);
     }
 
     /// <summary>
@@ -650,7 +650,7 @@ public class ItemManager : MonoBehaviour
         // caller of UnityEngine.Random.
         UnityEngine.Random.InitState((int)(DateTime.Now.Ticks / 4));
         
-        int qualAdd = setQuality;
+        int quality = setQuality;
         int itemTier = setTier;
         int itemTierIndex = setTierIndex;
         if(itemTierIndex == -1)
@@ -677,8 +677,8 @@ public class ItemManager : MonoBehaviour
                 Debug.Log("Fixing ITEMID: " + itemId);
                 itemType = ItemType.Standard;
                 itemId = "T" + itemId.Substring(1, itemId.Length - 1);
-                itemId = itemId.Replace("Q" + qualAdd, "Q1");
-                qualAdd = 1;
+                itemId = itemId.Replace("Q" + quality, "Q1");
+                quality = 1;
                 Debug.Log("Fixed ITEMID: " + itemId);
             }
         }
@@ -690,7 +690,7 @@ public class ItemManager : MonoBehaviour
 
         itemReturn.init(tieredItemCopy);
 
-        itemReturn.Quality = qualAdd;
+        itemReturn.Quality = quality;
         // Quality above 1 drops the name prefix, and above 5 also drops the suffix.
         if (itemReturn.Quality > 1)
         {
@@ -701,10 +701,10 @@ public class ItemManager : MonoBehaviour
             itemReturn.suffix = "";
         }
 
-        foreach (AffixStatData pre in tieredItemCopy.implicitMods)
+        foreach (AffixStatData implicitMod in tieredItemCopy.implicitMods)
         {
             AffixData aff = ScriptableObject.CreateInstance<AffixData>();
-            aff.statData = pre;
+            aff.statData = implicitMod;
             aff.init(itemReturn.itemTier);
             itemReturn.implicits.Add(aff.statData.affixStat, aff);
             itemReturn.implicitList.Add(aff);
@@ -837,7 +837,7 @@ public class ItemManager : MonoBehaviour
     {
         if(item.affixList.Count < 6)
         {
-            System.Random Random = new System.Random();
+            System.Random random = new System.Random();
 
             // The candidate pools come from the item's catalogue entry, found by its type, tier,
             // slot and tieredSlotIndex.
@@ -886,11 +886,11 @@ public class ItemManager : MonoBehaviour
             // only after that are suffixes added.
             if (currPrefixCount < 3 && possiblePrefixs.Count > 0)
             {
-                aff.statData = possiblePrefixs[Random.Next(0,possiblePrefixs.Count)];
+                aff.statData = possiblePrefixs[random.Next(0,possiblePrefixs.Count)];
             }
             else
             {
-                aff.statData = possibleSuffixs[Random.Next(0, possibleSuffixs.Count)];
+                aff.statData = possibleSuffixs[random.Next(0, possibleSuffixs.Count)];
             }
             aff.init(item.itemTier);
 
@@ -904,19 +904,19 @@ public class ItemManager : MonoBehaviour
             // The full affix and implicit lists are sent on every change, replacing what was
             // saved.
             AffixSaveData[] affixList = new AffixSaveData[item.affixList.Count];
-            int i2 = 0;
+            int index = 0;
             foreach (AffixData affix in item.affixList)
             {
-                affixList[i2] = affix.GetAffixSaveData();
-                i2++;
+                affixList[index] = affix.GetAffixSaveData();
+                index++;
             }
 
             AffixSaveData[] implicitList = new AffixSaveData[item.implicitList.Count];
-            i2 = 0;
+            index = 0;
             foreach (AffixData affix in item.implicitList)
             {
-                implicitList[i2] = affix.GetAffixSaveData();
-                i2++;
+                implicitList[index] = affix.GetAffixSaveData();
+                index++;
             }
 
             ApplicationManager.instance.serverManager.SaveItemAffixes(item, affixList, implicitList);
@@ -930,28 +930,28 @@ public class ItemManager : MonoBehaviour
     {
         if (item.affixList.Count > 0)
         {
-            System.Random Random = new System.Random();
+            System.Random random = new System.Random();
 
             // Removes one affix at random. Implicits are never touched.
-            AffixData aff = item.affixList[Random.Next(0, item.affixList.Count)];
+            AffixData aff = item.affixList[random.Next(0, item.affixList.Count)];
             item.affixes.Remove(aff.affixStat);
             item.affixList.Remove(aff);
 
 
             AffixSaveData[] affixList = new AffixSaveData[item.affixList.Count];
-            int i2 = 0;
+            int i = 0;
             foreach (AffixData affix in item.affixList)
             {
-                affixList[i2] = affix.GetAffixSaveData();
-                i2++;
+                affixList[i] = affix.GetAffixSaveData();
+                i++;
             }
 
             AffixSaveData[] implicitList = new AffixSaveData[item.implicitList.Count];
-            i2 = 0;
+            i = 0;
             foreach (AffixData affix in item.implicitList)
             {
-                implicitList[i2] = affix.GetAffixSaveData();
-                i2++;
+                implicitList[i] = affix.GetAffixSaveData();
+                i++;
             }
 
             ApplicationManager.instance.serverManager.SaveItemAffixes(item, affixList, implicitList);
@@ -973,11 +973,11 @@ public class ItemManager : MonoBehaviour
             AffixSaveData[] affixList = new AffixSaveData[0];
             
             AffixSaveData[] implicitList = new AffixSaveData[item.implicitList.Count];
-            int i2 = 0;
+            int i = 0;
             foreach (AffixData affix in item.implicitList)
             {
-                implicitList[i2] = affix.GetAffixSaveData();
-                i2++;
+                implicitList[i] = affix.GetAffixSaveData();
+                i++;
             }
 
 
@@ -995,30 +995,30 @@ public class ItemManager : MonoBehaviour
     /// </summary>
     public void RandomizeItem(ItemData item)
     {
-        System.Random Random = new System.Random();
+        System.Random random = new System.Random();
 
         string itemInstanceId = item.itemInstanceId;
         // The random suffix gives the temporary item its own instance id. Only its affix
         // collections are copied across, and the saved instance id stays the original one.
-        ItemData newItem = CreateItemOfType(itemInstanceId + Random.Next().ToString(), item.itemId, item.slot, 0, item.Quality, item.itemTier, item.tieredSlotIndex);
+        ItemData newItem = CreateItemOfType(itemInstanceId + random.Next().ToString(), item.itemId, item.slot, 0, item.Quality, item.itemTier, item.tieredSlotIndex);
 
         item.affixes = newItem.affixes;
         item.affixList = newItem.affixList;
 
         AffixSaveData[] affixList = new AffixSaveData[newItem.affixList.Count];
-        int i2 = 0;
+        int i = 0;
         foreach (AffixData affix in item.affixList)
         {
-            affixList[i2] = affix.GetAffixSaveData();
-            i2++;
+            affixList[i] = affix.GetAffixSaveData();
+            i++;
         }
 
         AffixSaveData[] implicitList = new AffixSaveData[item.implicitList.Count];
-        i2 = 0;
+        i = 0;
         foreach (AffixData affix in item.implicitList)
         {
-            implicitList[i2] = affix.GetAffixSaveData();
-            i2++;
+            implicitList[i] = affix.GetAffixSaveData();
+            i++;
         }
 
         ApplicationManager.instance.serverManager.SaveItemAffixes(item, affixList, implicitList);
