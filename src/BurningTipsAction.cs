@@ -24,18 +24,18 @@ public class BurningTipsAction : AbilityAction
             {
                 if (chara.characterData.Health > 0)
                 {
-                    CharacterModifier hasteModifier = new CharacterModifier();
-                    hasteModifier.type = CharacterStateModifierType.BUFF;
-                    hasteModifier.buff = CharacterStatus.ThermalWeapons;
-                    hasteModifier.buffStat = AffixStat.fireDmg;
+                    CharacterModifier weaponModifier = new CharacterModifier();
+                    weaponModifier.type = CharacterStateModifierType.BUFF;
+                    weaponModifier.buff = CharacterStatus.ThermalWeapons;
+                    weaponModifier.buffStat = AffixStat.fireDmg;
                     // Each ability level adds 10%: item fire damage 20 at level 3 gives 20 * 1.3 =
                     // 26.
-                    hasteModifier.buffAmt = character.characterData.ElementalItemDamage(ElementType.Fire) *
+                    weaponModifier.buffAmt = character.characterData.ElementalItemDamage(ElementType.Fire) *
                                                             (1f + 0.1f * character.characterData.abilityLevels[Ability.BurningTips]);
-                    hasteModifier.behaviour = new TimedState(3f);
-                    hasteModifier.preventsAction = false;
+                    weaponModifier.behaviour = new TimedState(3f);
+                    weaponModifier.preventsAction = false;
 
-                    chara.characterData.AddStateModifier(hasteModifier);
+                    chara.characterData.AddStateModifier(weaponModifier);
                     // The visual is keyed as Haste while the modifier itself is ThermalWeapons.
                     chara.AddBuffEffect(CharacterStatus.Haste, buffEffectPrefab, 3f);
                 }

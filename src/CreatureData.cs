@@ -213,13 +213,13 @@ public class CreatureData : ScriptableObject {
 			// level 30, or a third up to level 60.
 			float retVal = Difficulty*BaseDefense*BaseDefense*Level;
 			float buffMod = GetIncreaseFromBuff(AffixStat.incDefense);
-			float retVal2 = retVal * (1f + buffMod);
+			float defense = retVal * (1f + buffMod);
 			if(Level <= 30) {
-				retVal2 /= 5;
+				defense /= 5;
 			} else if(Level <= 60) {
-				retVal2 /= 3;
+				defense /= 3;
 			}
-			return retVal2;
+			return defense;
 		}
 	}
 	/// <summary>

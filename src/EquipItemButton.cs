@@ -53,7 +53,7 @@ public class EquipItemButton : MonoBehaviour
             // Ring1 items may go to Ring2 when Ring1 is taken; isRing2 = 1 asks the server for the
             // second ring slot.
             bool isSlotEmpty = character.isSlotEmpty(itemData.slot);
-            int slot = 0;
+            int isRing2 = 0;
 
             //double check ring slots
             if (!isSlotEmpty)
@@ -61,7 +61,7 @@ public class EquipItemButton : MonoBehaviour
                 if (itemData.slot == ItemSlot.Ring1)
                 {
                     isSlotEmpty = character.isSlotEmpty(ItemSlot.Ring2);
-                    slot = 1;
+                    isRing2 = 1;
                 }
             }
 
@@ -73,7 +73,7 @@ public class EquipItemButton : MonoBehaviour
             {
                 ServerManager.MoveItemRequest request = new ServerManager.MoveItemRequest();
                 request.isSwap = 0;
-                request.isRing2 = slot;
+                request.isRing2 = isRing2;
                 request.itemId = itemData.itemId;
                 request.characterId = character.characterData.characterId;
                 request.itemInstanceId = itemData.itemInstanceId;

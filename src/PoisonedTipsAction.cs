@@ -24,17 +24,17 @@ public class PoisonedTipsAction : AbilityAction
             {
                 if (chara.characterData.Health > 0)
                 {
-                    CharacterModifier hasteModifier = new CharacterModifier();
-                    hasteModifier.type = CharacterStateModifierType.BUFF;
-                    hasteModifier.buff = CharacterStatus.PoisonedWeapons;
-                    hasteModifier.buffStat = AffixStat.toxicDmg;
+                    CharacterModifier weaponModifier = new CharacterModifier();
+                    weaponModifier.type = CharacterStateModifierType.BUFF;
+                    weaponModifier.buff = CharacterStatus.PoisonedWeapons;
+                    weaponModifier.buffStat = AffixStat.toxicDmg;
                     // Toxic item damage 20 at level 2 gives 20 * 1.2 = 24.
-                    hasteModifier.buffAmt = character.characterData.ElementalItemDamage(ElementType.Toxic) *
+                    weaponModifier.buffAmt = character.characterData.ElementalItemDamage(ElementType.Toxic) *
                                                             (1f + 0.1f * character.characterData.abilityLevels[Ability.PoisonTips]);
-                    hasteModifier.behaviour = new TimedState(3f);
-                    hasteModifier.preventsAction = false;
+                    weaponModifier.behaviour = new TimedState(3f);
+                    weaponModifier.preventsAction = false;
 
-                    chara.characterData.AddStateModifier(hasteModifier);
+                    chara.characterData.AddStateModifier(weaponModifier);
                     chara.AddBuffEffect(CharacterStatus.PoisonedWeapons, buffEffectPrefab, 3f);
                 }
             }

@@ -21,12 +21,12 @@ public class PotionButton : MonoBehaviour
     /// <summary>
     /// Called from outside, possibly before Start, so the Button is fetched again here.
     /// </summary>
-    public void UpdatePotionCount(int num)
+    public void UpdatePotionCount(int count)
     {
         btn = GetComponent<Button>();
         // A count of one or more shows the full sprite and enables the button; zero or a negative
         // count shows it empty and disables it.
-        if(num >= 1) {
+        if(count >= 1) {
             potionIcon.sprite = FullSprite;
             btn.interactable = true;
         } else
@@ -34,7 +34,7 @@ public class PotionButton : MonoBehaviour
             potionIcon.sprite = EmptySprite;
             btn.interactable = false;
         }
-        potionCountText.text = num.ToString();
+        potionCountText.text = count.ToString();
     }
 
     void Clicked()

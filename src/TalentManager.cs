@@ -43,9 +43,9 @@ public class TalentManager : MonoBehaviour
 
         // Assumes the select buttons are ordered like the Talent enum, whose values run 0 to
         // count-1 with no gaps.
-        int length = System.Enum.GetValues(typeof(Talent)).GetLength(0);
+        int talentCount = System.Enum.GetValues(typeof(Talent)).GetLength(0);
 
-        for(int i = 0; i < length; i ++)
+        for(int i = 0; i < talentCount; i ++)
         {
             Talent t = (Talent)i;
             // Every Talent value must have an entry in the talents map and a matching button, or
@@ -107,10 +107,10 @@ public class TalentManager : MonoBehaviour
 
     public void ResetBtns()
     {
-        foreach(TalentSelectButton ub in this.talentSelectButtons)
+        foreach(TalentSelectButton selectButton in this.talentSelectButtons)
         {
             // Copying the colour block back resets the button to its configured colours.
-            Button b = ub.gameObject.GetComponent<Button>();
+            Button b = selectButton.gameObject.GetComponent<Button>();
 
             ColorBlock cb = b.colors;
 
