@@ -211,9 +211,9 @@ public class CreatureData : ScriptableObject {
 		get {
 			// Defense grows with the square of BaseDefense and is then reduced to a fifth up to
 			// level 30, or a third up to level 60.
-			float retVal = Difficulty*BaseDefense*BaseDefense*Level;
+			float baseValue = Difficulty*BaseDefense*BaseDefense*Level;
 			float buffMod = GetIncreaseFromBuff(AffixStat.incDefense);
-			float defense = retVal * (1f + buffMod);
+			float defense = baseValue * (1f + buffMod);
 			if(Level <= 30) {
 				defense /= 5;
 			} else if(Level <= 60) {
