@@ -76,7 +76,7 @@ public class CreatureData : ScriptableObject {
     /// <value>The total health.</value>
     public int TotalHealth {
 		get {
-			float scale = 1;
+			float scale;
 			// Up to level 30 health grows linearly, so level 10 gives 75. Above that it grows by a
 			// power curve, and bosses get multiplied by 5, by 15 in a fort, or by 25 in a castle.
 			if(Level <= 30) {
@@ -211,15 +211,15 @@ public class CreatureData : ScriptableObject {
 		get {
 			// Defense grows with the square of BaseDefense and is then reduced to a fifth up to
 			// level 30, or a third up to level 60.
-			float retVal = Difficulty*BaseDefense*BaseDefense*Level;
+			float baseValue = Difficulty*BaseDefense*BaseDefense*Level;
 			float buffMod = GetIncreaseFromBuff(AffixStat.incDefense);
-			float retVal2 = retVal * (1f + buffMod);
+			float defense = baseValue * (1f + buffMod);
 			if(Level <= 30) {
-				retVal2 /= 5;
+				defense /= 5;
 			} else if(Level <= 60) {
-				retVal2 /= 3;
+				defense /= 3;
 			}
-			return retVal2;
+			return defense;
 		}
 	}
 	/// <summary>

@@ -36,7 +36,6 @@ public class ToxicCloudAction : AbilityAction
     {
         //base damage
         List<Creature> creaturesList = ApplicationManager.instance.gameManager.creatureManager.currentCreatures;
-        List<Character> charactersList = ApplicationManager.instance.gameManager.playerManager.GetCharacters();
 
         foreach (Creature creature in creaturesList)
         {
@@ -45,7 +44,7 @@ public class ToxicCloudAction : AbilityAction
                 Dictionary<ElementType, float> dmg = new Dictionary<ElementType, float>()
                 {
                     { ElementType.Toxic, (character.characterData.Offense + character.characterData.ElementalItemDamage(ElementType.Toxic) + TapDmg) *
-                                         (1f + 0.1f * (float) character.characterData.abilityLevels[Ability.ToxicCloud]) }
+                                         (1f + 0.1f * character.characterData.abilityLevels[Ability.ToxicCloud]) }
                 };
 
 
