@@ -604,7 +604,7 @@ public class LocationManager : MonoBehaviour
 
         ((LocationState)locationStateContext.state).SetLocationData(locButton.data);
 
-        LocationBackgroundSpriteRenderer.sprite = locButton.data.baseLocationData.LocationBackground as Sprite;
+        LocationBackgroundSpriteRenderer.sprite = locButton.data.baseLocationData.LocationBackground;
 
         // Setting background sprite
         if (LocationBackground2SpriteRenderer.sprite == null)
@@ -1371,7 +1371,7 @@ public class LocationManager : MonoBehaviour
             }
         }
         // Add event prefab
-        GameObject eventGO = Instantiate(EventLocationData[eventIndex].baseLocationData.eventPrefab as GameObject);
+        GameObject eventGO = Instantiate(EventLocationData[eventIndex].baseLocationData.eventPrefab);
         LocationButton locButton = LocationTiles[locationIndex].GetComponent<LocationButton>();
 
 
@@ -1390,7 +1390,7 @@ public class LocationManager : MonoBehaviour
         Locations[locationIndex].data = locButton.data;
 
         eventGO.transform.SetParent(LocationTiles[locationIndex].transform, false);
-        eventGO.GetComponent<Image>().sprite = locButton.data.baseLocationData.detailSprites[0] as Sprite;
+        eventGO.GetComponent<Image>().sprite = locButton.data.baseLocationData.detailSprites[0];
 
         EventInstances.Add(locationIndex, eventGO);
 
@@ -1445,10 +1445,10 @@ public class LocationManager : MonoBehaviour
         GameObject goCastle = Instantiate(ActList[actIndex].castleData.eventPrefab);
         // Castle and fort graphics sit on the Detail layer at tile coordinates, so they scroll and
         // get removed with the tile's detail graphics.
-        goCastle.transform.SetParent(TerrainDetailLayers[(int)LocationType.Detail].transform.transform.transform.transform, false);
+        goCastle.transform.SetParent(TerrainDetailLayers[(int)LocationType.Detail].transform, false);
         goCastle.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * 32) + (NumColumns * 32) - 16, offset.y * 32 - ((currentLevel) * 32) + 32);
 
-        goCastle.GetComponent<Image>().sprite = ActList[actIndex].castleData.detailSprites[(int)0] as Sprite;
+        goCastle.GetComponent<Image>().sprite = ActList[actIndex].castleData.detailSprites[0];
 
         if (!LocationDetailGraphics.ContainsKey(locationIndex))
         {
@@ -1482,10 +1482,10 @@ public class LocationManager : MonoBehaviour
         locButton.SetLocationData(newData);
         Locations[locationIndex].data = newData;
         GameObject goFort = Instantiate(ActList[actIndex].fortData.eventPrefab);
-        goFort.transform.SetParent(TerrainDetailLayers[(int)LocationType.Detail].transform.transform.transform.transform, false);
+        goFort.transform.SetParent(TerrainDetailLayers[(int)LocationType.Detail].transform, false);
         goFort.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * 32) + (NumColumns * 32) - 16, offset.y * 32 - ((currentLevel) * 32) + 32);
 
-        goFort.GetComponent<Image>().sprite = ActList[actIndex].fortData.detailSprites[(int)0] as Sprite;
+        goFort.GetComponent<Image>().sprite = ActList[actIndex].fortData.detailSprites[0];
 
         if (!LocationDetailGraphics.ContainsKey(locationIndex))
         {
@@ -1510,7 +1510,7 @@ public class LocationManager : MonoBehaviour
     {
         int actIndex = GetActByLevel(LocationLevelFromLocationIndex(locationIndex));
 
-        GameObject eventGO = Instantiate(ActList[actIndex].tradePostData.eventPrefab) as GameObject;
+        GameObject eventGO = Instantiate(ActList[actIndex].tradePostData.eventPrefab);
         LocationButton locButton = LocationTiles[locationIndex].GetComponent<LocationButton>();
 
         LocationData cleanData = ScriptableObject.CreateInstance<LocationData>();
@@ -1533,7 +1533,7 @@ public class LocationManager : MonoBehaviour
         Locations[locationIndex].data = locButton.data;
 
         eventGO.transform.SetParent(LocationTiles[locationIndex].transform, false);
-        eventGO.GetComponent<Image>().sprite = locButton.data.baseLocationData.detailSprites[0] as Sprite;
+        eventGO.GetComponent<Image>().sprite = locButton.data.baseLocationData.detailSprites[0];
 
         EventInstances.Add(locationIndex, eventGO);
     }
@@ -1566,8 +1566,8 @@ public class LocationManager : MonoBehaviour
                 actIndex = ActList.Count-1;
             }
         }
-        int totalGroundSprites = ActList[actIndex].baseLocationDataList[(int)heightIndex].groundSprites.Count;
-        int totalDetailSprites = ActList[actIndex].baseLocationDataList[(int)heightIndex].detailSprites.Count;
+        int totalGroundSprites = ActList[actIndex].baseLocationDataList[heightIndex].groundSprites.Count;
+        int totalDetailSprites = ActList[actIndex].baseLocationDataList[heightIndex].detailSprites.Count;
 
         Sprite[] sprites = new Sprite[2];
 
@@ -1604,11 +1604,11 @@ public class LocationManager : MonoBehaviour
             }
 
 
-            sprites[0] = ActList[actIndex].baseLocationDataList[(int)heightIndex].groundSprites[spriteIndex];
+            sprites[0] = ActList[actIndex].baseLocationDataList[heightIndex].groundSprites[spriteIndex];
         } else
         {
             // Set Ground Sprites by height and by terrain config
-            sprites[0] = ActList[actIndex].baseLocationDataList[(int)heightIndex].groundSprites[UnityEngine.Random.Range(0, totalGroundSprites)];
+            sprites[0] = ActList[actIndex].baseLocationDataList[heightIndex].groundSprites[UnityEngine.Random.Range(0, totalGroundSprites)];
         }
        
 
@@ -1616,7 +1616,7 @@ public class LocationManager : MonoBehaviour
 
         if (totalDetailSprites > 0)
         {
-            sprites[1] = ActList[actIndex].baseLocationDataList[(int)heightIndex].detailSprites[UnityEngine.Random.Range(0, totalDetailSprites)];
+            sprites[1] = ActList[actIndex].baseLocationDataList[heightIndex].detailSprites[UnityEngine.Random.Range(0, totalDetailSprites)];
         }
         return sprites;
     }

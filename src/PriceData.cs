@@ -58,7 +58,7 @@ public class PriceData : ScriptableObject
             }
 
             
-            int modPrice = Mathf.RoundToInt(((float)totalAmount) * ApplicationManager.instance.gameManager.playerManager.GetPartyBarteringReduction());
+            int modPrice = Mathf.RoundToInt(totalAmount * ApplicationManager.instance.gameManager.playerManager.GetPartyBarteringReduction());
             // Any non-zero price scales to at least 1.
             if (modPrice <= 1)
             {

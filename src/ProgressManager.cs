@@ -400,7 +400,7 @@ public class ProgressManager : MonoBehaviour
             // The castle is always on the last level of the act's block (29, 59, ...) in the
             // middle column, so it needs no terrain check.
             var castleLocation = 29 + (locationBase * 30);
-            var centerXMod = (int)(ApplicationManager.instance.gameManager.locationManager.NumColumns / 2);
+            var centerXMod = ApplicationManager.instance.gameManager.locationManager.NumColumns / 2;
             var castleFinalLocation = ApplicationManager.instance.gameManager.locationManager
                                         .LocationIndexFromLocationLevel(castleLocation) +
                                     centerXMod;
