@@ -32,7 +32,6 @@ public class AdventureState_Fighting : StateGroup
         if (!began)
         {
             characters = ApplicationManager.instance.gameManager.playerManager.GetCharacters();
-            List<CreatureData> creatureDataList = ApplicationManager.instance.gameManager.creatureManager.currentCreatureData;
             creatures = ApplicationManager.instance.gameManager.creatureManager.currentCreatures;
 
             for (int i = 0; i < characters.Count; i++)
@@ -47,9 +46,6 @@ public class AdventureState_Fighting : StateGroup
                 characterState.stateList.Add(characterAction);
 
                 CharacterState_Resting resting = new CharacterState_Resting(characters[i]);
-
-                // randomLoop is created but never added.
-                StateLoop randomLoop = new StateLoop();
 
                 stateLoop.stateList = new List<State>();
                 stateLoop.stateList.Add(characterState);

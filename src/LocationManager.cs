@@ -197,7 +197,7 @@ public class LocationManager : MonoBehaviour
 
             zoneTimer += Time.deltaTime;
 
-            string seconds = "";
+            string seconds;
 
             // The remaining time is shown as mm:ss. Rounding with "00" can make 59.6 seconds show
             // as 60, so that case is rolled into the next minute.
@@ -205,7 +205,7 @@ public class LocationManager : MonoBehaviour
 
             seconds = secondsFloat.ToString("00");
 
-            string minutes = "";
+            string minutes;
 
             minutes = (Mathf.Floor((zoneTimerMax - zoneTimer) / 60)).ToString("00");
 
@@ -370,7 +370,6 @@ public class LocationManager : MonoBehaviour
     {
         LocationDataDict.Clear();
         Locations.Clear();
-        List<SaveLocationData> saveLocationDatas = new List<SaveLocationData>();
 
         // Children are removed from the last to the first. Destroy is deferred, so the order only
         // keeps the index math simple.
@@ -1577,7 +1576,7 @@ public class LocationManager : MonoBehaviour
         if(heightIndex == 1 || heightIndex == 2)
         {
 
-            int spriteIndex = 0;
+            int spriteIndex;
 
             switch (tileAnalysis.neighborLowerCount)
             {

@@ -54,7 +54,6 @@ public class RouteManager : MonoBehaviour
         }
 
         int locationIndex = 0;
-        int nextLocationIndex = ApplicationManager.instance.gameManager.locationManager.LocationIndexFromLocationLevel(1);
         int level = 1;
         if (_level>-1)
         {
@@ -192,8 +191,6 @@ public class RouteManager : MonoBehaviour
     public void RemoveFromChosenRoute(int locationIndex)
     {
 
-        int locationLevel = ApplicationManager.instance.gameManager.locationManager.LocationLevelFromLocationIndex(locationIndex);
-
         foreach (int level in route.Keys)
         {
             int li = route[level];
@@ -247,7 +244,7 @@ public class RouteManager : MonoBehaviour
 
         for (int rowIndex = ApplicationManager.instance.gameManager.locationManager.currentLevel + 1; rowIndex < (ApplicationManager.instance.gameManager.locationManager.currentLevel + ApplicationManager.instance.gameManager.locationManager.NumRows); rowIndex++)
         {
-            GameObject highlight = RouteHighlightPrefab;
+            GameObject highlight;
             //if we already selected a tile for this zone, show selected
             if (route.ContainsKey(rowIndex) && ApplicationManager.instance.gameManager.locationManager.LocationTiles.ContainsKey(route[rowIndex]))
             {
@@ -263,7 +260,6 @@ public class RouteManager : MonoBehaviour
 
 
         //unselect all tiles
-        int locationTilesCount = ApplicationManager.instance.gameManager.locationManager.LocationTiles.Count;
         foreach (int locationIndex in ApplicationManager.instance.gameManager.locationManager.LocationTiles.Keys)
         {
             GameObject location = ApplicationManager.instance.gameManager.locationManager.LocationTiles[locationIndex];

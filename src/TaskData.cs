@@ -95,7 +95,7 @@ public class TaskData : ScriptableObject
     {
         int startIndex = sentenceStartIndex[index];
 
-        int nextIndex = startIndex + 1;
+        int nextIndex;
 
         if (sentenceStartIndex.Count > index + 1)
         {
