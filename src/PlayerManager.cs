@@ -77,15 +77,15 @@ public class PlayerManager : MonoBehaviour
         playerState = new PlayerState();
         stateContext = GetComponent<StateContext>();
 
-        float horizontalspacing = 1.5f;
+        float horizontalSpacing = 1.5f;
         // Slot offsets by fight index: 0 centred, 1 and 2 one step out and one unit down, 3 and 4
         // two steps out (±3.0).
         PartyPlacementPositions = new Dictionary<int, Vector2>();
         PartyPlacementPositions.Add(0, new Vector2(0f, 0f));
-        PartyPlacementPositions.Add(1, new Vector2(horizontalspacing * 1.0f, -1f));
-        PartyPlacementPositions.Add(2, new Vector2(-horizontalspacing * 1.0f, -1f));
-        PartyPlacementPositions.Add(3, new Vector2(horizontalspacing * 2.0f, 0f));
-        PartyPlacementPositions.Add(4, new Vector2(-horizontalspacing * 2.0f, 0f));
+        PartyPlacementPositions.Add(1, new Vector2(horizontalSpacing * 1.0f, -1f));
+        PartyPlacementPositions.Add(2, new Vector2(-horizontalSpacing * 1.0f, -1f));
+        PartyPlacementPositions.Add(3, new Vector2(horizontalSpacing * 2.0f, 0f));
+        PartyPlacementPositions.Add(4, new Vector2(-horizontalSpacing * 2.0f, 0f));
 
         BackpackItemList = ApplicationManager.instance.gameManager.uiManager.BackpackPanel.transform.Find("ItemList");
 
@@ -408,10 +408,10 @@ public class PlayerManager : MonoBehaviour
             Destroy(playerContainer.GetChild(i).gameObject);
         }
 
-        List<Character> Chars = GetCharacters();
+        List<Character> characters = GetCharacters();
         // Prestige runs on each character before playerState is replaced, while the old list is
         // still reachable.
-        foreach (Character c in Chars)
+        foreach (Character c in characters)
         {
             c.Prestige();
         }
@@ -421,20 +421,20 @@ public class PlayerManager : MonoBehaviour
         stateContext.enabled = false;
     }
 
-    public void AddCharacter(CharacterData c)
+    public void AddCharacter(CharacterData characterData)
     {
         GameObject obj = Instantiate(CharacterPrefab);
         obj.transform.SetParent(playerContainer, false);
 
         charObjects.Add(obj);
-        Character m = obj.GetComponent<Character>();
+        Character character = obj.GetComponent<Character>();
         if (ApplicationManager.instance.gameManager.uiManager.CurrentShownCharacter == null)
         {
-            ApplicationManager.instance.gameManager.uiManager.CurrentShownCharacter = m;
+            ApplicationManager.instance.gameManager.uiManager.CurrentShownCharacter = character;
         }
 
-        playerState.characters.Add(m);
-        m.LoadCharacter(ref c);
+        playerState.characters.Add(character);
+        character.LoadCharacter(ref characterData);
 
         // The first character added starts the game: routes and locations reset and the state
         // context gets the new party, left disabled.
@@ -483,16 +483,16 @@ public class PlayerManager : MonoBehaviour
             saveData.equippedAbilityIndex = abilityList.IndexOf(selectedAbility.ability);
         }
         
-        int talengLength = Enum.GetValues(typeof(Talent)).GetLength(0);
+        int talentCount = Enum.GetValues(typeof(Talent)).GetLength(0);
         saveData.talentLevels = new List<int>();
-        for (int i = 0; i < talengLength; i++)
+        for (int i = 0; i < talentCount; i++)
         {
             saveData.talentLevels.Add(0);
         }
 
-        int attLength = Enum.GetValues(typeof(CharacterAttribute)).GetLength(0);
+        int attributeCount = Enum.GetValues(typeof(CharacterAttribute)).GetLength(0);
         saveData.attributeLevels = new List<int>();
-        for (int i = 0; i < attLength; i++)
+        for (int i = 0; i < attributeCount; i++)
         {
             saveData.attributeLevels.Add(0);
         }
@@ -501,21 +501,21 @@ public class PlayerManager : MonoBehaviour
         // The class's base stat starts at level 5; every other attribute starts at 0.
         saveData.attributeLevels[(int)classData.BaseStat] = 5;
 
-        int abilityLength = Enum.GetValues(typeof(Ability)).GetLength(0);
+        int abilityCount = Enum.GetValues(typeof(Ability)).GetLength(0);
         saveData.abilityLevels = new List<int>();
-        for (int i = 0; i < abilityLength; i++)
+        for (int i = 0; i < abilityCount; i++)
         {
             saveData.abilityLevels.Add(0);
         }
         saveData.abilityExperience = new List<int>();
-        for (int i = 0; i < abilityLength; i++)
+        for (int i = 0; i < abilityCount; i++)
         {
             saveData.abilityExperience.Add(0);
         }
 
-        int upgradeLength = Enum.GetValues(typeof(UpgradeType)).GetLength(0);
+        int upgradeCount = Enum.GetValues(typeof(UpgradeType)).GetLength(0);
         saveData.cottageLevels = new List<int>();
-        for (int i = 0; i < upgradeLength; i++)
+        for (int i = 0; i < upgradeCount; i++)
         {
             saveData.cottageLevels.Add(0);
         }
@@ -532,19 +532,19 @@ public class PlayerManager : MonoBehaviour
         if (ApplicationManager.instance.serverManager.isOffline)
         {
             CharacterSaveData saveData = (CharacterSaveData)result.ScriptData.BaseData["character"];
-            CharacterData c = new CharacterData();
-            c.LoadSaveData(saveData);
-            c.rests = 0;
-            AddCharacter(c);
+            CharacterData characterData = new CharacterData();
+            characterData.LoadSaveData(saveData);
+            characterData.rests = 0;
+            AddCharacter(characterData);
         }
         else
         {
             GSData character = result.ScriptData.GetGSData("character");
             CharacterSaveData saveData = ApplicationManager.instance.serverManager.GetCharacterSaveDataFromServerData(character);
-            CharacterData c = new CharacterData();
-            c.LoadSaveData(saveData);
-            c.rests = 0;
-            AddCharacter(c);
+            CharacterData characterData = new CharacterData();
+            characterData.LoadSaveData(saveData);
+            characterData.rests = 0;
+            AddCharacter(characterData);
         }
     }
 
@@ -618,8 +618,8 @@ public class PlayerManager : MonoBehaviour
         if (KnownAbilities.Count < 20)
         {
             KnownAbilities.Add(ability);
-            AbilityItemButton[] abilitybuttons = KnownSpellsItemList.GetComponentsInChildren<AbilityItemButton>();
-            foreach (AbilityItemButton button in abilitybuttons)
+            AbilityItemButton[] abilityButtons = KnownSpellsItemList.GetComponentsInChildren<AbilityItemButton>();
+            foreach (AbilityItemButton button in abilityButtons)
             {
                 if (button.abilityData == null)
                 {
@@ -641,8 +641,8 @@ public class PlayerManager : MonoBehaviour
     {
         if (KnownAbilities.Count > 0)
         {
-            AbilityItemButton[] abilitybuttons = KnownSpellsItemList.GetComponentsInChildren<AbilityItemButton>();
-            foreach (AbilityItemButton button in abilitybuttons)
+            AbilityItemButton[] abilityButtons = KnownSpellsItemList.GetComponentsInChildren<AbilityItemButton>();
+            foreach (AbilityItemButton button in abilityButtons)
             {
                 if (button.abilityData != null)
                 {
@@ -754,25 +754,25 @@ public class PlayerManager : MonoBehaviour
             current = playerState.characters[charIndex];
         }
 
-        int prevInd = current.characterData.fightIndex;
+        int previousIndex = current.characterData.fightIndex;
 
         // The front character cannot move further forward.
-        if(prevInd == 0)
+        if(previousIndex == 0)
         {
             return;
         }
 
         // Party list order and fightIndex must stay matched; both swap along with tabs and ability
         // icons.
-        Character swapped = playerState.characters[prevInd - 1];
+        Character swapped = playerState.characters[previousIndex - 1];
 
-        playerState.characters[prevInd - 1] = current;
-        playerState.characters[prevInd] = swapped;
+        playerState.characters[previousIndex - 1] = current;
+        playerState.characters[previousIndex] = swapped;
 
-        TabHighlight th = current.CharacterListItem.transform.parent.GetComponent<TabHighlight>();
+        TabHighlight tabHighlight = current.CharacterListItem.transform.parent.GetComponent<TabHighlight>();
         // Tabs are swapped by the old indices, before fightIndex is updated further down.
-        th.Tabs[current.characterData.fightIndex] = swapped.CharacterListItem.gameObject;
-        th.Tabs[swapped.characterData.fightIndex] = current.CharacterListItem.gameObject;
+        tabHighlight.Tabs[current.characterData.fightIndex] = swapped.CharacterListItem.gameObject;
+        tabHighlight.Tabs[swapped.characterData.fightIndex] = current.CharacterListItem.gameObject;
 
         Image button1 = AbilityButtonParent.transform.Find("AbilityButton" + current.characterData.fightIndex).GetComponent<Image>();
         Image button2 = AbilityButtonParent.transform.Find("AbilityButton" + swapped.characterData.fightIndex).GetComponent<Image>();
@@ -784,8 +784,8 @@ public class PlayerManager : MonoBehaviour
 
         // Icons are rebound after fightIndex changes so each character points at the button of its
         // new slot.
-        swapped.characterData.fightIndex = prevInd;
-        current.characterData.fightIndex = prevInd - 1;
+        swapped.characterData.fightIndex = previousIndex;
+        current.characterData.fightIndex = previousIndex - 1;
 
 
         swapped.CurrentAbilitySprite = ApplicationManager.instance.gameManager.uiManager.AbilityIconParentTransform.Find("AbilityButton" + swapped.characterData.fightIndex).GetComponent<Image>();
@@ -804,22 +804,22 @@ public class PlayerManager : MonoBehaviour
             current = playerState.characters[charIndex];
         }
 
-        int prevInd = current.characterData.fightIndex;
+        int previousIndex = current.characterData.fightIndex;
 
         // The last character cannot move further back.
-        if (prevInd >= (playerState.characters.Count - 1))
+        if (previousIndex >= (playerState.characters.Count - 1))
         {
             return;
         }
 
-        Character swapped = playerState.characters[prevInd + 1];
+        Character swapped = playerState.characters[previousIndex + 1];
 
-        playerState.characters[prevInd + 1] = current;
-        playerState.characters[prevInd] = swapped;
+        playerState.characters[previousIndex + 1] = current;
+        playerState.characters[previousIndex] = swapped;
 
-        TabHighlight th = current.CharacterListItem.transform.parent.GetComponent<TabHighlight>();
-        th.Tabs[current.characterData.fightIndex] = swapped.CharacterListItem.gameObject;
-        th.Tabs[swapped.characterData.fightIndex] = current.CharacterListItem.gameObject;
+        TabHighlight tabHighlight = current.CharacterListItem.transform.parent.GetComponent<TabHighlight>();
+        tabHighlight.Tabs[current.characterData.fightIndex] = swapped.CharacterListItem.gameObject;
+        tabHighlight.Tabs[swapped.characterData.fightIndex] = current.CharacterListItem.gameObject;
 
         Image button1 = AbilityButtonParent.transform.Find("AbilityButton" + current.characterData.fightIndex).GetComponent<Image>();
         Image button2 = AbilityButtonParent.transform.Find("AbilityButton" + swapped.characterData.fightIndex).GetComponent<Image>();
@@ -829,8 +829,8 @@ public class PlayerManager : MonoBehaviour
         button1.sprite = sprite2;
         button2.sprite = sprite1;
 
-        swapped.characterData.fightIndex = prevInd;
-        current.characterData.fightIndex = prevInd + 1;
+        swapped.characterData.fightIndex = previousIndex;
+        current.characterData.fightIndex = previousIndex + 1;
 
         swapped.CurrentAbilitySprite = ApplicationManager.instance.gameManager.uiManager.AbilityIconParentTransform.Find("AbilityButton" + swapped.characterData.fightIndex).GetComponent<Image>();
         current.CurrentAbilitySprite = ApplicationManager.instance.gameManager.uiManager.AbilityIconParentTransform.Find("AbilityButton" + current.characterData.fightIndex).GetComponent<Image>();
@@ -847,11 +847,11 @@ public class PlayerManager : MonoBehaviour
             current = playerState.characters[charIndex];
         }
 
-        int prevInd = current.characterData.fightIndex;
+        int previousIndex = current.characterData.fightIndex;
 
         // Repeated demotions walk the dismissed character to the back before it is removed from
         // the end of the list.
-        for (int i = prevInd; i < playerState.characters.Count; i++)
+        for (int i = previousIndex; i < playerState.characters.Count; i++)
         {
             DemoteCharacter(i);
         }
