@@ -173,13 +173,13 @@ public class RouteManager : MonoBehaviour
 
         if (!route.ContainsKey(nextLevel))
         {
-            int vertOffset = ApplicationManager.instance.gameManager.locationManager.currentLocationIndex + ApplicationManager.instance.gameManager.locationManager.NumColumns;
+            int nextLocationIndex = ApplicationManager.instance.gameManager.locationManager.currentLocationIndex + ApplicationManager.instance.gameManager.locationManager.NumColumns;
             if (ApplicationManager.instance.gameManager.locationManager.isCastleLevel(nextLevel))
             {
-                vertOffset = ApplicationManager.instance.gameManager.locationManager.LocationIndexFromLocationLevel(nextLevel) + ApplicationManager.instance.gameManager.locationManager.NumColumns/2;
+                nextLocationIndex = ApplicationManager.instance.gameManager.locationManager.LocationIndexFromLocationLevel(nextLevel) + ApplicationManager.instance.gameManager.locationManager.NumColumns/2;
 
             }
-            route.Add(nextLevel, vertOffset);
+            route.Add(nextLevel, nextLocationIndex);
         }
 
         ApplicationManager.instance.gameManager.locationManager.SetLocation(route[nextLevel]);
@@ -193,8 +193,8 @@ public class RouteManager : MonoBehaviour
 
         foreach (int level in route.Keys)
         {
-            int li = route[level];
-            if (li==locationIndex)
+            int routeLocationIndex = route[level];
+            if (routeLocationIndex==locationIndex)
             {
                 for(int i=level; route.ContainsKey(i); i++)
                 {
@@ -265,8 +265,8 @@ public class RouteManager : MonoBehaviour
             GameObject location = ApplicationManager.instance.gameManager.locationManager.LocationTiles[locationIndex];
             if (location != null)
             {
-                LocationButton lb = location.GetComponent<LocationButton>();
-                lb.canAdd = false;
+                LocationButton locationButton = location.GetComponent<LocationButton>();
+                locationButton.canAdd = false;
             }
         }
 
@@ -277,10 +277,10 @@ public class RouteManager : MonoBehaviour
         if (route.Count > 0)
         {
             int lastRow = 0;
-            foreach (int ri in route.Keys)
+            foreach (int row in route.Keys)
             {
-                if (ri > lastRow)
-                    lastRow = ri;
+                if (row > lastRow)
+                    lastRow = row;
             }
             currentLocation = route[lastRow];
             if (currentLocation < ApplicationManager.instance.gameManager.locationManager.currentLocationIndex)
@@ -304,11 +304,11 @@ public class RouteManager : MonoBehaviour
 
             //up arrow is always available
             ApplicationManager.instance.gameManager.locationManager.LocationTiles[currentLocation + ApplicationManager.instance.gameManager.locationManager.NumColumns].GetComponent<LocationButton>().canAdd = true;
-            GameObject highlight1 = Instantiate(CanSelectHighlightPrefab);
-            GameObject locationObject1 = ApplicationManager.instance.gameManager.locationManager.LocationTiles[currentLocation + ApplicationManager.instance.gameManager.locationManager.NumColumns];
-            highlight1.transform.SetParent(locationObject1.transform, false);
-            highlight1.transform.GetChild(0).GetComponent<Image>().sprite = ArrowUp;
-            routeHighlightList.Add(highlight1);
+            GameObject upHighlight = Instantiate(CanSelectHighlightPrefab);
+            GameObject upLocationObject = ApplicationManager.instance.gameManager.locationManager.LocationTiles[currentLocation + ApplicationManager.instance.gameManager.locationManager.NumColumns];
+            upHighlight.transform.SetParent(upLocationObject.transform, false);
+            upHighlight.transform.GetChild(0).GetComponent<Image>().sprite = ArrowUp;
+            routeHighlightList.Add(upHighlight);
             
 
             if ((currentLocation + 1) % ApplicationManager.instance.gameManager.locationManager.NumColumns != 0 && ApplicationManager.instance.gameManager.locationManager.LocationTiles.ContainsKey(currentLocation + ApplicationManager.instance.gameManager.locationManager.NumColumns + 1))
