@@ -11,17 +11,17 @@ public class CreatureSpawnData : ScriptableObject {
     /// The boss, fort and castle flags are the template's; only the first creature in a boss group
     /// becomes the boss. The template's fightIndex is set to its list position before it is copied.
     /// </summary>
-    public void init(CreatureSpawnData s) {
+    public void init(CreatureSpawnData template) {
         
         creatures = new List<CreatureData>();
 
-        for (int i = 0; i < s.creatures.Count; i++)
+        for (int i = 0; i < template.creatures.Count; i++)
         {
             // A new instance of the template's own type is created, so the shared asset is not
             // changed by init.
-            CreatureData data = (CreatureData)CreateInstance(s.creatures[i].GetType());
-            s.creatures[i].fightIndex = i;
-            data.init(s.creatures[i],s.isBoss && i == 0,s.isFort, s.isCastle);
+            CreatureData data = (CreatureData)CreateInstance(template.creatures[i].GetType());
+            template.creatures[i].fightIndex = i;
+            data.init(template.creatures[i],template.isBoss && i == 0,template.isFort, template.isCastle);
             creatures.Add(data);
         }
 

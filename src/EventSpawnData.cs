@@ -14,9 +14,9 @@ public class EventSpawnData : ScriptableObject
 
     public EventDelegate eventDelegate;
 
-    public virtual void init(EventSpawnData s)
+    public virtual void init(EventSpawnData template)
     {
-        sprite = s.sprite;
-        sound = s.sound;
+        sprite = template.sprite;
+        sound = template.sound;
     }
 }

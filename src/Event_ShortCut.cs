@@ -8,11 +8,11 @@ public class Event_ShortCut : EventSpawnData
 {
     public int distance = 2;
 
-    public override void init(EventSpawnData s)
+    public override void init(EventSpawnData template)
     {
-        base.init(s);
-        // The cast requires s to be an Event_ShortCut, otherwise it throws InvalidCastException.
-        Event_ShortCut data = (Event_ShortCut)s;
+        base.init(template);
+        // The cast requires template to be an Event_ShortCut, otherwise it throws InvalidCastException.
+        Event_ShortCut data = (Event_ShortCut)template;
         distance = data.distance;
 
 

@@ -17,12 +17,12 @@ public class Event_TreasureChest : EventSpawnData
     readonly float GemChance = 1.0f;
 
 
-    public override void init(EventSpawnData s)
+    public override void init(EventSpawnData template)
     {
-        base.init(s);
-        // The cast requires s to be an Event_TreasureChest, otherwise it throws
+        base.init(template);
+        // The cast requires template to be an Event_TreasureChest, otherwise it throws
         // InvalidCastException.
-        Event_TreasureChest data = (Event_TreasureChest)s;
+        Event_TreasureChest data = (Event_TreasureChest)template;
         GoldAmt = data.GoldAmt;
         WoodAmt = data.WoodAmt;
         OreAmt = data.OreAmt;

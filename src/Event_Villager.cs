@@ -7,9 +7,9 @@ using UnityEngine;
 public class Event_Villager : EventSpawnData
 {
 
-    public override void init(EventSpawnData s)
+    public override void init(EventSpawnData template)
     {
-        base.init(s);
+        base.init(template);
 
         eventDelegate = ShowVillagerScreen;
     }
