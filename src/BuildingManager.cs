@@ -114,13 +114,13 @@ public class BuildingManager : MonoBehaviour {
 
             Transform purchasePriceText = purchasePanel.transform.Find("Price");
 
-            var incremmentor = purchasePanel.GetComponent<Incrementor>();
+            var incrementor = purchasePanel.GetComponent<Incrementor>();
             var incrementButton = purchaseButton.GetComponent<IncrementorButton>();
-            incrementButton.incrementor = incremmentor;
-            incremmentor.baseData = BuildingData[i].incrementor;
-            incremmentor.Init(incremmentor.baseData);
-            incremmentor.PriceContainer = purchasePriceText;
-            IncrementorDict.Add(type, incremmentor);
+            incrementButton.incrementor = incrementor;
+            incrementor.baseData = BuildingData[i].incrementor;
+            incrementor.Init(incrementor.baseData);
+            incrementor.PriceContainer = purchasePriceText;
+            IncrementorDict.Add(type, incrementor);
         }
 
        
@@ -176,9 +176,9 @@ public class BuildingManager : MonoBehaviour {
             // Each saved slot is rebuilt by pointing the current slot at it first, since
             // ConstructBuilding reads currentPurchaseBuildingSlotIndex.
             foreach (var key in BuildingLocations.Keys) {
-                var bt = BuildingLocations[key];
+                var buildingType = BuildingLocations[key];
                 SetCurrentBuildingSlot(key);
-                ConstructBuilding(bt);
+                ConstructBuilding(buildingType);
             }
         }
     }
@@ -194,9 +194,9 @@ public class BuildingManager : MonoBehaviour {
             if (incr != null) {
                 incr.data.UpdatePrice();
                 incr.UpdatePrices();
-                var IncrementorButton = incr.gameObject.transform.Find("PurchaseButton").GetComponent<Button>();
+                var purchaseButton = incr.gameObject.transform.Find("PurchaseButton").GetComponent<Button>();
                 // The buy button is only enabled when the next level's price is affordable.
-                IncrementorButton.interactable = ApplicationManager.instance.gameManager.resourceManager.CanAfford(incr.data.priceData, incr.data.currentLevel);
+                purchaseButton.interactable = ApplicationManager.instance.gameManager.resourceManager.CanAfford(incr.data.priceData, incr.data.currentLevel);
             }
         }
 
