@@ -36,9 +36,9 @@ public class FinishTimerButton : MonoBehaviour
     public void SetPrice()
     {
         //cost to finish over time
-        int price_f = (int)(incrementor.data.GetPrice(ResourceType.Wood) * (incrementor.serverTimer.timer / incrementor.serverTimer.totalTime));
-        price.Prices[0] = price_f;
-        finishPriceDisplay.SetResource(ResourceType.Gold, price_f);
+        int finishPrice = (int)(incrementor.data.GetPrice(ResourceType.Wood) * (incrementor.serverTimer.timer / incrementor.serverTimer.totalTime));
+        price.Prices[0] = finishPrice;
+        finishPriceDisplay.SetResource(ResourceType.Gold, finishPrice);
 
         if (!ApplicationManager.instance.gameManager.resourceManager.CanAfford(price))
         {

@@ -816,8 +816,8 @@ public class LocationManager : MonoBehaviour
         int level = LocationLevelFromLocationIndex(locIndex);
         int actIndex = GetActByLevel(level);
         float[,] terrainNoiseMap = GetNoiseMap(actIndex, offsetByLevel(level));  // a little odd but yletss us a new row from the noise map function
-        int locIndex2 = locIndex % NumColumns;
-        return GetHeightIndexByAltitude(terrainNoiseMap[locIndex2, 0],actIndex);
+        int column = locIndex % NumColumns;
+        return GetHeightIndexByAltitude(terrainNoiseMap[column, 0],actIndex);
 
     }
     public void GenerateEventRow()

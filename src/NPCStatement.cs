@@ -43,23 +43,23 @@ public class NPCStatement
         text = getStatementText();
         //Load choices
         int choicesToShow = 0;
-        List<TextMeshProUGUI> rewards = ApplicationManager.instance.gameManager.progressManager.DialogTexts;
+        List<TextMeshProUGUI> choiceTexts = ApplicationManager.instance.gameManager.progressManager.DialogTexts;
 
-        for (int i = 0; i < rewards.Count; i++)
+        for (int i = 0; i < choiceTexts.Count; i++)
         {
-            rewards[i].transform.parent.gameObject.SetActive(false);
+            choiceTexts[i].transform.parent.gameObject.SetActive(false);
         }
 
-        for (int i = 0; i < rewards.Count-1; i++)
+        for (int i = 0; i < choiceTexts.Count-1; i++)
         {
             if (dialogChoices.Count > i)
             {
-                rewards[i].text = dialogChoices[i].dialogText;
-                rewards[i].transform.parent.gameObject.SetActive(false);
+                choiceTexts[i].text = dialogChoices[i].dialogText;
+                choiceTexts[i].transform.parent.gameObject.SetActive(false);
 
                 if (dialogChoices[i].CanView())
                 {
-                    rewards[i].transform.parent.gameObject.SetActive(true);
+                    choiceTexts[i].transform.parent.gameObject.SetActive(true);
                     choicesToShow++;
                 }
             }
@@ -68,7 +68,7 @@ public class NPCStatement
 
         // If no choice can be viewed, only the Ok button is shown, so the player is never left
         // without a way to continue.
-        if (choicesToShow == 0) rewards[rewards.Count - 1].transform.parent.gameObject.SetActive(true);//Ok dialog
+        if (choicesToShow == 0) choiceTexts[choiceTexts.Count - 1].transform.parent.gameObject.SetActive(true);//Ok dialog
     }
 
     public bool CanComplete()
