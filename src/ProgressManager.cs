@@ -175,8 +175,8 @@ public class ProgressManager : MonoBehaviour
         }
         else
         {
-            var dialog = ApplicationManager.instance.gameManager.progressManager.GetNPCCurrentStatement(NPCType.Maester);
-            dialog?.Complete(choiceIndex);
+            var statement = ApplicationManager.instance.gameManager.progressManager.GetNPCCurrentStatement(NPCType.Maester);
+            statement?.Complete(choiceIndex);
         }
     }
     
@@ -418,8 +418,8 @@ public class ProgressManager : MonoBehaviour
         var task = new NPCTask(NPCs[NPCType.Maester], TaskType.Cottage, taskKey);
         task.taskName = TaskKeysToNames[taskKey];
         task.showNPCWindowOnComplete = true;
-        var build = ScriptableObject.CreateInstance<TaskData>();
-        build.init(BuildCottageTask);
+        var taskData = ScriptableObject.CreateInstance<TaskData>();
+        taskData.init(BuildCottageTask);
 
         var coinsDialog = new NPCDialogChain(task);
         
@@ -441,28 +441,28 @@ public class ProgressManager : MonoBehaviour
         }        
 
         var responses = new List<DialogChoice>();
-        var choice = new DialogChoice(build.Response(0));
+        var choice = new DialogChoice(taskData.Response(0));
         responses.Add(choice);
-        var statement1 = new NPCStatement(coinsDialog, () => { return build.Statement(0); }, responses);
+        var statement1 = new NPCStatement(coinsDialog, () => { return taskData.Statement(0); }, responses);
         responses = new List<DialogChoice>();
-        choice = new DialogChoice(build.Response(1));
+        choice = new DialogChoice(taskData.Response(1));
         responses.Add(choice);
-        var statement2 = new NPCStatement(coinsDialog, () => { return build.Statement(1); }, responses);
+        var statement2 = new NPCStatement(coinsDialog, () => { return taskData.Statement(1); }, responses);
 
         responses = new List<DialogChoice>();
-        choice = new DialogChoice(build.Response(2));
+        choice = new DialogChoice(taskData.Response(2));
         responses.Add(choice);
-        var statement3 = new NPCStatement(coinsDialog, () => { return build.Statement(2); }, responses);
+        var statement3 = new NPCStatement(coinsDialog, () => { return taskData.Statement(2); }, responses);
 
         responses = new List<DialogChoice>();
-        choice = new DialogChoice(build.Response(3));
+        choice = new DialogChoice(taskData.Response(3));
         responses.Add(choice);
-        var statement4 = new NPCStatement(coinsDialog, () => { return build.Statement(3); }, responses);
+        var statement4 = new NPCStatement(coinsDialog, () => { return taskData.Statement(3); }, responses);
 
         responses = new List<DialogChoice>();
-        choice = new DialogChoice(build.Response(4), () => { ApplicationManager.instance.gameManager.uiManager.HideNPCDialog(); });
+        choice = new DialogChoice(taskData.Response(4), () => { ApplicationManager.instance.gameManager.uiManager.HideNPCDialog(); });
         responses.Add(choice);
-        var statement5 = new NPCStatement(coinsDialog, () => { return build.Statement(4); }, responses);
+        var statement5 = new NPCStatement(coinsDialog, () => { return taskData.Statement(4); }, responses);
         // Starter currency is granted when the fifth opening statement completes.
         statement5.doOnComplete = GiveStarterResources;
 
@@ -477,19 +477,19 @@ public class ProgressManager : MonoBehaviour
         var buildingDialog = new NPCDialogChain(task);
 
         responses = new List<DialogChoice>();
-        // The third argument seems to make the choice available only after a cottage is built; the
-        // same test is also the statement's and the task's requirement.
-        choice = new DialogChoice(build.Response(5), null, () => { return HasBuiltBuilding(BuildingType.Cottage); });
+        // The third argument makes the choice available only after a cottage is built; the same
+        // test is also the statement's and the task's requirement.
+        choice = new DialogChoice(taskData.Response(5), null, () => { return HasBuiltBuilding(BuildingType.Cottage); });
         responses.Add(choice);
-        var statement6 = new NPCStatement(buildingDialog, () => { return build.Statement(5); }, responses);
+        var statement6 = new NPCStatement(buildingDialog, () => { return taskData.Statement(5); }, responses);
         var requirement = new DialogRequirement(() => { return HasBuiltBuilding(BuildingType.Cottage); });
         statement6.requirements.Add(requirement);
         task.AddRequirement(requirement);
 
         responses = new List<DialogChoice>();
-        choice = new DialogChoice(build.Response(6));
+        choice = new DialogChoice(taskData.Response(6));
         responses.Add(choice);
-        var statement7 = new NPCStatement(buildingDialog, () => { return build.Statement(6); }, responses);
+        var statement7 = new NPCStatement(buildingDialog, () => { return taskData.Statement(6); }, responses);
         statement7.doOnComplete = () =>
         {
             Debug.Log("BuildCollectFoodTask 1");
@@ -516,10 +516,10 @@ public class ProgressManager : MonoBehaviour
             return null;
         }
         
-        var build = ScriptableObject.CreateInstance<TaskData>();
+        var taskData = ScriptableObject.CreateInstance<TaskData>();
         // The food tutorial uses entry 0 of ResourceCollectionTasks; the recurring resource tasks
         // start at index 1.
-        build.init(ResourceCollectionTasks[0]);
+        taskData.init(ResourceCollectionTasks[0]);
         
         var task = new NPCTask(NPCs[NPCType.Maester], TaskType.CollectResource, taskKey);
         task.taskName = TaskKeysToNames[taskKey];
@@ -527,18 +527,18 @@ public class ProgressManager : MonoBehaviour
         var coinsDialog = new NPCDialogChain(task);
 
         var responses = new List<DialogChoice>();
-        var choice = new DialogChoice(build.Response(0));
+        var choice = new DialogChoice(taskData.Response(0));
         responses.Add(choice);
-        var statement1 = new NPCStatement(coinsDialog, () => { return build.Statement(0); }, responses);
+        var statement1 = new NPCStatement(coinsDialog, () => { return taskData.Statement(0); }, responses);
         statement1.doOnComplete = () =>
         {
             CombatButton.SetActive(true);
             PartyButton.SetActive(true);
         };
         responses = new List<DialogChoice>();         
-        choice = new DialogChoice(build.Response(1), () => { ApplicationManager.instance.gameManager.uiManager.HideNPCDialog(); });
+        choice = new DialogChoice(taskData.Response(1), () => { ApplicationManager.instance.gameManager.uiManager.HideNPCDialog(); });
         responses.Add(choice);
-        var statement2 = new NPCStatement(coinsDialog, () => { return build.Statement(1); }, responses);
+        var statement2 = new NPCStatement(coinsDialog, () => { return taskData.Statement(1); }, responses);
         statement2.doOnComplete = () =>
         {
             ApplicationManager.instance.listenerManager.TriggerEvent(ListenerName.TalkedToMaesterAfterBuilding, null);
@@ -549,10 +549,10 @@ public class ProgressManager : MonoBehaviour
         var levelDialog = new NPCDialogChain(task);
 
         responses = new List<DialogChoice>();
-        choice = new DialogChoice(build.Response(2), null,
+        choice = new DialogChoice(taskData.Response(2), null,
             () => { return ApplicationManager.instance.gameManager.playerManager.GetCharacters()[0].characterData.Level > 1; });
         responses.Add(choice);
-        var statement3 = new NPCStatement(levelDialog, () => { return build.Statement(2); }, responses);
+        var statement3 = new NPCStatement(levelDialog, () => { return taskData.Statement(2); }, responses);
         var requirement = new DialogRequirement(() => { return ApplicationManager.instance.gameManager.playerManager.GetCharacters()[0].characterData.Level > 1; });
         statement3.requirements.Add(requirement);
         statement3.doOnComplete = () =>
@@ -578,8 +578,8 @@ public class ProgressManager : MonoBehaviour
         {
             return null;
         }        
-        var build = ScriptableObject.CreateInstance<TaskData>();
-        build.init(AttackCastleTask);
+        var taskData = ScriptableObject.CreateInstance<TaskData>();
+        taskData.init(AttackCastleTask);
         
         var task = new NPCTask(NPCs[NPCType.Maester],TaskType.AttackCastle, taskKey);
         task.taskName = TaskKeysToNames[taskKey];
@@ -588,24 +588,24 @@ public class ProgressManager : MonoBehaviour
         var fortCompletedDialog = new NPCDialogChain(task);
 
         var responses = new List<DialogChoice>();
-        var choice = new DialogChoice(build.Response(0));
+        var choice = new DialogChoice(taskData.Response(0));
         responses.Add(choice);
-        var statement1 = new NPCStatement(buildFortDialog, () => { return build.Statement(0); }, responses);
+        var statement1 = new NPCStatement(buildFortDialog, () => { return taskData.Statement(0); }, responses);
 
         responses = new List<DialogChoice>();
-        choice = new DialogChoice(build.Response(1));
+        choice = new DialogChoice(taskData.Response(1));
         responses.Add(choice);
-        var statement2 = new NPCStatement(buildFortDialog, () => { return build.Statement(1); }, responses);
+        var statement2 = new NPCStatement(buildFortDialog, () => { return taskData.Statement(1); }, responses);
 
         responses = new List<DialogChoice>();
-        choice = new DialogChoice(build.Response(2));
+        choice = new DialogChoice(taskData.Response(2));
         responses.Add(choice);
-        var statement3 = new NPCStatement(buildFortDialog, () => { return build.Statement(2); }, responses);
+        var statement3 = new NPCStatement(buildFortDialog, () => { return taskData.Statement(2); }, responses);
 
         responses = new List<DialogChoice>();
-        choice = new DialogChoice(build.Response(3));
+        choice = new DialogChoice(taskData.Response(3));
         responses.Add(choice);
-        var statement4 = new NPCStatement(buildFortDialog, () => { return build.Statement(3); }, responses);
+        var statement4 = new NPCStatement(buildFortDialog, () => { return taskData.Statement(3); }, responses);
 
         responses = new List<DialogChoice>();
         var requirement = new DialogRequirement(() =>
@@ -613,13 +613,13 @@ public class ProgressManager : MonoBehaviour
             return CompletedTasks.Contains(taskKey);
         });
         
-        choice = new DialogChoice(build.Response(4), null,
+        choice = new DialogChoice(taskData.Response(4), null,
             () => { return CompletedTasks.Contains(taskKey); });
         
         task.AddRequirement(requirement);
 
         responses.Add(choice);
-        var statement5 = new NPCStatement(fortCompletedDialog, () => { return build.Statement(4); }, responses);
+        var statement5 = new NPCStatement(fortCompletedDialog, () => { return taskData.Statement(4); }, responses);
         statement5.requirements.Add(requirement);
         statement5.doOnComplete = () =>
         {
@@ -930,11 +930,11 @@ public class ProgressManager : MonoBehaviour
         {
             // A fallback statement with no chain is returned when no task is active, so callers
             // always get a statement.
-            var defaultDialog = new NPCStatement(null, () =>
+            var defaultStatement = new NPCStatement(null, () =>
             {
                 return "That's all for now.";
             }, null);
-            return defaultDialog;
+            return defaultStatement;
         }
     }
 
