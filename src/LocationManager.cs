@@ -574,7 +574,7 @@ public class LocationManager : MonoBehaviour
         {
             if(!ApplicationManager.instance.gameManager.progressManager.CompletedTasks.Contains("CastleUnlock"+ level))
             {
-                if(ApplicationManager.instance.gameManager.keyManager.numKeys < 3)
+                if(ApplicationManager.instance.gameManager.keyManager.numKeys < ApplicationManager.instance.gameManager.keyManager.castleKeyCost)
                 {
                     ApplicationManager.instance.gameManager.playerManager.Retreat("way_is_locked_text", false);
                     return;
@@ -644,7 +644,7 @@ public class LocationManager : MonoBehaviour
             GameObject go = LocationGroundGraphics[key];
             if (go != null)
             {
-                go.transform.localPosition = new Vector2(go.transform.localPosition.x, go.transform.localPosition.y - 32);
+                go.transform.localPosition = new Vector2(go.transform.localPosition.x, go.transform.localPosition.y - LocationCellSize);
                 if (go.transform.localPosition.y < 0)
                 {
                     removeIndex.Add(key);
@@ -668,7 +668,7 @@ public class LocationManager : MonoBehaviour
             {
                 foreach (GameObject go in locGOs)
                 {
-                    go.transform.localPosition = new Vector2(go.transform.localPosition.x, go.transform.localPosition.y - 32);
+                    go.transform.localPosition = new Vector2(go.transform.localPosition.x, go.transform.localPosition.y - LocationCellSize);
                 }
                 // The whole list is dropped when its first graphic goes offscreen. All graphics of
                 // one tile share a y position.
@@ -1023,7 +1023,7 @@ public class LocationManager : MonoBehaviour
                 // x mirrors the column: column 0 sits at NumColumns*32-16, e.g. 304 with 10
                 // columns. y places the new row relative to the current level, 32 px per row.
                 // SetLocation later shifts everything down 32 px per move.
-                groundGO.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * 32) + (NumColumns * 32) - 16, offset.y * 32 - ((currentLevel) * 32) + 32);
+                groundGO.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * LocationCellSize) + (NumColumns * LocationCellSize) - 16, offset.y * LocationCellSize - ((currentLevel) * LocationCellSize) + LocationCellSize);
                 TransformTile(groundGO.transform.GetChild(0), analysis);
 
                 // heightIndex is compared against LocationType values, so this relies on the
@@ -1048,7 +1048,7 @@ public class LocationManager : MonoBehaviour
                     detailTile.transform.GetChild(0).GetComponent<Image>().sprite = sprite[1];
                     detailTile.transform.SetParent(TerrainDetailLayers[i].transform, false);
                     detailTile.transform.SetAsFirstSibling();
-                    detailTile.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * 32) + (NumColumns * 32) - 16, offset.y * 32 - ((currentLevel) * 32) + 32);
+                    detailTile.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * LocationCellSize) + (NumColumns * LocationCellSize) - 16, offset.y * LocationCellSize - ((currentLevel) * LocationCellSize) + LocationCellSize);
 
                     if (!LocationDetailGraphics.ContainsKey(locationIndex))
                     {
@@ -1445,7 +1445,7 @@ public class LocationManager : MonoBehaviour
         // Castle and fort graphics sit on the Detail layer at tile coordinates, so they scroll and
         // get removed with the tile's detail graphics.
         goCastle.transform.SetParent(TerrainDetailLayers[(int)LocationType.Detail].transform, false);
-        goCastle.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * 32) + (NumColumns * 32) - 16, offset.y * 32 - ((currentLevel) * 32) + 32);
+        goCastle.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * LocationCellSize) + (NumColumns * LocationCellSize) - 16, offset.y * LocationCellSize - ((currentLevel) * LocationCellSize) + LocationCellSize);
 
         goCastle.GetComponent<Image>().sprite = ActList[actIndex].castleData.detailSprites[0];
 
@@ -1482,7 +1482,7 @@ public class LocationManager : MonoBehaviour
         Locations[locationIndex].data = newData;
         GameObject goFort = Instantiate(ActList[actIndex].fortData.eventPrefab);
         goFort.transform.SetParent(TerrainDetailLayers[(int)LocationType.Detail].transform, false);
-        goFort.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * 32) + (NumColumns * 32) - 16, offset.y * 32 - ((currentLevel) * 32) + 32);
+        goFort.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * LocationCellSize) + (NumColumns * LocationCellSize) - 16, offset.y * LocationCellSize - ((currentLevel) * LocationCellSize) + LocationCellSize);
 
         goFort.GetComponent<Image>().sprite = ActList[actIndex].fortData.detailSprites[0];
 
