@@ -83,8 +83,8 @@ public class AdventureState_Walking : TimedState
             {
                 // Reseeds the global random state from the frame count.
                 Random.InitState(Time.frameCount);
-                float R = Random.value;
-                if (R < locationState.locationData.baseLocationData.eventProbability)
+                float roll = Random.value;
+                if (roll < locationState.locationData.baseLocationData.eventProbability)
                 {
                     ApplicationManager.instance.gameManager.eventManager.SpawnEvent();
                     eventFound = true;

@@ -54,14 +54,14 @@ public class Incrementor : MonoBehaviour
         }
     }
 
-    public void Init(IncrementorData d)
+    public void Init(IncrementorData incrementorData)
     {
         // Only the first call builds a copy; later calls reuse it so baseData is never changed at
         // runtime.
         if (data == null)
         {
             data = ScriptableObject.CreateInstance<IncrementorData>();
-            data.Init(d);
+            data.Init(incrementorData);
         }
         if (TitleText)
         {

@@ -26,9 +26,9 @@ public class IncrementorManager : MonoBehaviour
 
     private void AddUpgrades()
     {
-        int max = Enum.GetValues(typeof(UpgradeType)).GetLength(0);
+        int upgradeCount = Enum.GetValues(typeof(UpgradeType)).GetLength(0);
         // One key per enum value; it assumes the enum values start at 0 and are contiguous.
-        for(int i = 0; i < max; i++)
+        for(int i = 0; i < upgradeCount; i++)
         {
             UpgradeLevels.Add((UpgradeType)i, 0);
         }

@@ -428,8 +428,8 @@ public class LocationManager : MonoBehaviour
         }
 
         // Create Layers
-        int typeLength = Enum.GetValues(typeof(LocationType)).GetLength(0);
-        for (int i = 0; i < typeLength; i++)
+        int locationTypeCount = Enum.GetValues(typeof(LocationType)).GetLength(0);
+        for (int i = 0; i < locationTypeCount; i++)
         {
             GameObject groundLayer = Instantiate(TerrainLayerPrefab);
             groundLayer.name = ((LocationType)i).ToString();
