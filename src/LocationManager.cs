@@ -766,7 +766,6 @@ public class LocationManager : MonoBehaviour
                 // during this loop. LocationTiles and Locations keep their entries for the
                 // destroyed buttons.
                 GameObject itemToRemove = TerrainButtonWrapper.GetChild(NumRows * NumColumns + i).gameObject;
-                int locIndex = itemToRemove.GetComponent<LocationButton>().locationIndex;
 
                 Destroy(itemToRemove);
             }
