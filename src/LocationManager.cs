@@ -197,7 +197,7 @@ public class LocationManager : MonoBehaviour
 
             zoneTimer += Time.deltaTime;
 
-            string seconds = "";
+            string seconds;
 
             // The remaining time is shown as mm:ss. Rounding with "00" can make 59.6 seconds show
             // as 60, so that case is rolled into the next minute.
@@ -205,7 +205,7 @@ public class LocationManager : MonoBehaviour
 
             seconds = secondsFloat.ToString("00");
 
-            string minutes = "";
+            string minutes;
 
             minutes = (Mathf.Floor((zoneTimerMax - zoneTimer) / 60)).ToString("00");
 
@@ -370,7 +370,6 @@ public class LocationManager : MonoBehaviour
     {
         LocationDataDict.Clear();
         Locations.Clear();
-        List<SaveLocationData> saveLocationDatas = new List<SaveLocationData>();
 
         // Children are removed from the last to the first. Destroy is deferred, so the order only
         // keeps the index math simple.
@@ -429,8 +428,8 @@ public class LocationManager : MonoBehaviour
         }
 
         // Create Layers
-        int typeLength = Enum.GetValues(typeof(LocationType)).GetLength(0);
-        for (int i = 0; i < typeLength; i++)
+        int locationTypeCount = Enum.GetValues(typeof(LocationType)).GetLength(0);
+        for (int i = 0; i < locationTypeCount; i++)
         {
             GameObject groundLayer = Instantiate(TerrainLayerPrefab);
             groundLayer.name = ((LocationType)i).ToString();
@@ -575,7 +574,7 @@ public class LocationManager : MonoBehaviour
         {
             if(!ApplicationManager.instance.gameManager.progressManager.CompletedTasks.Contains("CastleUnlock"+ level))
             {
-                if(ApplicationManager.instance.gameManager.keyManager.numKeys < 3)
+                if(ApplicationManager.instance.gameManager.keyManager.numKeys < ApplicationManager.instance.gameManager.keyManager.castleKeyCost)
                 {
                     ApplicationManager.instance.gameManager.playerManager.Retreat("way_is_locked_text", false);
                     return;
@@ -604,7 +603,7 @@ public class LocationManager : MonoBehaviour
 
         ((LocationState)locationStateContext.state).SetLocationData(locButton.data);
 
-        LocationBackgroundSpriteRenderer.sprite = locButton.data.baseLocationData.LocationBackground as Sprite;
+        LocationBackgroundSpriteRenderer.sprite = locButton.data.baseLocationData.LocationBackground;
 
         // Setting background sprite
         if (LocationBackground2SpriteRenderer.sprite == null)
@@ -645,7 +644,7 @@ public class LocationManager : MonoBehaviour
             GameObject go = LocationGroundGraphics[key];
             if (go != null)
             {
-                go.transform.localPosition = new Vector2(go.transform.localPosition.x, go.transform.localPosition.y - 32);
+                go.transform.localPosition = new Vector2(go.transform.localPosition.x, go.transform.localPosition.y - LocationCellSize);
                 if (go.transform.localPosition.y < 0)
                 {
                     removeIndex.Add(key);
@@ -669,7 +668,7 @@ public class LocationManager : MonoBehaviour
             {
                 foreach (GameObject go in locGOs)
                 {
-                    go.transform.localPosition = new Vector2(go.transform.localPosition.x, go.transform.localPosition.y - 32);
+                    go.transform.localPosition = new Vector2(go.transform.localPosition.x, go.transform.localPosition.y - LocationCellSize);
                 }
                 // The whole list is dropped when its first graphic goes offscreen. All graphics of
                 // one tile share a y position.
@@ -767,7 +766,6 @@ public class LocationManager : MonoBehaviour
                 // during this loop. LocationTiles and Locations keep their entries for the
                 // destroyed buttons.
                 GameObject itemToRemove = TerrainButtonWrapper.GetChild(NumRows * NumColumns + i).gameObject;
-                int locIndex = itemToRemove.GetComponent<LocationButton>().locationIndex;
 
                 Destroy(itemToRemove);
             }
@@ -817,8 +815,8 @@ public class LocationManager : MonoBehaviour
         int level = LocationLevelFromLocationIndex(locIndex);
         int actIndex = GetActByLevel(level);
         float[,] terrainNoiseMap = GetNoiseMap(actIndex, offsetByLevel(level));  // a little odd but yletss us a new row from the noise map function
-        int locIndex2 = locIndex % NumColumns;
-        return GetHeightIndexByAltitude(terrainNoiseMap[locIndex2, 0],actIndex);
+        int column = locIndex % NumColumns;
+        return GetHeightIndexByAltitude(terrainNoiseMap[column, 0],actIndex);
 
     }
     public void GenerateEventRow()
@@ -1024,7 +1022,7 @@ public class LocationManager : MonoBehaviour
                 // x mirrors the column: column 0 sits at NumColumns*32-16, e.g. 304 with 10
                 // columns. y places the new row relative to the current level, 32 px per row.
                 // SetLocation later shifts everything down 32 px per move.
-                groundGO.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * 32) + (NumColumns * 32) - 16, offset.y * 32 - ((currentLevel) * 32) + 32);
+                groundGO.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * LocationCellSize) + (NumColumns * LocationCellSize) - 16, offset.y * LocationCellSize - ((currentLevel) * LocationCellSize) + LocationCellSize);
                 TransformTile(groundGO.transform.GetChild(0), analysis);
 
                 // heightIndex is compared against LocationType values, so this relies on the
@@ -1049,7 +1047,7 @@ public class LocationManager : MonoBehaviour
                     detailTile.transform.GetChild(0).GetComponent<Image>().sprite = sprite[1];
                     detailTile.transform.SetParent(TerrainDetailLayers[i].transform, false);
                     detailTile.transform.SetAsFirstSibling();
-                    detailTile.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * 32) + (NumColumns * 32) - 16, offset.y * 32 - ((currentLevel) * 32) + 32);
+                    detailTile.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * LocationCellSize) + (NumColumns * LocationCellSize) - 16, offset.y * LocationCellSize - ((currentLevel) * LocationCellSize) + LocationCellSize);
 
                     if (!LocationDetailGraphics.ContainsKey(locationIndex))
                     {
@@ -1371,7 +1369,7 @@ public class LocationManager : MonoBehaviour
             }
         }
         // Add event prefab
-        GameObject eventGO = Instantiate(EventLocationData[eventIndex].baseLocationData.eventPrefab as GameObject);
+        GameObject eventGO = Instantiate(EventLocationData[eventIndex].baseLocationData.eventPrefab);
         LocationButton locButton = LocationTiles[locationIndex].GetComponent<LocationButton>();
 
 
@@ -1390,7 +1388,7 @@ public class LocationManager : MonoBehaviour
         Locations[locationIndex].data = locButton.data;
 
         eventGO.transform.SetParent(LocationTiles[locationIndex].transform, false);
-        eventGO.GetComponent<Image>().sprite = locButton.data.baseLocationData.detailSprites[0] as Sprite;
+        eventGO.GetComponent<Image>().sprite = locButton.data.baseLocationData.detailSprites[0];
 
         EventInstances.Add(locationIndex, eventGO);
 
@@ -1445,10 +1443,10 @@ public class LocationManager : MonoBehaviour
         GameObject goCastle = Instantiate(ActList[actIndex].castleData.eventPrefab);
         // Castle and fort graphics sit on the Detail layer at tile coordinates, so they scroll and
         // get removed with the tile's detail graphics.
-        goCastle.transform.SetParent(TerrainDetailLayers[(int)LocationType.Detail].transform.transform.transform.transform, false);
-        goCastle.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * 32) + (NumColumns * 32) - 16, offset.y * 32 - ((currentLevel) * 32) + 32);
+        goCastle.transform.SetParent(TerrainDetailLayers[(int)LocationType.Detail].transform, false);
+        goCastle.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * LocationCellSize) + (NumColumns * LocationCellSize) - 16, offset.y * LocationCellSize - ((currentLevel) * LocationCellSize) + LocationCellSize);
 
-        goCastle.GetComponent<Image>().sprite = ActList[actIndex].castleData.detailSprites[(int)0] as Sprite;
+        goCastle.GetComponent<Image>().sprite = ActList[actIndex].castleData.detailSprites[0];
 
         if (!LocationDetailGraphics.ContainsKey(locationIndex))
         {
@@ -1482,10 +1480,10 @@ public class LocationManager : MonoBehaviour
         locButton.SetLocationData(newData);
         Locations[locationIndex].data = newData;
         GameObject goFort = Instantiate(ActList[actIndex].fortData.eventPrefab);
-        goFort.transform.SetParent(TerrainDetailLayers[(int)LocationType.Detail].transform.transform.transform.transform, false);
-        goFort.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * 32) + (NumColumns * 32) - 16, offset.y * 32 - ((currentLevel) * 32) + 32);
+        goFort.transform.SetParent(TerrainDetailLayers[(int)LocationType.Detail].transform, false);
+        goFort.transform.localPosition = new Vector2((-(locationIndex % NumColumns) * LocationCellSize) + (NumColumns * LocationCellSize) - 16, offset.y * LocationCellSize - ((currentLevel) * LocationCellSize) + LocationCellSize);
 
-        goFort.GetComponent<Image>().sprite = ActList[actIndex].fortData.detailSprites[(int)0] as Sprite;
+        goFort.GetComponent<Image>().sprite = ActList[actIndex].fortData.detailSprites[0];
 
         if (!LocationDetailGraphics.ContainsKey(locationIndex))
         {
@@ -1510,7 +1508,7 @@ public class LocationManager : MonoBehaviour
     {
         int actIndex = GetActByLevel(LocationLevelFromLocationIndex(locationIndex));
 
-        GameObject eventGO = Instantiate(ActList[actIndex].tradePostData.eventPrefab) as GameObject;
+        GameObject eventGO = Instantiate(ActList[actIndex].tradePostData.eventPrefab);
         LocationButton locButton = LocationTiles[locationIndex].GetComponent<LocationButton>();
 
         LocationData cleanData = ScriptableObject.CreateInstance<LocationData>();
@@ -1533,7 +1531,7 @@ public class LocationManager : MonoBehaviour
         Locations[locationIndex].data = locButton.data;
 
         eventGO.transform.SetParent(LocationTiles[locationIndex].transform, false);
-        eventGO.GetComponent<Image>().sprite = locButton.data.baseLocationData.detailSprites[0] as Sprite;
+        eventGO.GetComponent<Image>().sprite = locButton.data.baseLocationData.detailSprites[0];
 
         EventInstances.Add(locationIndex, eventGO);
     }
@@ -1566,8 +1564,8 @@ public class LocationManager : MonoBehaviour
                 actIndex = ActList.Count-1;
             }
         }
-        int totalGroundSprites = ActList[actIndex].baseLocationDataList[(int)heightIndex].groundSprites.Count;
-        int totalDetailSprites = ActList[actIndex].baseLocationDataList[(int)heightIndex].detailSprites.Count;
+        int totalGroundSprites = ActList[actIndex].baseLocationDataList[heightIndex].groundSprites.Count;
+        int totalDetailSprites = ActList[actIndex].baseLocationDataList[heightIndex].detailSprites.Count;
 
         Sprite[] sprites = new Sprite[2];
 
@@ -1577,7 +1575,7 @@ public class LocationManager : MonoBehaviour
         if(heightIndex == 1 || heightIndex == 2)
         {
 
-            int spriteIndex = 0;
+            int spriteIndex;
 
             switch (tileAnalysis.neighborLowerCount)
             {
@@ -1604,11 +1602,11 @@ public class LocationManager : MonoBehaviour
             }
 
 
-            sprites[0] = ActList[actIndex].baseLocationDataList[(int)heightIndex].groundSprites[spriteIndex];
+            sprites[0] = ActList[actIndex].baseLocationDataList[heightIndex].groundSprites[spriteIndex];
         } else
         {
             // Set Ground Sprites by height and by terrain config
-            sprites[0] = ActList[actIndex].baseLocationDataList[(int)heightIndex].groundSprites[UnityEngine.Random.Range(0, totalGroundSprites)];
+            sprites[0] = ActList[actIndex].baseLocationDataList[heightIndex].groundSprites[UnityEngine.Random.Range(0, totalGroundSprites)];
         }
        
 
@@ -1616,7 +1614,7 @@ public class LocationManager : MonoBehaviour
 
         if (totalDetailSprites > 0)
         {
-            sprites[1] = ActList[actIndex].baseLocationDataList[(int)heightIndex].detailSprites[UnityEngine.Random.Range(0, totalDetailSprites)];
+            sprites[1] = ActList[actIndex].baseLocationDataList[heightIndex].detailSprites[UnityEngine.Random.Range(0, totalDetailSprites)];
         }
         return sprites;
     }
