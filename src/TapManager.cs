@@ -84,16 +84,10 @@ public class TapManager : MonoBehaviour
         ApplicationManager.instance.listenerManager.TriggerEvent(ListenerName.ScreenTap, null);
 
         List<Character> characters = ApplicationManager.instance.gameManager.playerManager.GetCharacters();
-        int manaPerPass;
-        int healthPerPass;
 
         // Repeats the tap tapBonus times; with a bonus of 3 this runs three times.
         for (int t = 0; t < this.tapBonus; t++)
         {
-            // Each pass gives the per-tap amounts once, so with 1 per tap three passes give 3.
-            manaPerPass = manaPerTap;
-            healthPerPass = healthPerTap;
-
             ApplicationManager.instance.gameManager.abilityManager.UseGodAbility(ApplicationManager.instance.gameManager.playerManager.currentGodHand);
             
             foreach (Character c in characters)
@@ -103,12 +97,12 @@ public class TapManager : MonoBehaviour
                     if (c.characterData.Health < c.characterData.TotalHealth)
                     {
                         SpawnParticle(this.healthParticlePrefab, c);
-                        c.AddHealth(healthPerPass + c.characterData.HealthPerTap);
+                        c.AddHealth(healthPerTap + c.characterData.HealthPerTap);
                     }
                     if (c.characterData.Mana < c.characterData.TotalMana)
                     {
                         SpawnParticle(this.manaParticlePrefab, c);
-                        c.AddMana(manaPerPass + c.characterData.ManaPerTap);
+                        c.AddMana(manaPerTap + c.characterData.ManaPerTap);
                     }
                     // Tap damage is stored only while the party is stopped, so tapping while
                     // walking adds none.
