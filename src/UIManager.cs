@@ -689,13 +689,6 @@ public class UIManager : MonoBehaviour
         var c = hit.character;
         var enemy = hit.creature;
 
-        // default - starts on Creature
-        int index = 0;
-        if (c != null)
-        {
-            index = c.characterData.fightIndex;
-        }
-
         // hit.creature must not be null, because its formation position is always read. The
         // default spot is 5 units above it.
         Vector2 spot = ApplicationManager.instance.gameManager.creatureManager.creatureFormation[enemy.creatureData.fightIndex] + new Vector2(0f, 5f);
@@ -718,8 +711,8 @@ public class UIManager : MonoBehaviour
             padding *= 1.2f;
         }
         
-        // damage number always spawns slightly randomly around creature positions
-        UnityEngine.Random.InitState((int)spot.x * 100 + index * 10 + (totalDmg * 5));
+        // damage number always spawns slightly randomly around its spot, from the next values of the shared
+        // random sequence, so the rolls after it (such as a kill's item drop) are not fixed by the hit
         var pos = new Vector2(-.5f + UnityEngine.Random.value, -.5f + UnityEngine.Random.value) + spot;
         
         // instantiate the damage number in the position for each digit

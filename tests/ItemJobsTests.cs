@@ -316,7 +316,13 @@ public class ItemJobsTests : IDisposable
     public void J34_ADroppedItemIsTappedIntoTheBackpackWithItsNotice_NotIntoAFullBackpack()
     {
         Play();
-        Loot();
+        // Zone 1's kills, as the hunt makes them, drop an item now and then (no boss there).
+        s.Click("CombatButton");
+        TapObjectManager taps = Session.Game.tapObjectManager;
+        for (int t = 0; t < 1500 && !taps.CurrentSpawnedObjects.Any(o => o.GetComponent<TappableObject>().data == taps.itemTapObjectData); t += 5) s.Wait(5);
+        s.Click("PauseButton");
+        Assert.Contains("Zone Level: 1", s.Look("HUD"));
+        TapItem();
         Assert.Contains("Canvas/HUD/ItemsFound [button] \"+1 items\"", s.Look("Canvas/HUD"));
         s.Click("ItemsFound");
         Assert.DoesNotContain("ItemsFound", s.Look("Canvas/HUD"));
@@ -337,6 +343,12 @@ public class ItemJobsTests : IDisposable
         TapObjectManager taps = Session.Game.tapObjectManager;
         taps.QueueSpecificLoot(taps.itemTapObjectData, Vector2.zero);
         s.Wait(0.5f);
+        TapItem();
+    }
+
+    void TapItem()
+    {
+        TapObjectManager taps = Session.Game.tapObjectManager;
         TappableObject loot = taps.CurrentSpawnedObjects.Select(o => o.GetComponent<TappableObject>()).Single(t => t.data == taps.itemTapObjectData);
         loot.Clicked();
         s.Wait(0.1f);
